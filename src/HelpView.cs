@@ -1,0 +1,174 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Help screen: a topic list on the left and the chosen topic's text and pictures on the right, in
+/// a scroll view.
+/// </summary>
+public class HelpView : View 
+{
+	public ActionCallBack BackButtonPressedCallBack;
+	private Rect textBoxRect;
+	private Rect sectionListRect;
+	private const int sectionListWidth = 250;
+	public GUISkin windowSkin;
+	
+	private MenuGUI.ListDefinition categoryListDefinition;
+	private StringListItemRenderer stringRenderer;
+	
+	/// <summary>
+	/// One entry per category, each an ArrayList of HelpXMLParser.ContentNode, in the same order as
+	/// Categories.
+	/// </summary>
+	public ArrayList Sections;
+	private Hashtable textureHashtable;
+	private Vector2 scrollPosition = new Vector2();
+	
+	
+	public HelpView()
+	{
+		scrollPosition = new Vector2(); 
+	}
+
+	void Awake()
+	{
+		categoryListDefinition = new MenuGUI.ListDefinition();
+		categoryListDefinition.currentIndex = 0;
+		
+		stringRenderer = new StringListItemRenderer();
+		stringRenderer.boxStyle = MenuGUIAssets.Singleton.menuSkin.box;
+		stringRenderer.itemStyle = new GUIStyle(MenuGUIAssets.Singleton.listItemStyle);
+		stringRenderer.currentItemStyle = new GUIStyle(MenuGUIAssets.Singleton.currentListItemStyle);
+		
+		textureHashtable = new Hashtable();
+		
+		UseGUIGroup = true;
+	}
+	
+	public ArrayList Categories
+	{
+		get
+		{
+			return categoryListDefinition.DataProvider;
+		}
+		set
+		{
+			categoryListDefinition.DataProvider = value;
+		}
+	}
+	
+	public override void DrawContents()
+	{
+		GUI.BeginGroup(ButtonBarRect);
+		MenuGUI.CallbackButton(ButtonRect, 
+								BackButtonLabel, 
+								buttonStyle, 
+								BackButtonPressedCallBack);
+			
+		
+		GUI.EndGroup();
+		
+		GUI.skin = MenuGUIAssets.Singleton.windowSkin;
+		GUI.BeginGroup(ContentRect);
+		
+		
+		MenuGUI.List(sectionListRect, categoryListDefinition, stringRenderer);
+		
+		if (this.Sections != null)
+		{
+			// Pulls an out-of-range selection back to 0 before indexing, e.g. after Sections gets
+			// shorter. An empty Sections would still fail at index 0.
+			if (this.Sections.Count <= categoryListDefinition.currentIndex || categoryListDefinition.currentIndex < 0)
+			{
+				categoryListDefinition.currentIndex = 0;
+			}
+			DrawHelpSectionBox(textBoxRect, (ArrayList)this.Sections[categoryListDefinition.currentIndex], categoryListDefinition.GetCurrentItem().ToString());
+		}
+		
+		GUI.EndGroup();
+	}
+	private void DrawHelpSectionBox(Rect position, ArrayList sectionItems, string headerLabel)
+	{
+		GUIStyle textstyle = new GUIStyle(MenuGUIAssets.Singleton.menuSkin.FindStyle("DialogMessageLabel"));
+		textstyle.wordWrap = true;
+		textstyle.margin.left = 20;
+		textstyle.margin.right = 10;
+		textstyle.alignment = TextAnchor.MiddleLeft;
+		GUI.Box(position, "");
+		
+		Rect BackRect = new Rect(position);
+		BackRect.x = BackRect.x + 10;
+		BackRect.y = BackRect.y + 10;
+		BackRect.width = BackRect.width - 20;
+		BackRect.height = BackRect.height - 20;
+		
+		
+		
+		// A copy with fixedHeight 0 so the skin's shared horizontal scrollbar style is left
+		// unchanged.
+		GUIStyle horScrollbar = new GUIStyle(GUI.skin.horizontalScrollbar);
+		horScrollbar.fixedHeight = 0;
+		
+		GUIStyle verScrollbar = GUI.skin.verticalScrollbar;
+		GUILayout.BeginArea(BackRect);
+			scrollPosition = GUILayout.BeginScrollView(scrollPosition, horScrollbar, verScrollbar);
+				GUILayout.BeginVertical();
+				
+				GUILayout.Space(10);
+				
+				GUILayoutOption w = GUILayout.Width(BackRect.width - 60);
+				GUILayoutOption h = GUILayout.MaxWidth(400);
+				
+				
+				GUILayoutOption[] wLayout = new GUILayoutOption[]{w};
+				// Second slot is filled per picture with its own MaxHeight before each use.
+				GUILayoutOption[] whLayout = new GUILayoutOption[]{h, null};
+				
+				GUILayout.Label(headerLabel, wLayout);
+				
+				foreach(HelpXMLParser.ContentNode node in sectionItems)
+				{
+					if (node.content != null)
+					{
+						GUILayout.BeginHorizontal(wLayout);
+						// Indent is 20 px per level, plus 40 px at level 0.
+						GUILayout.Space(20 * (node.indent+2));
+						switch (node.type)
+						{
+							case HelpXMLParser.ContentNode.ContentType.TEXT:
+									GUILayout.Label(node.content.ToString(), textstyle);
+								break;
+							case HelpXMLParser.ContentNode.ContentType.IMG:
+									string imgPath = node.content.ToString();
+									Texture texture = null;
+									// Each picture path is loaded once and cached, including a
+									// null result, so a missing file is not retried every frame.
+									if (textureHashtable.ContainsKey(imgPath))
+									{
+										texture = (Texture)textureHashtable[imgPath];
+									}
+									else
+									{
+										texture = MenuResources.LoadTexture(StringAssets.HelpFolder + imgPath);
+										textureHashtable[imgPath] = texture;
+									}
+									if (texture != null)
+									{
+										// Height for a 400 px wide display keeping aspect ratio,
+										// e.g. 800x600 gives 300. Integer maths, so it rounds
+										// down.
+										int additionalHeight = texture.height * 400 / texture.width;
+										whLayout[1] = GUILayout.MaxHeight(additionalHeight);
+										GUILayout.Box(texture, MenuGUIAssets.Singleton.EmptyBox, whLayout);
+									}
+								break;
+						}
+						GUILayout.EndHorizontal();
+					}
+				}
+				GUILayout.EndVertical();
+			GUILayout.EndScrollView();
+		GUILayout.EndArea();
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Quick-play results screen; all drawing comes from GameResultView.
+/// </summary>
+public class QuickPlayResultView : GameResultView
+{
+    public QuickPlayResultView()
+    {
+    }
+
+    private void Awake()
+    {
+        windowWidth = 800;
+        windowHeight = 600;
+		
+		AssignAssets();
+    }
+}

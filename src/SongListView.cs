@@ -1,0 +1,353 @@
+using System;
+using UnityEngine;
+
+public class SongListView : View {
+    public bool QuickPlay = false;
+    private bool _songHasOggFile = false;
+    public ActionCallBack SongSelectedCallback;
+    public ActionCallBack EditButtonPressed;
+    public ActionCallBack PlayButtonPressed;
+    public ActionCallBack AddSongButtonPressed;
+    public ActionCallBack ChallengeButtonPressed;
+    public ActionCallBack BackButtonPressed;
+    public ViewController.SongResultCallBack LastfmButtonPressed;
+
+    public string StartButtonLabel = "";
+    public string AddSongButtonLabel = "";
+    public string LastfmButtonLabel = "";
+    public string TitleHeaderLabel = "";
+    public string ArtistHeaderLabel = "";
+    public string GenreHeaderLabel = "";
+
+    public object CurrentEditItem;
+    
+    private Vector2 genreScrollPosition;
+    private Vector2 titleScrollPosition;
+    private Vector2 artistScrollPosition;
+
+    private Rect btnChallengeRect;
+    private Rect btnAddSongRect;
+    private Rect btnPlayRect;
+    private int btnHeight;
+    private int btnWidth;
+    private int btnStartY;
+    private int btnStartX;
+
+    private Rect genreListTitleRect;
+    private Rect statusListTitleRect;
+    private Rect titleListTitleRect;
+    private Rect artistListTitleRect;
+    private int genreWidth;
+    private int titleWidth;
+    private int artistWidth;
+
+    private int songlistHeight;
+    private int songListStartY;
+    private int songListStartX;
+    private int songListTitleHeight;
+    private Rect genreListRect;
+    private Rect songTitleRect;
+    private Rect artistRect;
+
+    public bool artistAscendOrder = true;
+    public bool titleAscendOrder = true;
+    public bool genreAscendOrder = true;
+
+    private Rect btnBackRect;
+
+    private MenuGUIAssets guiAssets;
+    public ActionCallBack SortListDefinitionsImp;
+    public MenuGUI.ListDefinition artistListDefinition;
+    public MenuGUI.ListDefinition titleListDefinition;
+    public MenuGUI.ListDefinition genreListDefinition;
+    private string currentGenre;
+    private string currentArtist;
+
+    public string ListDownladButtonLabel
+    {
+        get
+        {
+            return SongPropertyListTitleItemRenderer.DownloadButtonLabel;
+        }
+        set
+        {
+            SongPropertyListTitleItemRenderer.DownloadButtonLabel = value;
+        }
+    }
+    public string ListEditButtonLabel
+    {
+        get
+        {
+            return SongPropertyListTitleItemRenderer.EditButtonLabel;
+        }
+        set
+        {
+            SongPropertyListTitleItemRenderer.EditButtonLabel = value;
+        }
+    }
+
+    public string CurrentGenre {
+        get {
+            return currentGenre;
+        }
+    }
+
+    public string CurrentArtist {
+        get {
+            return currentArtist;
+        }
+    }
+
+    public Song CurrentSong {
+        get {
+            if( titleListDefinition != null ) {
+                object s = titleListDefinition.GetCurrentItem();
+                if( s is SongLibraryController.SongProperty ) {
+                    return ( s as   SongLibraryController.SongProperty ).song;
+                }
+            }
+            return null;
+        }
+        // Setting the song clears the Ogg flag first, so a song not found in the title list leaves
+        // it false.
+        set {
+            if( titleRenderer != null ) {
+                titleRenderer.songHasOggFile = false;
+            }
+            _songHasOggFile = false;
+            if( titleListDefinition == null ) {
+                return;
+            }
+
+            // A null song clears the current item in all three lists; the artist and genre lists
+            // must therefore exist whenever the title list does.
+            if( value == null ) {
+                titleListDefinition.CurrentItem = null;
+                artistListDefinition.CurrentItem = null;
+                genreListDefinition.CurrentItem = null;
+                return;
+            }
+            SongLibraryController.SongProperty songProperty = null;
+            // The match is by song Id, not by reference; if several entries share an Id, the last
+            // one wins.
+            foreach( SongLibraryController.SongProperty s in titleListDefinition.DataProvider ) {
+                if( s.song.Id.Equals( value.Id ) ) {
+                    songProperty = s;
+                }
+            }
+            if( songProperty != null ) {
+                // titleRenderer is used without a null check here; it is set in Awake together
+                // with the list definitions, so Awake must run before this setter.
+                titleRenderer.songHasOggFile = value.HasOggFile;
+                _songHasOggFile = value.HasOggFile;
+                titleListDefinition.CurrentItem = songProperty;
+                titleListDefinition.CenterOnCurrent = true;
+                this.currentArtist = null;
+                this.currentGenre = null;
+                SongLibraryController.SongProperty artistP = songProperty.parentProperty;
+                if( artistListDefinition != null ) {
+                    artistListDefinition.CurrentItem = artistP;
+                    artistListDefinition.CenterOnCurrent = true;
+                }
+                // The genre entry is found through the artist entry's parent, so each title entry
+                // needs an artist parent.
+                SongLibraryController.SongProperty genreP = artistP.parentProperty;
+                if( genreListDefinition != null ) {
+                    genreListDefinition.CurrentItem = genreP;
+                    genreListDefinition.CenterOnCurrent = true;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Showing or hiding the view re-reads the current song's Ogg flag, so the download button
+    /// matches any file fetched while the view was hidden.
+    /// </summary>
+    public override bool Visible {
+        get {
+            return base.Visible;
+        }
+        set {
+            if( itemRenderer != null ) {
+                itemRenderer.selectedNew = false;
+            }
+            if( CurrentSong == null ) {
+                if( titleRenderer != null ) {
+                    titleRenderer.songHasOggFile = false;
+                }
+                _songHasOggFile = false;
+            } else {
+                if( titleRenderer != null ) {
+                    titleRenderer.songHasOggFile = CurrentSong.HasOggFile;
+                }
+                _songHasOggFile = CurrentSong.HasOggFile;
+            }
+            base.Visible = value;
+        }
+    }
+
+    private StringListItemRenderer itemRenderer;
+    private SongPropertyListTitleItemRenderer titleRenderer;
+
+    void Awake() {
+        // The styles come from a MenuGUIAssets object already in the scene; without one, the style
+        // reads below fail.
+        guiAssets = (MenuGUIAssets)FindObjectOfType( typeof( MenuGUIAssets ) );
+        titleRenderer = new SongPropertyListTitleItemRenderer();
+        titleRenderer.boxStyle = guiAssets.menuSkin.box;
+        titleRenderer.itemStyle = guiAssets.listItemStyle;
+        titleRenderer.currentItemStyle = guiAssets.currentListItemStyle;
+        titleRenderer.detailButtonStyle = guiAssets.detailButtonStyle;
+        titleRenderer.LastfmButtonStyle = MenuGUIAssets.Singleton.menuSkin.FindStyle( "LastfmButton" );
+        titleRenderer.LastfmButtonPressed = new ViewController.SongResultCallBack( TitleRenderer_LastfmButtonPressedCallBack );
+
+        itemRenderer = new StringListItemRenderer();
+        itemRenderer.boxStyle = guiAssets.menuSkin.box;
+        itemRenderer.itemStyle = guiAssets.listItemStyle;
+        itemRenderer.currentItemStyle = guiAssets.currentListItemStyle;
+
+        genreListDefinition = new MenuGUI.ListDefinition();
+        artistListDefinition = new MenuGUI.ListDefinition();
+        titleListDefinition = new MenuGUI.ListDefinition();
+    }
+
+    /// <summary>
+    /// Forwards the title row's info-button click to whoever listens on this view; no listener
+    /// means the click is dropped.
+    /// </summary>
+    private void TitleRenderer_LastfmButtonPressedCallBack( Song song ) {
+        if( LastfmButtonPressed != null ) {
+            LastfmButtonPressed.Invoke( song );
+        }
+    }
+
+    /// <summary>
+    /// Row renderer for the title list: adds a square external-info button at the right end of each
+    /// row and, on the current row when editing is allowed, a download or edit button beside the
+    /// scrolling title.
+    /// </summary>
+    public class SongPropertyListTitleItemRenderer : SongPropertyListItemRenderer {
+        public ViewController.SongResultCallBack LastfmButtonPressed;
+        public GUIStyle LastfmButtonStyle;
+        public bool songHasOggFile = false;
+        public bool canEdit = false;
+        public bool isEditing = false;
+        public static string DownloadButtonLabel = "";
+        public static string EditButtonLabel = "";
+        public override void ListItem( Rect rowRect, MenuGUI.ListDefinition definition, int index ) {
+            string theText = "";
+            SongLibraryController.SongProperty song = null;
+            bool showDownload = false;
+            string edittxt = "";
+            if( definition.DataProvider[index] is string ) {
+                theText = ( string )definition.DataProvider[index];
+            } else if( definition.DataProvider[index] is SongLibraryController.SongProperty ) {
+                song = ( SongLibraryController.SongProperty )definition.DataProvider[index];
+                theText = song.ToString();
+                if( song.song!=null) {
+                    if( song.song.Featured ) {
+                        // A featured song offers download only while it has no Ogg file; a
+                        // non-featured song always offers the edit button.
+                        showDownload = !songHasOggFile;
+                        edittxt = SongPropertyListTitleItemRenderer.DownloadButtonLabel;
+                    } else {
+                        showDownload = true;
+                        edittxt = SongPropertyListTitleItemRenderer.EditButtonLabel;
+                    }
+                }
+            }
+
+            Rect lastfmRect = new Rect( rowRect );
+            // The info button is a square as wide as the row is tall, pinned to the right edge; a
+            // 300x30 row puts it at x+270 with width 30.
+            lastfmRect.x = rowRect.x + rowRect.width - rowRect.height;
+            lastfmRect.width = rowRect.height;
+
+            // The button is drawn only for song rows whose song has a "lastfm_url" entry; a plain
+            // string row never gets one.
+            if( song!=null && song.song["lastfm_url"] != null && GUI.Button( lastfmRect, string.Empty, LastfmButtonStyle ) ) {
+                if( LastfmButtonPressed != null ) {
+                    LastfmButtonPressed( song.song );
+                }
+            }
+
+            Rect textRect = new Rect( rowRect );
+            // The text area always gives up the info button's width, even on rows where that
+            // button is not drawn, so all titles line up.
+            textRect.width = rowRect.width - lastfmRect.width;
+
+            if( index == definition.currentIndex && song != null ) {
+                if( canEdit && showDownload !=false) {
+                    float buttonHeight = textRect.height - detailButtonStyle.margin.top - detailButtonStyle.margin.bottom;
+                    // The button width scales the background texture's aspect ratio to the button
+                    // height, times a quarter of the label length; for a 100x40 texture, a
+                    // 20-pixel-high button and an 8-character label it is 8*0.25*100*20/40 = 100.
+                    float buttonWidth = ( edittxt.Length * 0.25f * detailButtonStyle.normal.background.width * buttonHeight ) / detailButtonStyle.normal.background.height;
+                    Rect currentTextRect = new Rect( textRect.x, textRect.y, textRect.width - buttonWidth - detailButtonStyle.margin.left - detailButtonStyle.margin.right, textRect.height );
+                    Rect currentButtonRect = new Rect( textRect.x + currentTextRect.width + detailButtonStyle.margin.right, textRect.y + detailButtonStyle.margin.top, buttonWidth, buttonHeight );
+                    MenuGUI.ScrollingLabel( currentTextRect, theText, currentItemStyle, TimeOfClick );
+                    // isEditing holds the button result for this frame only, so it is true just
+                    // during the frame of the click.
+                    isEditing = GUI.Button( currentButtonRect, edittxt, detailButtonStyle );
+                }else {
+                    MenuGUI.ScrollingLabel( textRect, theText, currentItemStyle, TimeOfClick );
+                }
+            } else {
+                // Clicking a row that is not current makes it current, marks a fresh selection and
+                // records the click time that the scrolling label uses.
+                if( GUI.Button( textRect, theText, itemStyle ) ) {
+                    selectedNew = true;
+                    definition.currentIndex = index;
+                    TimeOfClick = Time.time;
+                }
+            }
+        }
+
+    }
+
+    /// <summary>
+    /// Base row renderer for string-like items: the current row is a scrolling label, any other row
+    /// is a button that selects it.
+    /// </summary>
+    public class SongPropertyListItemRenderer : MenuGUI.IListItemRenderer {
+        public bool selectedNew = false;
+        public GUIStyle boxStyle;
+        public GUIStyle itemStyle;
+        public GUIStyle currentItemStyle;
+        public GUIStyle detailButtonStyle;
+        protected float TimeOfClick;
+
+        public float RowHeight {
+            get {
+                // The row height comes from the item background texture plus its vertical margins,
+                // so itemStyle and its background must be set before this is read.
+                return itemStyle.normal.background.height + itemStyle.margin.top + itemStyle.margin.bottom;
+            }
+        }
+
+        public GUIStyle BoxStyle {
+            get { return boxStyle; }
+        }
+
+        public GUIStyle ItemStyle {
+            get { return itemStyle; }
+        }
+
+        public virtual void ListItem( Rect rowRect, MenuGUI.ListDefinition definition, int index ) {
+            // A null item is shown as an empty label instead of failing on ToString.
+            string theText = ( definition.DataProvider[index] == null ? "" : definition.DataProvider[index].ToString() );
+
+            if( index == definition.currentIndex ) {
+                MenuGUI.ScrollingLabel( rowRect, theText, currentItemStyle, TimeOfClick );
+            } else {
+                if( GUI.Button( rowRect, theText, itemStyle ) ) {
+                    selectedNew = true;
+                    definition.currentIndex = index;
+                    TimeOfClick = Time.time;
+                }
+            }
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses BaseVisualizer behaviour with no additions.
+/// </summary>
+public class Vs5ControllerScript : BaseVisualizer
+{ 
+		
+    // Use this for initialization
+    void Start()
+    {
+        
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses BaseVisualizer behaviour with no additions.
+/// </summary>
+public class Vs6ControllerScript : BaseVisualizer
+{
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+}
