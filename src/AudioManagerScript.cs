@@ -1,6 +1,8 @@
 using UnityEngine;
 
 public class AudioManagerScript : MonoBehaviour {
+	public const int SUCCESS_SONG = 3;
+	public const int FAILURE_SONG = 4;
 	public AudioSource[] audiosources;
 	
 	/// <summary>

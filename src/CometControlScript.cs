@@ -101,7 +101,7 @@ public class CometControlScript : MonoBehaviour {
 			GameObject cometInstance = (GameObject)Instantiate(cometObject, cometPostion[i].transform.position, cometPostion[i].transform.rotation);
             cometInstance.layer = gameObject.layer;
             
-            ObjectMoveScript objectMoveScript = (ObjectMoveScript)cometInstance.GetComponent(typeof(ObjectMoveScript));
+            MoveObjectScript objectMoveScript = (MoveObjectScript)cometInstance.GetComponent(typeof(MoveObjectScript));
             if (bPlayshot)
             {
                 // This shifts the endPos Transform itself, which may be shared between instances,

@@ -81,6 +81,66 @@ public class DataGrid : MonoBehaviour {
 	
     private RowEntry[] entries;
 	
+	/// <summary>
+	/// Rows to show, kept in rank order; null rows are dropped.
+	/// </summary>
+	public RowEntry[] Entries {
+		set {
+			ArrayList rows = new ArrayList();
+			if (value != null) {
+				foreach (RowEntry entry in value) {
+					if (entry != null) {
+						rows.Add(entry);
+					}
+				}
+			}
+			if (rankComparer == null) {
+				rankComparer = new RankCompararer();
+			}
+			rows.Sort(rankComparer);
+			entries = (RowEntry[])rows.ToArray(typeof(RowEntry));
+			names = new string[entries.Length];
+			details = new string[entries.Length];
+			playerImageTextures = new Texture2D[entries.Length];
+			for (int i = 0; i < entries.Length; i++) {
+				names[i] = entries[i].name;
+				details[i] = entries[i].detail;
+				playerImageTextures[i] = entries[i].image;
+			}
+			scrollPosition = Vector2.zero;
+		}
+	}
+	
+	/// <summary>
+	/// Draws the rank and player headers over a scrolling list of rows, displayRows at a time.
+	/// </summary>
+	public void Draw() {
+		if (guiAssets == null) {
+			guiAssets = MenuGUIAssets.Singleton;
+			RankLabel = StringAssets.GetString(StringAssets.STRING.RANK);
+			PlayerLabel = StringAssets.GetString(StringAssets.STRING.PLAYER);
+		}
+		float headerHeight = guiAssets.listHeaderHeight;
+		float padding = guiAssets.listHeaderPadding;
+		GUI.Label(new Rect(rect.x, rect.y, guiAssets.rankColumnWidth, headerHeight), RankLabel, guiAssets.listHeaderTitleStyle);
+		GUI.Label(new Rect(rect.x + guiAssets.rankColumnWidth, rect.y, rect.width - guiAssets.rankColumnWidth, headerHeight), PlayerLabel, guiAssets.listHeaderTitleStyle);
+		
+		borderRect = new Rect(rect.x, rect.y + headerHeight, rect.width, rect.height - headerHeight);
+		GUI.Box(borderRect, "");
+		if (entries == null || entries.Length == 0) {
+			return;
+		}
+		
+		Rect viewRect = new Rect(borderRect.x + padding, borderRect.y + padding, borderRect.width - 2 * padding, borderRect.height - 2 * padding);
+		float rowHeight = viewRect.height / displayRows;
+		float rowWidth = entries.Length > displayRows ? viewRect.width - 20 : viewRect.width;
+		scrollPosition = GUI.BeginScrollView(viewRect, scrollPosition, new Rect(0, 0, rowWidth, rowHeight * entries.Length));
+		for (int i = 0; i < entries.Length; i++) {
+			RankPlayerRow(new Rect(0, i * rowHeight, rowWidth, rowHeight), entries[i], guiAssets.rankColumnWidth, guiAssets.rowStyle, guiAssets.labelStyle);
+		}
+		GUI.EndScrollView();
+	}
+	
     // Render DataGrid Row
     public static void RankPlayerRow(Rect position, RowEntry entry, float rankWidth, GUIStyle rowStyle, GUIStyle labelStyle) {
 		if (entry == null) {

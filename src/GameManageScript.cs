@@ -123,7 +123,7 @@ public class GameManageScript : MonoBehaviour {
 	//Animation
 	private int currentBeat;
 	private int currentSongSection;
-	public TilingAnimationScript[] tilingAnimationScript;
+	public VisTilingAnimScript[] tilingAnimationScript;
 	
 	
 	
@@ -232,6 +232,57 @@ public class GameManageScript : MonoBehaviour {
 		
 		if(Screen.fullScreen){
 			Screen.showCursor = false;
+		}
+	}
+	
+	void Start()
+	{
+		audioControl = (AudioControl)FindObjectOfType(typeof(AudioControl));
+		desaturateScript = (DesaturateScript)FindObjectOfType(typeof(DesaturateScript));
+		mixMainColor = mixSpecColor = mixEmisColor = mixLowMainColor = mixLowSpecColor = mixLowEmisColor = ((MixPowerControlScript)FindObjectOfType(typeof(MixPowerControlScript))).mixPowerColor;
+		gameLeadInTime = timeForLEDtoTravelDownTrack = trackTraversalDistance / TRACK_SPEED;
+		gameState = GAME_STATE.LOAD_GAMEDATA;
+	}
+	
+	void OnGUI()
+	{
+		GUI.skin = guiSkin;
+		float scale = Screen.height / nativeVerticalResolution;
+		float width = Screen.width / scale;
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(scale, scale, 1));
+		WindowRec = new Rect((width - windowWidth) / 2, (nativeVerticalResolution - windowHeight) / 2, windowWidth, windowHeight);
+		if(errorMessage != "")
+		{
+			GUI.DrawTexture(WindowRec, bgImage);
+			GUI.Label(new Rect(WindowRec.x, WindowRec.y, windowWidth, windowHeight - buttonImage.height), errorMessage, bigFontStyles);
+			if(GUI.Button(new Rect(WindowRec.x + (windowWidth - buttonImage.width) / 2, WindowRec.yMax - buttonImage.height, buttonImage.width, buttonImage.height), StringAssets.GetString(StringAssets.STRING.MAIN_MENU)))
+			{
+				gameDataScript.gameResultState = GameDataScript.GAME_RESULT_STATE.ABORT;
+				Application.LoadLevel(ConstValue.MENU_LEVEL);
+			}
+		}
+		else if(gameState == GAME_STATE.SONG_INFO)
+		{
+			Rect infoRect = new Rect((width - songInfoWindow.width) / 2, WindowRec.y, songInfoWindow.width, songInfoWindow.height);
+			GUI.DrawTexture(infoRect, songInfoWindow);
+			GUI.Label(new Rect(infoRect.x, infoRect.y, infoRect.width, infoRect.height / 2), gameDataScript.songTitle, bigFontStyles);
+			GUI.Label(new Rect(infoRect.x, infoRect.center.y, infoRect.width, infoRect.height / 2), gameDataScript.artistName, smallFontStyles);
+
+			Rect controlRect = new Rect((width - controlWindow.width) / 2, infoRect.yMax, controlWindow.width, controlWindow.height);
+			GUI.DrawTexture(controlRect, controlWindow);
+			float laneWidth = controlRect.width / 5;
+			for(int i = 0; i < 4; ++i)
+			{
+				GUI.DrawTexture(new Rect(controlRect.x + laneWidth * i + (laneWidth - noteTexture[i].width) / 2, controlRect.y, noteTexture[i].width, noteTexture[i].height), noteTexture[i]);
+				GUI.Label(new Rect(controlRect.x + laneWidth * i, controlRect.center.y, laneWidth, controlRect.height / 2), Setting.GetStringFromCode(Setting.MappedKeyCodes[i]) + " / " + Setting.GetStringFromCode(Setting.MappedKeyCodes[i + 4]), controlSmallStyle);
+			}
+			if(isSuccessLoadGameData)
+				GUI.Label(new Rect(controlRect.x + laneWidth * 4, controlRect.y, laneWidth, controlRect.height), Setting.GetStringFromCode(KeyCode.Space), controlBigStyle);
+		}
+		else if(gameState == GAME_STATE.COUNTDOWN && curCount < CountDownImage.Length)
+		{
+			Texture2D image = CountDownImage[curCount];
+			GUI.DrawTexture(new Rect((width - image.width) / 2, (nativeVerticalResolution - image.height) / 2, image.width, image.height), image);
 		}
 	}
 	
@@ -385,6 +436,12 @@ public class GameManageScript : MonoBehaviour {
 			}
 			break;
 			
+		case GAME_STATE.COUNTDOWN:
+			curCount = (int)(Time.time - countDownTimeStart);
+			if(curCount >= CountDownImage.Length)
+				gameState = GAME_STATE.PLAY_GAME;
+			break;
+			
 		case GAME_STATE.GAME_OVER_TRANSITION:
 			float recoverLerp = Time.time - startTrackMoveTime;
 			for(int i = 0; i <  trackCamera.Length; ++i)
@@ -419,6 +476,7 @@ public class GameManageScript : MonoBehaviour {
 						gameLeadInTime = 0;
 						isPlayingSong = true;
 						audioControl.playSound(0);
+						desaturateScript.SetBWCamera(false);
 						appTrackedSongTime = 0;
 						lastQueriedSongPlaybackPosition = 0; // so we don't trip the "song is going backwards" check
 					}
@@ -1081,25 +1139,25 @@ public class GameManageScript : MonoBehaviour {
 			gameDataScript.experienceGain = 0;
 			gameDataScript.gameResultState = GameDataScript.GAME_RESULT_STATE.FAIL;
 			
-			statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_FAILED, StatUpdateScript.ACTION.INCREMENT, 1);
+			statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_FAILED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 			
 			
 			float songPlaybackPosition = getSongPlaybackPosition();
 			if(songPlaybackPosition <= 25) {
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_SONG_FAILED_WITHIN_25_SECS, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_SONG_FAILED_WITHIN_25_SECS, StatUpdateScript.ACTION.INCREMENT, 1, false);
 			}
 			
 			// Fraction of the song reached, used to count failures in the last 5 percent.
 			float songPlaybackPos01 = songPlaybackPosition / audioControl.soundLength(0);
 			if (songPlaybackPos01 >= .95f) {
 				if(gameDataScript.difficultyLevel == 0) {
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				} else if(gameDataScript.difficultyLevel == 1){
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				} else if(gameDataScript.difficultyLevel == 2){
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_HARD, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_HARD, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				} else if(gameDataScript.difficultyLevel == 3){
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				}	
 			}			
 			
@@ -1149,56 +1207,56 @@ public class GameManageScript : MonoBehaviour {
 			gameDataScript.gameResultState = GameDataScript.GAME_RESULT_STATE.SUCCESS;
 			
 			// Only the bonus is added to the points stat here.
-			statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_POINTS_EARNED, StatUpdateScript.ACTION.INCREMENT, gameDataScript.performanceBonus);
+			statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_POINTS_EARNED, StatUpdateScript.ACTION.INCREMENT, gameDataScript.performanceBonus, false);
 
 			int baseExperiencePointsEarned = ThirdPartyCommunityDataInterfaceScript.EXPERIENCE_POINTS_FOR_FINISHING_UPLOADED_SONG_IN_DIFFICULTY_LEVEL[gameDataScript.difficultyLevel];
 			
 			
-			statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1);
+			statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 			if(gameDataScript.missedNote == 0) {
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_COMPLETED_100_PERCENT, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_COMPLETED_100_PERCENT, StatUpdateScript.ACTION.INCREMENT, 1, false);
 			}
 
 			if(gameDataScript.difficultyLevel == 0)
 			{
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_EASY, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_EASY, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				if(gameDataScript.missedNote == 0) {
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				}
 			}
 			else if(gameDataScript.difficultyLevel == 1)
 			{
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				if(gameDataScript.missedNote == 0) {
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				}
 			} else if(gameDataScript.difficultyLevel == 2)
 			{
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_HARD, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_HARD, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				if(gameDataScript.missedNote == 0) {
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_HARD, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_HARD, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				}
 			} else if(gameDataScript.difficultyLevel == 3)
 			{
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				if(gameDataScript.missedNote == 0) {
-					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1);
+					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.SONGS_COMPLETED_100_PERCENT_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				}
 			}
 			if(gameDataScript.isFeatureSong) {
 				baseExperiencePointsEarned = (int) ThirdPartyCommunityDataInterfaceScript.EXPERIENCE_POINTS_FOR_FINISHING_FEATURED_SONG_IN_DIFFICULTY_LEVEL[gameDataScript.difficultyLevel];
 				   
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_FEATURED_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_FEATURED_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 
 				if(gameDataScript.missedNote == 0) {
 					if(gameDataScript.difficultyLevel == 0) {
-						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1);
+						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1, false);
 					} else if(gameDataScript.difficultyLevel == 1){
-						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1);
+						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_MEDIUM, StatUpdateScript.ACTION.INCREMENT, 1, false);
 					} else if(gameDataScript.difficultyLevel == 2){
-						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_HARD, StatUpdateScript.ACTION.INCREMENT, 1);
+						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_HARD, StatUpdateScript.ACTION.INCREMENT, 1, false);
 					} else if(gameDataScript.difficultyLevel == 3){
-						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1);
+						statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.FEATURED_SONGS_COMPLETED_100_PERCENT_EXPERT, StatUpdateScript.ACTION.INCREMENT, 1, false);
 					}
 				}
 				
@@ -1207,7 +1265,7 @@ public class GameManageScript : MonoBehaviour {
 			// Quick play and songs under the length threshold earn no experience, even when
 			// featured.
 			if(gameDataScript.IsQuickPlay) {
-				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.QUICKPLAY_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.QUICKPLAY_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 				baseExperiencePointsEarned = 0;
 			}
 			

@@ -11,6 +11,7 @@ public class GamePauseScript : MonoBehaviour {
     GameManageScript	gameManageScript;
     GameDataScript		gameDataScript;
     bool				isPressExit;
+    bool				isPressResume;
     bool				isError;
     public bool			isPause;
     public GameObject	maskObject;
@@ -49,8 +50,9 @@ public class GamePauseScript : MonoBehaviour {
             Screen.showCursor = isPause;
 		
         // ESC key down
-        if( Input.GetKeyDown(KeyCode.Escape) ) {
+        if( Input.GetKeyDown(KeyCode.Escape) || isPressResume ) {
             isPressExit = false;
+            isPressResume = false;
             isPause = !isPause;
             // Pausing during the countdown moves the state straight to play, so resuming does not
             // re-enter the countdown.
@@ -112,6 +114,50 @@ public class GamePauseScript : MonoBehaviour {
         if (false == pause) {
             isPause = true;
             SetPause(true);
+        }
+    }
+	
+    void OnGUI () {
+        if( !isPause && startCountTime == -1 )
+            return;
+        GUI.skin = guiSkin;
+        GUI.depth = -200;
+        float scale = Screen.height / nativeVerticalResolution;
+        scaledResolutionWidth = (int)(Screen.width / scale);
+        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(scale, scale, 1));
+        if( !isPause ) {
+            // The resume count-down: one image a second, then every object is told to go on.
+            curIndex = (int)(Time.time - startCountTime);
+            if( curIndex >= startNumImgs.Length ) {
+                startCountTime = -1;
+                SetPause(false);
+                return;
+            }
+            Texture2D img = startNumImgs[curIndex];
+            GUI.DrawTexture(new Rect((scaledResolutionWidth - img.width) / 2, (nativeVerticalResolution - img.height) / 2, img.width, img.height), img);
+            return;
+        }
+        WindowRec = new Rect((scaledResolutionWidth - windowWidth) / 2, (nativeVerticalResolution - windowHeight) / 2, windowWidth, windowHeight);
+        GUI.DrawTexture(WindowRec, bgImage);
+        Rect left = new Rect(WindowRec.x + windowWidth / 4 - buttonImage.width / 2, WindowRec.yMax - buttonImage.height * 2, buttonImage.width, buttonImage.height);
+        Rect right = new Rect(left.x + windowWidth / 2, left.y, left.width, left.height);
+        if( isPressExit ) {
+            DrawTitle(StringAssets.GetString(StringAssets.STRING.CONFIRM_EXIT));
+            if( GUI.Button(left, StringAssets.GetString(StringAssets.STRING.YES)) ) {
+                // Leaving the song records no result; the menu opens on the song list.
+                Time.timeScale = 1;
+                audioControl.stopAllSounds();
+                gameDataScript.gameResultState = GameDataScript.GAME_RESULT_STATE.ABORT;
+                Application.LoadLevel(ConstValue.MENU_LEVEL);
+            }
+            if( GUI.Button(right, StringAssets.GetString(StringAssets.STRING.NO)) )
+                isPressExit = false;
+        }
+        else {
+            if( GUI.Button(left, StringAssets.GetString(StringAssets.STRING.PLAY)) )
+                isPressResume = true;
+            if( GUI.Button(right, StringAssets.GetString(StringAssets.STRING.MAIN_MENU)) )
+                isPressExit = true;
         }
     }
 	

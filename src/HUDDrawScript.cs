@@ -284,7 +284,7 @@ public class HUDDrawScript : MonoBehaviour {
                     if( scoreSystemScript.curMixPowerUnit < scoreSystemScript.decreaseMixPowerUnit*4)
                     {
                         scoreSystemScript.curMixPowerUnit += scoreSystemScript.decreaseMixPowerUnit;
-                        audioControl.playSound( (int)ConfigData.SOUNDTYPE.MIXHUB_VO);
+                        audioControl.playSound( (int)AudioControl.SOUNDS.SOUND_ONEPIE);
                     }
                     else
                     {
@@ -345,7 +345,7 @@ public class HUDDrawScript : MonoBehaviour {
         if (gameManageScript.gameState == GameManageScript.GAME_STATE.SONG_INFO
              || gameManageScript.gameState == GameManageScript.GAME_STATE.GAME_OVER_TRANSITION
             || gameManageScript.gameState == GameManageScript.GAME_STATE.TRANSITION
-            || gameManageScript.gameState == GameManageScript.GAME_STATE.READY)
+            || gameManageScript.gameState == GameManageScript.GAME_STATE.COUNTDOWN)
             return;
 
 

@@ -58,6 +58,13 @@ public class HelpView : View
 		}
 	}
 	
+	public override void UpdateLayout()
+	{
+		base.UpdateLayout();
+		sectionListRect = new Rect(0, 0, sectionListWidth, ContentRect.height);
+		textBoxRect = new Rect(sectionListWidth + 10, 0, ContentRect.width - sectionListWidth - 10, ContentRect.height);
+	}
+	
 	public override void DrawContents()
 	{
 		GUI.BeginGroup(ButtonBarRect);

@@ -53,6 +53,34 @@ public class LEDScript: MonoBehaviour {
         createInterval = 0.035f;
     }
 
+    /// <summary>
+    /// Moves the note by the song clock: percent is 0 at the start position and 1 at the target
+    /// zone. A hit note shows its explosion, an unhit one is missed once past the hit window.
+    /// </summary>
+    void Update () {
+        if( isPause || isDestroyed )
+            return;
+        songPlaybackPosition = gameManageScript.getSongPlaybackPosition();
+        percent = (songPlaybackPosition - targetTime) / gameManageScript.timeForLEDtoTravelDownTrack;
+        newPos = startPosition + (targetZonePosition - startPosition) * percent;
+        transform.position = newPos;
+        if( lineObj )
+            lineObj.transform.position = new Vector3(lineObj.transform.position.x, lineObj.transform.position.y, newPos.z);
+        if( destroyAtTargetPosition && startDestroyTime == -1 ) {
+            if( explodeMesh )
+                filter.mesh = explodeMesh;
+            startDestroyTime = Time.time;
+        }
+        if( (startDestroyTime != -1 && Time.time - startDestroyTime > showDestroyInterval) ||
+            (!noteScored && percent > 2 - gameManageScript.get_REQUIRED_ACCURACY_TO_SCORE() + Time.deltaTime) ) {
+            if( !noteScored )
+                gameManageScript.spawnedNoteObjectStatus[parentID] = (int)GameManageScript.NOTE_OBJECT_STATUS.MISSED;
+            isLive = false;
+            isDestroyed = true;
+            DestroyLED();
+        }
+    }
+
     public float getPercent() {
         return percent;
     }

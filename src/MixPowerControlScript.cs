@@ -52,6 +52,13 @@ public class MixPowerControlScript : MonoBehaviour {
 	private		Color[]							NoteEmisColor;
 	
 	
+	void Start () {
+		gameManageScript = (GameManageScript)FindObjectOfType(typeof(GameManageScript));
+		audioControl = (AudioControl)FindObjectOfType(typeof(AudioControl));
+		gameDataScript = (GameDataScript)FindObjectOfType(typeof(GameDataScript));
+		NoteColor = NoteSpecColor = NoteEmisColor = mixPowerColor;
+	}
+	
 	private void SetTrackParticle(bool show)
 	{
 		trackParticle.SetActiveRecursively(show);
@@ -209,7 +216,7 @@ public class MixPowerControlScript : MonoBehaviour {
 			m.SetColor("_Color",NoteColor[level]);
 			m.SetColor("_SpecColor",NoteSpecColor[level]);
 			m.SetColor("_Emission",NoteEmisColor[level]);
-			if (gameDataScript.mashQuality == GameDataScript.QUALITY.HIGH )
+			if (gameDataScript.mashQuality == GameDataScript.POLY.HIGH )
 			{
 				Material m2 = (LEDColon[i].transform.GetChild(1)).renderer.material;
 				m2.SetColor("_Color",NoteColor[level]);

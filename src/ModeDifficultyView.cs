@@ -55,14 +55,14 @@ public class ModeDifficultyView : View {
 		ModeButtons 		= new GUIStyle[3];
 		DifficultyButtons 	= new GUIStyle[4];
 		
-		ModeButtons[(int)Mode.BAND] = menuSkin.FindStyle("BandModeButton");
-		ModeButtons[(int)Mode.DRUMS] = menuSkin.FindStyle("DrumModeButton");
-		ModeButtons[(int)Mode.MELODY] = menuSkin.FindStyle("MelodyModeButton");
+		ModeButtons[(int)Mode.Band] = menuSkin.FindStyle("BandModeButton");
+		ModeButtons[(int)Mode.Drum] = menuSkin.FindStyle("DrumModeButton");
+		ModeButtons[(int)Mode.Melody] = menuSkin.FindStyle("MelodyModeButton");
 		
-		DifficultyButtons[(int)Difficulty.EASY] = menuSkin.FindStyle("EasyDifficultyButton");
-		DifficultyButtons[(int)Difficulty.MEDIUM] = menuSkin.FindStyle("MediumDifficultyButton");
-		DifficultyButtons[(int)Difficulty.HARD] = menuSkin.FindStyle("HardDifficultyButton");
-		DifficultyButtons[(int)Difficulty.EXPERT] = menuSkin.FindStyle("ExpertDifficultyButton");
+		DifficultyButtons[(int)Difficulty.Easy] = menuSkin.FindStyle("EasyDifficultyButton");
+		DifficultyButtons[(int)Difficulty.Medium] = menuSkin.FindStyle("MediumDifficultyButton");
+		DifficultyButtons[(int)Difficulty.Hard] = menuSkin.FindStyle("HardDifficultyButton");
+		DifficultyButtons[(int)Difficulty.Expert] = menuSkin.FindStyle("ExpertDifficultyButton");
 	}
 	
 	public override void DrawContents()

@@ -179,6 +179,22 @@ public class NetworkModelDriver : IModelDriver {
 		return ModelDriverStatus.Modified;
 	}
 	
+	public ModelDriverStatus Show(string modelName, string id, out Hashtable properties) {
+		properties = new Hashtable();
+		modelName = GetModelName(modelName);
+		
+		string serverUrl = NetworkModelDriver.BaseUrl + modelName + NetworkModelDriver.PLURALIZER + "/" + id + NetworkModelDriver.XML_EXT;
+		serverUrl += QUERY_STRING_INITIALIZER + ConstructGetQueryString(null, NetworkModelDriver.SecretKey, NetworkModelDriver.PublicKey);
+		
+		string response = GetServerResponse(serverUrl, NetworkModelDriver.GET);
+		if(response == null) {
+			return ModelDriverStatus.Error;
+		}
+		
+		PopulateHashtable(response, properties);
+		return ModelDriverStatus.Success;
+	}
+	
 	
 	//takes a response from the service and fills a given array list with all hashtables within
 	

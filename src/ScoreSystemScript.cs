@@ -231,7 +231,7 @@ public class ScoreSystemScript : MonoBehaviour {
 			audioControl.SetVolume(0,newVal);
 		}
 		if (playAudio)
-			audioControl.ForcePlaySound(MySoundScript.SOUND_TYPE.BOO); 
+			audioControl.ForcePlaySound((int)AudioControl.SOUNDS.SOUND_MISS); 
 	}
 	
 	/// <summary>

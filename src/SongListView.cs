@@ -212,6 +212,91 @@ public class SongListView : View {
         titleListDefinition = new MenuGUI.ListDefinition();
     }
 
+    public override void UpdateLayout() {
+        base.UpdateLayout();
+        btnWidth = (int)ButtonRect.width;
+        btnHeight = (int)ButtonRect.height;
+        btnStartX = (int)ButtonBarRect.x;
+        btnStartY = (int)ButtonBarRect.y;
+        btnBackRect = new Rect( btnStartX, btnStartY, btnWidth, btnHeight );
+        btnAddSongRect = new Rect( btnStartX + ( ButtonBarRect.width - btnWidth ) / 2, btnStartY, btnWidth, btnHeight );
+        btnPlayRect = new Rect( btnStartX + ButtonBarRect.width - btnWidth, btnStartY, btnWidth, btnHeight );
+
+        int gap = 10;
+        songListStartX = (int)ContentRect.x;
+        songListStartY = (int)ContentRect.y;
+        songListTitleHeight = (int)guiAssets.listHeaderHeight;
+        songlistHeight = (int)ContentRect.height - songListTitleHeight;
+        genreWidth = artistWidth = (int)( ContentRect.width * 0.28f );
+        titleWidth = (int)ContentRect.width - genreWidth - artistWidth - 2 * gap;
+        genreListTitleRect = new Rect( songListStartX, songListStartY, genreWidth, songListTitleHeight );
+        artistListTitleRect = new Rect( genreListTitleRect.x + genreWidth + gap, songListStartY, artistWidth, songListTitleHeight );
+        titleListTitleRect = new Rect( artistListTitleRect.x + artistWidth + gap, songListStartY, titleWidth, songListTitleHeight );
+        genreListRect = new Rect( genreListTitleRect.x, songListStartY + songListTitleHeight, genreWidth, songlistHeight );
+        artistRect = new Rect( artistListTitleRect.x, genreListRect.y, artistWidth, songlistHeight );
+        songTitleRect = new Rect( titleListTitleRect.x, genreListRect.y, titleWidth, songlistHeight );
+    }
+
+    /// <summary>
+    /// Genres, their artists and the artists' titles side by side; choosing a genre or an artist, or
+    /// turning a list's order, asks the controller to refill the lists.
+    /// </summary>
+    public override void DrawContents() {
+        GUI.skin = guiAssets.windowSkin;
+
+        bool order = MenuGUI.ListHeader( genreListTitleRect, genreAscendOrder, GenreHeaderLabel, guiAssets );
+        bool sort = order != genreAscendOrder;
+        genreAscendOrder = order;
+        order = MenuGUI.ListHeader( artistListTitleRect, artistAscendOrder, ArtistHeaderLabel, guiAssets );
+        sort |= order != artistAscendOrder;
+        artistAscendOrder = order;
+        order = MenuGUI.ListHeader( titleListTitleRect, titleAscendOrder, TitleHeaderLabel, guiAssets );
+        sort |= order != titleAscendOrder;
+        titleAscendOrder = order;
+
+        itemRenderer.selectedNew = false;
+        MenuGUI.List( genreListRect, genreListDefinition, itemRenderer );
+        bool genreChosen = itemRenderer.selectedNew;
+        if( genreChosen ) {
+            currentGenre = genreListDefinition.GetCurrentItem().ToString();
+            currentArtist = SongLibraryController.ALL;
+        }
+
+        itemRenderer.selectedNew = false;
+        MenuGUI.List( artistRect, artistListDefinition, itemRenderer );
+        if( itemRenderer.selectedNew ) {
+            currentArtist = artistListDefinition.GetCurrentItem().ToString();
+            sort = true;
+        }
+
+        if( ( sort || genreChosen ) && SortListDefinitionsImp != null ) {
+            SortListDefinitionsImp();
+            if( genreChosen ) {
+                artistListDefinition.CurrentItem = SongLibraryController.ALL_ARTIST;
+            }
+        }
+
+        titleRenderer.canEdit = !QuickPlay;
+        titleRenderer.isEditing = false;
+        titleRenderer.selectedNew = false;
+        MenuGUI.List( songTitleRect, titleListDefinition, titleRenderer );
+        if( titleRenderer.selectedNew ) {
+            _songHasOggFile = titleRenderer.songHasOggFile = CurrentSong != null && CurrentSong.HasOggFile;
+            if( SongSelectedCallback != null ) {
+                SongSelectedCallback();
+            }
+        }
+        if( titleRenderer.isEditing && EditButtonPressed != null ) {
+            EditButtonPressed();
+        }
+
+        MenuGUI.CallbackButton( btnBackRect, BackButtonLabel, buttonStyle, BackButtonPressed );
+        if( !QuickPlay ) {
+            MenuGUI.CallbackButton( btnAddSongRect, AddSongButtonLabel, buttonStyle, AddSongButtonPressed );
+        }
+        MenuGUI.CallbackButton( btnPlayRect, StartButtonLabel, buttonStyle, CurrentSong != null && _songHasOggFile, PlayButtonPressed );
+    }
+
     /// <summary>
     /// Forwards the title row's info-button click to whoever listens on this view; no listener
     /// means the click is dropped.

@@ -76,6 +76,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		TOTAL_SONGS_FAILED,
 		EXPERIENCE_POINTS,
 		NUM_STATS,
+		NUM_DAYS_PLAYED,
 		NONE		
 	}
 
@@ -534,7 +535,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetUserIconThread gt = (GetUserIconThread) tc.GetThreadContainer(typeof(GetUserIconThread));
-		gt.CallBack = CompleteGetUserIcon_CallBack;
+		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetUserIcon_CallBack);
 		gt.execute();
 		return true;	
 	}
@@ -603,7 +604,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetFriendsThread gt = (GetFriendsThread) tc.GetThreadContainer(typeof(GetFriendsThread));
-		gt.CallBack = CompleteGetFriends_CallBack;
+		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetFriends_CallBack);
 		gt.execute();
 		return true;
 	}
@@ -693,7 +694,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		InitializeLeaderboardThread gt = (InitializeLeaderboardThread) tc.GetThreadContainer(typeof(InitializeLeaderboardThread));
-		gt.CallBack = CompleteInitializeLeaderboard_CallBack;
+		gt.CallBack = new ThreadController.ResultCallBack(CompleteInitializeLeaderboard_CallBack);
 		gt.execute();
 		return true;
 		
@@ -756,7 +757,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetLeaderboardThread gt = (GetLeaderboardThread) tc.GetThreadContainer(typeof(GetLeaderboardThread));
 		gt.maxLeaderboardEntries = 25;
-		gt.CallBack = CompleteGetLeaderboard_CallBack;
+		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetLeaderboard_CallBack);
 		gt.execute();
 		return true;		
 	}	
@@ -977,7 +978,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetStatsAndAchievementsThread gt = (GetStatsAndAchievementsThread) tc.GetThreadContainer(typeof(GetStatsAndAchievementsThread));
-		gt.CallBack = CompleteGetStatsAndAchievements_CallBack;
+		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetStatsAndAchievements_CallBack);
 		gt.execute();
 		return true;
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Prime31;
 using System;
 using System.Threading;
 

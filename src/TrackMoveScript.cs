@@ -39,6 +39,9 @@ public class TrackMoveScript: MonoBehaviour
 	{
 		orgRotate = transform.rotation;
 		orgPos = transform.position;
+		upPos = orgPos + Vector3.up * amoutShake;
+		downPos = orgPos - Vector3.up * amoutShake;
+		stayTimeInterval = shakeSpeed;
 		isPause = false;
 		hUDDrawScript = (HUDDrawScript)FindObjectOfType(typeof(HUDDrawScript));
 		gameDataScript = (GameDataScript)FindObjectOfType(typeof(GameDataScript));
@@ -85,8 +88,7 @@ public class TrackMoveScript: MonoBehaviour
 					if(curCometDir > 0)
 					{
 						angle = Mathf.Lerp(0.0f,angleValue,curveElapseTime);
-						// -1 marks that the hold timer is not running. stayTimeInterval is never
-						// assigned, so its default is used.
+						// -1 marks that the hold timer is not running.
 						if(startStayTime == -1f && curveElapseTime > 1.0f)
 						{
 							startStayTime = Time.time;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Model;
 
 public class UserController : IController
 {

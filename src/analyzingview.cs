@@ -1,5 +1,4 @@
 using UnityEngine;
-using FMODUnity;
 
 public class AnalyzingView : PopUpView
 {
@@ -29,6 +28,14 @@ public class AnalyzingView : PopUpView
 		MenuGUIAssets.Singleton.loaderTexture.loop = true;
 
 		UseGUIGroup = true;
+	}
+	
+	public override void UpdateLayout()
+	{
+		base.UpdateLayout();
+		buttonRect = new Rect((windowWidth - ButtonRect.width) / 2, ButtonBarRect.y, ButtonRect.width, ButtonRect.height);
+		messageRect = new Rect(ContentRect.x, ContentRect.y, ContentRect.width, ContentRect.height - 60);
+		lastfmRect = new Rect((windowWidth - 120) / 2, messageRect.y + messageRect.height, 120, 50);
 	}
 	
 	public override void DrawContents()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FMODUnity;
 
 /// <summary>
 /// Credits that scroll upward on a loop, timed against StartAnimation.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FMODUnity;
 
 public class DialogView : PopUpView
 {
@@ -20,7 +19,8 @@ public class DialogView : PopUpView
 		OK = 1,
 		CANCEL = 2,
 		YES = 4,
-		NO = 8
+		NO = 8,
+		YES_NO = YES | NO
 	}
 	
 	public delegate void DialogButtonPressCallBackDelegate(DIALOG_BUTTON button);

@@ -191,7 +191,7 @@ public class Song : NetworkModelOwner
 				ModelDriverStatus status = mdriver.Delete(model.TableName, model.Id);
 				
 				// Files are removed only after the row is deleted.
-				if (status == ModelDriverStatus.Valid && model["ogg_song_file_path"] != null) {
+				if (status == ModelDriverStatus.Success && model["ogg_song_file_path"] != null) {
 					FileInfo fileInfo = new FileInfo(LocalFileSystemManager.GetAbsolutePath(model["ogg_song_file_path"].ToString()));
 					DirectoryInfo dir = fileInfo.Directory;
 					if (dir.Exists) {

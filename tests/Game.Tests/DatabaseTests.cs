@@ -14,6 +14,8 @@ public class DatabaseTests
 		string root = Path.Combine(Path.GetTempPath(), "db-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(root);
 		Directory.SetCurrentDirectory(root);
+		// The game makes its data folders once per run; each test here starts a new root.
+		Directory.CreateDirectory(Path.GetDirectoryName(DatabaseDriver.Singleton.DataBaseFilePath));
 		DatabaseDriver.Singleton.EnsureDatabase();
 		return DatabaseDriver.Singleton;
 	}
@@ -74,8 +76,9 @@ public class DatabaseTests
 		string id = (string)row["id"];
 		Assert.False(string.IsNullOrEmpty(id));
 		Assert.Equal(ModelDriverStatus.Success, driver.Update("Song", id, new Hashtable { { "title", "Second" }, { "id", "999" } }));
-		Hashtable shown;
-		driver.Show("Song", id, out shown);
+		ArrayList rows;
+		driver.All("Song", out rows);
+		Hashtable shown = (Hashtable)Assert.Single(rows);
 		Assert.Equal("Second", shown["title"]);
 		Assert.Equal(id, shown["id"]);
 		Assert.False(shown.ContainsKey("no_such_column"));

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 8: the scoring rules of a song played on the GAME_LEVEL scene (the player's builder), in process:
+// keys are pressed when the song clock reaches a note's time.
+[Collection("game")]
+public class PlayTests
+{
+	internal static GameManageScript gms;
+	internal static ScoreSystemScript score;
+	internal static AudioControl audio;
+	internal static GameDataScript data;
+
+	// Writes a level file, the three curves and a silent song of the given length, and plays up to the start of the song.
+	internal static void Play(int difficulty, float length, string times, string bins, string sustains)
+	{
+		Host.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		int n = times.Split(' ').Length;
+		string zeros = string.Join(" ", Enumerable.Repeat("0", n));
+		File.WriteAllText(Path.Combine(dir, "band_easy.xml"), "<songData><trackLoudness>-10.46</trackLoudness><eventTimes>" + times + "</eventTimes><eventBins>" + bins
+			+ "</eventBins><eventSustains>" + (sustains ?? zeros) + "</eventSustains><eventPowers>" + zeros + "</eventPowers><beats>1</beats><sectionTimes>0</sectionTimes></songData>");
+		string curve = string.Join(" ", Enumerable.Repeat("0.5", (int)(length * 100)));
+		foreach (string c in new[] { "volume", "low", "high" }) File.WriteAllText(Path.Combine(dir, c + ".curve"), curve);
+		using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dir, "song.ogg"))))
+		{
+			int size = (int)(length * 8000);
+			w.Write("RIFF".ToCharArray()); w.Write(36 + size); w.Write("WAVEfmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1);
+			w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8); w.Write("data".ToCharArray()); w.Write(size); w.Write(new byte[size]);
+		}
+		Directory.SetCurrentDirectory(dir);
+		GameObject global = new GameObject("GlobalObject");
+		data = global.AddComponent<GameDataScript>();
+		global.AddComponent<ControllerManager>();
+		global.AddComponent<StatUpdateScript>();
+		ControllerManager.Singleton.AddController(typeof(ThreadController));
+		ControllerManager.Singleton.AddController(typeof(PlatformController));
+		data.songDataFileName = Path.Combine(dir, "band_easy.xml");
+		data.oggFileName = Path.Combine(dir, "song.ogg");
+		data.volumeCurveFileName = Path.Combine(dir, "volume.curve");
+		data.lowCurveFileName = Path.Combine(dir, "low.curve");
+		data.highCurveFileName = Path.Combine(dir, "high.curve");
+		data.difficultyLevel = difficulty;
+		data.FailureWarning = data.SoundEffects = true;
+		Host.RegisterScene(ConstValue.GAME_LEVEL, Scene_GameLevel.Build);
+		Host.RegisterScene(ConstValue.MENU_LEVEL, () => { });
+		Host.Start(ConstValue.GAME_LEVEL);
+		Host.RunFrames(3);
+		gms = UnityEngine.Object.FindObjectOfType(typeof(GameManageScript)) as GameManageScript;
+		score = UnityEngine.Object.FindObjectOfType(typeof(ScoreSystemScript)) as ScoreSystemScript;
+		audio = UnityEngine.Object.FindObjectOfType(typeof(AudioControl)) as AudioControl;
+		Assert.Equal(GameManageScript.GAME_STATE.SONG_INFO, gms.gameState);
+		Host.Press(KeyCode.Space);
+		while (!gms.isPlayingSong) Host.RunFrames(1);
+	}
+
+	// Runs until the song clock reaches the time.
+	internal static void At(float time)
+	{
+		while (audio.playbackPosition(0) < time && audio.soundIsPlaying(0)) Host.RunFrames(1);
+	}
+
+	[Fact]
+	public void AKeyOnTimeHitsAndALateOneMisses()
+	{
+		Play(0, 8, "3 5", "1 1", null);
+		At(3); Host.Press(KeyCode.A);
+		At(5.25f); Host.Press(KeyCode.A);
+		At(7);
+		Assert.Equal(1, score.hitNoteCount);
+		Assert.Equal(1, score.numMissingNote);
+		Assert.Equal(0, score.curStreak);
+		Assert.True(score.totalScore > 0);
+	}
+
+	[Fact]
+	public void AChordNeedsEachOfItsKeys()
+	{
+		Play(0, 8, "3 5", "5 5", null);
+		At(3); Host.KeyDown(KeyCode.A); Host.KeyDown(KeyCode.D); Host.RunFrames(1); Host.KeyUp(KeyCode.A); Host.KeyUp(KeyCode.D);
+		At(5); Host.Press(KeyCode.A);
+		At(7);
+		Assert.Equal(3, score.hitNoteCount);
+		Assert.Equal(1, score.numMissingNote);
+	}
+
+	[Fact]
+	public void HoldingASustainScoresItsLength()
+	{
+		Play(0, 10, "3 6", "1 1", "1.5 1.5");
+		At(3); Host.KeyDown(KeyCode.A);
+		At(4.6f); Host.KeyUp(KeyCode.A);
+		int held = score.totalScore;
+		At(6); Host.KeyDown(KeyCode.A);
+		At(6.2f); Host.KeyUp(KeyCode.A);
+		At(8);
+		int released = score.totalScore - held;
+		Assert.Equal(2, score.hitNoteCount);
+		Assert.True(held - released >= 3 * 30, held + " / " + released);
+	}
+
+	[Fact]
+	public void ElevenNotesInARowDoubleTheMultiplierAndAMissResetsIt()
+	{
+		Play(0, 9, string.Join(" ", Enumerable.Range(0, 13).Select(i => (3 + i * 0.25f).ToString(System.Globalization.CultureInfo.InvariantCulture))), string.Join(" ", Enumerable.Repeat("1", 13)), null);
+		for (int i = 0; i < 11; i++) { At(3 + i * 0.25f); Host.Press(KeyCode.A); }
+		Assert.Equal(11, score.curStreak);
+		Assert.Equal(2, score.GetCurMutiplyer());
+		At(6.5f);
+		Assert.Equal(0, score.curStreak);
+		Assert.Equal(1, score.GetCurMutiplyer());
+	}
+
+	[Fact]
+	public void MissingOnExpertGreysTheViewThenFailsTheSong()
+	{
+		Play(3, 14, string.Join(" ", Enumerable.Range(0, 50).Select(i => (2.5f + i * 0.2f).ToString(System.Globalization.CultureInfo.InvariantCulture))), string.Join(" ", Enumerable.Repeat("2", 50)), null);
+		DesaturateScript desaturate = UnityEngine.Object.FindObjectOfType(typeof(DesaturateScript)) as DesaturateScript;
+		At(2.5f + 25 * 0.2f);
+		Assert.True(desaturate.isDesaturating);
+		At(14);
+		Console.WriteLine("DEBUG " + typeof(DesaturateScript).GetField("gameStart", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(desaturate) + " " + desaturate.enabled + " " + typeof(ScoreSystemScript).GetField("isGameOver", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(score) + " " + score.performanceRating + " " + score.numMissingNote + " " + gms.gameState + " " + Application.loadedLevelName);
+		try { typeof(DesaturateScript).GetMethod("Update", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).Invoke(desaturate, null); Console.WriteLine("DEBUG2 " + data.gameResultState); } catch (Exception e) { Console.WriteLine("DEBUG3 " + e); }
+		Host.RunFrames(2);
+		Assert.Equal(GameDataScript.GAME_RESULT_STATE.FAIL, data.gameResultState);
+		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
+		Assert.InRange(data.missedNote, 30, 45);
+	}
+
+	[Fact]
+	public void APlayedThroughSongEndsInSuccess()
+	{
+		Play(0, 6, "3 4", "1 8", null);
+		At(3); Host.Press(KeyCode.A);
+		At(4); Host.Press(KeyCode.F);
+		Host.RunFrames(150);
+		Assert.Equal(GameDataScript.GAME_RESULT_STATE.SUCCESS, data.gameResultState);
+		Assert.Equal(2, data.hitNote);
+		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
+	}
+}

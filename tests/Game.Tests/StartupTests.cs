@@ -1,0 +1,80 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using Xunit;
+
+// Issue 4: start-up through the player as a new user meets it: the loading screen, the controllers and the
+// platform user, the main menu and its sub-menus, and the exit dialog.
+public class StartupTests
+{
+	// Main-menu buttons are images: the first, second and fourth slot of the 1024x768 screen's button column.
+	const string FirstButton = "click 856 232", FourthButton = "click 856 505";
+
+	static string Between(string output, string command, string next)
+	{
+		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
+		Assert.True(at >= 0, "no " + command + " in:\n" + output);
+		int end = next == null ? -1 : output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
+		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+	}
+
+	static int Count(string text, string part)
+	{
+		return text.Split(new[] { part }, StringSplitOptions.None).Length - 1;
+	}
+
+	[Fact]
+	public void LoadingScreenThenMainMenuWithThePlatformUser()
+	{
+		string home = PlayerRun.NewHome();
+		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 1", "show", "key Return", "wait 6",
+			"key KeypadEnter", "wait 3", "show", FirstButton, "wait 1", "show", FourthButton, "wait 1", "show", "quit");
+		string output = run.Output;
+		Assert.DoesNotContain("\nException:", "\n" + output);
+		string loading = Between(output, "show", "key Return");
+		Assert.Contains("Label \"WARNING: A very small number of people may have seizures", loading);
+		Assert.Contains("[image LoadingPill3]", loading);
+		Assert.DoesNotContain("MAIN_MENU", Between(output, "key Return", "key KeypadEnter"));
+		string menu = Between(output, "key KeypadEnter", FirstButton);
+		Assert.Contains("MAIN_MENU", menu);
+		Assert.Equal(4, Count(menu, "Button \"\" [MainMenuButton]"));
+		Assert.Contains("Texture [image CHALLENGE]", Between(output, FirstButton, FourthButton));
+		Assert.DoesNotContain("CHALLENGE", Between(output, FourthButton, null));
+
+		string data = Path.Combine(home, ".platform-stand-in", "1001", "Data_l", "data");
+		using (var connection = new SQLiteConnection("URI=\"file:" + data + "\""))
+		{
+			connection.Open();
+			using (var command = new SQLiteCommand("SELECT login, platform_name, username, COUNT(*) FROM User", connection))
+			using (var reader = command.ExecuteReader())
+			{
+				Assert.True(reader.Read());
+				Assert.Equal("1001", reader[0].ToString());
+				Assert.Equal("STEAM", reader[1].ToString());
+				Assert.Equal("Player", reader[2].ToString());
+				Assert.Equal(1L, Convert.ToInt64(reader[3]));
+			}
+		}
+	}
+
+	[Fact]
+	public void EscapeOpensExitDialogNoClosesItYesQuits()
+	{
+		string home = PlayerRun.NewHome();
+		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 6", "key Return", "wait 2",
+			"key Escape", "wait 1", "show", "click NO", "wait 1", "show", "key Escape", "wait 1", "click YES", "wait 1", "show");
+		Assert.DoesNotContain("\nException:", "\n" + run.Output);
+		string dialog = Between(run.Output, "show", "click NO");
+		Assert.Contains("Label \"Are you sure you want to quit?\"", dialog);
+		Assert.Contains("Button \"YES\"", dialog);
+		Assert.Contains("Button \"NO\"", dialog);
+		string closed = Between(run.Output, "click NO", "key Escape");
+		Assert.Contains("[MainMenuButton]", closed);
+		Assert.DoesNotContain("Are you sure", closed);
+		string quit = Between(run.Output, "click YES", null);
+		Assert.Contains("PlatformController.Shutdown", quit);
+		Assert.DoesNotContain("> show", quit);
+		Assert.False(run.TimedOut);
+		Assert.Equal(0, run.ExitCode);
+	}
+}
