@@ -1,5 +1,5 @@
 // The host program: registers a builder for each scene of ConstValue, loads the first scene and runs the
-// stand-in engine's loop with commands typed on stdin (wait, key, down, up, click, type, show, scene, quit).
+// stand-in engine's loop, taking commands typed on stdin (wait, key, down, up, click, type, show, scene, quit).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -22,9 +22,13 @@ public static class Program
 		}
 		Host.Start(ConstValue.RZ_SPLASH_LEVEL);
 		Host.RunFor(0.5f);
+		// Commands are read beside the loop, which keeps running frames between them as the engine does.
+		var lines = new System.Collections.Concurrent.BlockingCollection<string>();
+		new System.Threading.Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 		string line;
-		while (!Host.QuitRequested && (line = Console.In.ReadLine()) != null)
+		while (!Host.QuitRequested && !lines.IsCompleted)
 		{
+			if (!lines.TryTake(out line)) { Host.RunFrames(1); continue; }
 			line = line.Trim();
 			if (line.Length == 0) continue;
 			Debug.Log("> " + line);
