@@ -81,9 +81,6 @@ public class DataGrid : MonoBehaviour {
 	
     private RowEntry[] entries;
 	
-	/// <summary>
-	/// Rows to show, kept in rank order; null rows are dropped.
-	/// </summary>
 	public RowEntry[] Entries {
 		set {
 			ArrayList rows = new ArrayList();
@@ -111,9 +108,6 @@ public class DataGrid : MonoBehaviour {
 		}
 	}
 	
-	/// <summary>
-	/// Draws the rank and player headers over a scrolling list of rows, displayRows at a time.
-	/// </summary>
 	public void Draw() {
 		if (guiAssets == null) {
 			guiAssets = MenuGUIAssets.Singleton;

@@ -67,6 +67,8 @@ public class FileBrowserView : PopUpView
 			pathDropDownDefinition = new MenuGUI.DropDownDefinition();
 		}
 		pathDropDownDefinition.arrowToggleStyle = MenuGUIAssets.Singleton.arrowToggleStyle;
+		pathDropDownDefinition.closed = true;
+		pathDropDownDefinition.maxItemCount = 8;
 		
 		Debug.Log("*****************************" + MenuGUIAssets.Singleton.arrowToggleStyle.ToString());
 		
@@ -94,6 +96,43 @@ public class FileBrowserView : PopUpView
 	}
 	
 
+	public override void UpdateLayout()
+	{
+		base.UpdateLayout();
+		FilePane = new Rect(ContentRect.x, ContentRect.y + 50, ContentRect.width, ContentRect.height - 50);
+	}
+	
+	/// <summary>
+	/// The path drop-down is drawn last so its open list lies over the file list.
+	/// </summary>
+	public override void DrawContents()
+	{
+		GUI.skin = menuSkin;
+		fileRenderer.didClick = false;
+		MenuGUI.List(FilePane, fileListDefinition, fileRenderer);
+		if (fileRenderer.didClick && FileRendererClicked != null)
+		{
+			FileRendererClicked();
+		}
+		Rect buttonRect = new Rect(ButtonBarRect.x, ButtonBarRect.y, btnImage.width, btnImage.height);
+		MenuGUI.CallbackButton(buttonRect, UpButtonLabel, UpButtonPressed);
+		buttonRect.x = ButtonBarRect.x + ButtonBarRect.width - 2 * btnImage.width - LayoutPadding;
+		MenuGUI.CallbackButton(buttonRect, CancelButtonLabel, CancelButtonPressed);
+		buttonRect.x = ButtonBarRect.x + ButtonBarRect.width - btnImage.width;
+		MenuGUI.CallbackButton(buttonRect, OpenButtonLabel, OpenButtonPressed);
+		
+		pathRenderer.selectedNew = false;
+		MenuGUI.DropDown(new Rect(ContentRect.x, ContentRect.y, FileViewWidth, 40), pathDropDownDefinition, pathRenderer);
+		if (pathRenderer.selectedNew)
+		{
+			pathDropDownDefinition.closed = true;
+			if (PathDropDownClicked != null)
+			{
+				PathDropDownClicked();
+			}
+		}
+	}
+	
 	/// <summary>
 	/// Draws the label across the whole row and a square icon at its left edge, sized from the row
 	/// height minus the icon padding; true if either was clicked this frame.

@@ -84,7 +84,7 @@ public class FileBrowserViewController : ViewController {
         ArrayList result = new ArrayList();
         result.Add(COMPUTER);
         if (currentDirectory != null) {
-            string[] paths = currentDirectory.FullName.Split('\\');
+            string[] paths = currentDirectory.FullName.Split(Path.DirectorySeparatorChar);
             foreach(string s in paths){
                 if(!s.Equals("")){
                     result.Add(s);

@@ -80,7 +80,7 @@ public class Game : NetworkModelOwner
 	
 	public override void CreateNetworkRecord ()
 	{
-		// All four values must be set first, or the score is not uploaded and no callback runs.
+		// All four values must be set first, or the upload fails at once.
 		if(account_guid != null && song_guid != null && difficulty != null && mode != null)
 		{
 			Networkgame game = new Networkgame();
@@ -93,6 +93,10 @@ public class Game : NetworkModelOwner
 			game["game_version"] = "1.0.4";
 			game["data_version"] = "1.0";
 			game.Save(NetworkModel_SaveCallBack);
+		}
+		else
+		{
+			NetworkModel_SaveCallBack(false, null);
 		}
 	}
 }

@@ -12,9 +12,7 @@ public class GameDataScript : MonoBehaviour {
 	/// Sentinel for the high score fields below when no score is known yet.
 	/// </summary>
 	public const int NO_SCORE_FOUND = -1;
-	/// <summary>
-	/// PlayerPrefs names of the options (Setting).
-	/// </summary>
+	// PlayerPrefs names of the options (Setting).
 	public static readonly string[] SETTINGS_NAMES = {"TextMessages", "SoundEffects", "FailureWarning", "QuickPlayNoFail", "SongDucking", "QuickPlayRandom", "QuickPlayDifficulty", "QualityLevel", "Resolution"};
 
 	public POLY mashQuality;

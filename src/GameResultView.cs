@@ -204,6 +204,38 @@ public class GameResultView : View
 		}
 	}
 	
+	public override void UpdateLayout()
+	{
+		base.UpdateLayout();
+		insideRec = ContentRect;
+	}
+	
+	protected Rect DrawResult(int columns, bool showExperienceGained)
+	{
+		GUI.skin = MenuGUIAssets.Singleton.windowSkin;
+		Rect header = new Rect(insideRec.x, insideRec.y, TEXT_BOX_OFFSET + TEXT_BOX_WIDTH, 170);
+		SubHeader(header, subHeaderImage, gameDataScript.songTitle, gameDataScript.artistName, headerTextStyle);
+		GUI.DrawTexture(new Rect(header.x + LABEL_GAP, header.y + 40, TEXT_BOX_OFFSET - 2 * LABEL_GAP, 90), difficultyTexture, ScaleMode.ScaleToFit);
+		
+		float width = (insideRec.width - (columns - 1) * LABEL_GAP) / columns;
+		Rect column = new Rect(insideRec.x, header.y + header.height + LABEL_GAP, width, insideRec.height - header.height - LABEL_GAP);
+		DrawNoteBox(new Rect(column.x, column.y, width, column.height - 50));
+		DrawScore(new Rect(column.x, column.y + column.height - 40, width, 40));
+		column.x += width + LABEL_GAP;
+		DrawScoreBox(column, showExperienceGained);
+		column.x += width + LABEL_GAP;
+		
+		GUI.BeginGroup(ButtonBarRect);
+		Rect button = new Rect(ButtonRect);
+		MenuGUI.CallbackButton(button, LeftButtonLabel, buttonStyle, LeftButtonPressed);
+		button.x = (ButtonBarRect.width - button.width) / 2;
+		MenuGUI.CallbackButton(button, CenterButtonLabel, buttonStyle, CenterButtonPressed);
+		button.x = ButtonBarRect.width - button.width;
+		MenuGUI.CallbackButton(button, RightButtonLabel, buttonStyle, RightButtonPressed);
+		GUI.EndGroup();
+		return column;
+	}
+	
 	public void SubHeader(
 		Rect position, Texture2D subHeaderImage, string title, 
 		string artist, GUIStyle labelStyle)

@@ -196,6 +196,66 @@ public class LeaderboardView : View
     {
 
     }
+
+    public override void UpdateLayout()
+    {
+        base.UpdateLayout();
+        mainTabStyle = guiAssets.menuSkin.FindStyle("TabToggleButton");
+        difficultyDDDefinition.closed = true;
+        songListHeaderRect = new Rect(this.gapWidth + this.WindowRect.x, this.gapHeight + this.WindowRect.y + this.headerHeight, this.songlistWidth, this.headerHeight);
+        songListRect = new Rect(songListHeaderRect.x, songListHeaderRect.y + this.headerHeight, this.songlistWidth, this.leaderboardHeight - 2 * this.headerHeight);
+        leaderboardRect = new Rect(songListRect.x + this.songlistWidth + LayoutPadding, this.gapHeight + this.WindowRect.y, 0, this.leaderboardHeight);
+        this.leaderboardWidth = (int)(this.WindowRect.x + this.WindowRect.width - LayoutPadding - leaderboardRect.x);
+        leaderboardRect.width = this.leaderboardWidth;
+    }
+
+    public override void DrawContents()
+    {
+        GUI.skin = guiAssets.windowSkin;
+        bool changed = false;
+        Rect tabRect = new Rect(0, this.WindowRect.y + LayoutPadding, this.leaderboardWidth / (int)TABS.NUM_TABS, this.headerHeight);
+        for (int i = 0; i < (int)TABS.NUM_TABS; i++)
+        {
+            tabRect.x = this.leaderboardRect.x + tabRect.width * i;
+            if (GUI.Toggle(tabRect, this.curTab == (TABS)i, TabStrings[i], this.mainTabStyle) && this.curTab != (TABS)i)
+            {
+                this.curTab = (TABS)i;
+                this.difficultyDDDefinition.closed = true;
+                changed = true;
+            }
+        }
+        DrawGrid();
+        if (this.Loading)
+        {
+            GUI.Box(dataGrid.borderRect, StringAssets.GetString(StringAssets.STRING.LOADING));
+        }
+        if (this.curTab == TABS.SONG_STATS)
+        {
+            DrawSongStatCategories();
+        }
+        else
+        {
+            bool order = MenuGUI.ListHeader(songListHeaderRect, songListAscending, StringAssets.GetString(StringAssets.STRING.LEADERBOARD_SONG_LIST_TITLE), guiAssets);
+            if (order != songListAscending)
+            {
+                songListAscending = order;
+                ArrayList songs = new ArrayList(Songs);
+                songs.Reverse();
+                Songs = songs;
+            }
+            MenuGUI.List(songListRect, this.songListDefinition, this.songTitleRenderer);
+            MenuGUI.DropDown(new Rect(songListRect.x, this.gapHeight + this.WindowRect.y, this.songlistWidth, this.headerHeight), this.difficultyDDDefinition, this.styleRenderer);
+        }
+        if ((changed || this.styleRenderer.selectedNew || this.songTitleRenderer.selectedNew) && this.UpdateLeaderboardInfo != null)
+        {
+            this.styleRenderer.selectedNew = this.songTitleRenderer.selectedNew = false;
+            this.UpdateLeaderboardInfo();
+        }
+        GUI.BeginGroup(ButtonBarRect);
+        MenuGUI.CallbackButton(ButtonRect, BackButtonLabel, buttonStyle, BackButtonPressed);
+        GUI.EndGroup();
+    }
+
     void DrawGrid()
     {
         // The grid gets the leaderboard height minus one player row, and the player's own rank is

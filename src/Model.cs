@@ -227,7 +227,8 @@ public class Model
 						Model.ModelHashtable[hash] = model;
 					}
 				}
-				success = true;
+				// An insert the driver refused leaves no id, and counts as a failure.
+				success = model.Id != null;
 			}
 			catch(Exception ex)
 			{

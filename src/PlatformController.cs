@@ -4,8 +4,8 @@ using System.Collections;
 
 /// <summary>
 /// The game's face of the community platform (ThirdPartyCommunityDataInterfaceScript). Startup
-/// connects to the platform; Refresh then loads the stats and achievements, the user icon and the
-/// friends one at a time, since the platform runs one call at a time.
+/// connects to the platform; Refresh then loads the stats and achievements, the user icon, the
+/// friends and the leaderboards one at a time, since the platform runs one call at a time.
 /// </summary>
 public class PlatformController : IController
 {
@@ -32,9 +32,6 @@ public class PlatformController : IController
 	private bool isInitialized;
 	private bool platformDataAvailable;
 	
-	/// <summary>
-	/// The request waiting for the platform, if any; finished requests are queued for Refresh.
-	/// </summary>
 	private bool requestPending;
 	private UpdateEventType pendingType;
 	private ArrayList finishedRequests = new ArrayList();
@@ -53,9 +50,6 @@ public class PlatformController : IController
 		get { return singleton != null; }
 	}
 	
-	/// <summary>
-	/// Songs shorter than the platform's minimum earn no experience.
-	/// </summary>
 	public static bool SongAllowsExperience(Song song)
 	{
 		return ThirdPartyCommunityDataInterfaceScript.DurationLongerThanMinimum(song["milliseconds"]);
@@ -68,13 +62,13 @@ public class PlatformController : IController
 	#region Interface Functions
 	public void Startup()
 	{
-		// Sets the data root, which everything reading the data folder depends on.
 		platformDataAvailable = ThirdPartyCommunityDataInterfaceScript.initialize();
 		isInitialized = true;
 		if (platformDataAvailable) {
 			startupLoads.Add(UpdateEventType.Achievements);
 			startupLoads.Add(UpdateEventType.UserIcon);
 			startupLoads.Add(UpdateEventType.Friends);
+			startupLoads.Add(UpdateEventType.LEADERBOARD);
 		}
 	}
 	
@@ -154,9 +148,6 @@ public class PlatformController : IController
 		get { return ThirdPartyCommunityDataInterfaceScript.leaderboards; }
 	}
 	
-	/// <summary>
-	/// False when the platform is busy; callers retry on the next Updated event.
-	/// </summary>
 	public bool LoadStatsAndAchievements()
 	{
 		return StartRequest(UpdateEventType.Achievements);
@@ -167,9 +158,6 @@ public class PlatformController : IController
 		return StartRequest(UpdateEventType.LEADERBOARD);
 	}
 	
-	/// <summary>
-	/// The user's own icon for their login, a friend's icon for a friend's login, else null.
-	/// </summary>
 	public Texture2D GetUserIcon(string login)
 	{
 		if (login == PlatformUserId.ToString()) {
@@ -213,9 +201,6 @@ public class PlatformController : IController
 		return started;
 	}
 	
-	/// <summary>
-	/// May come from a worker thread, so the event is raised later by Refresh.
-	/// </summary>
 	private void Request_CallBack(bool success)
 	{
 		lock (finishedRequests) {

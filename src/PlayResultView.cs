@@ -65,6 +65,23 @@ public class PlayResultView : GameResultView
 		_experienceTextStyle.alignment = TextAnchor.UpperCenter;
 	}
 
+	public override void DrawContents()
+	{
+		Rect column = DrawResult(3, true);
+		float boxHeight = (column.height - 40 - 2 * LABEL_GAP) / 2;
+		DataGrid.RowEntry[] none = new DataGrid.RowEntry[0];
+		LeaderboardBox(new Rect(column.x, column.y, column.width, boxHeight), FriendsLeaderboardTitleLabel, LeaderboardAvailable ? _friendsEntries : none);
+		LeaderboardBox(new Rect(column.x, column.y + boxHeight + LABEL_GAP, column.width, boxHeight), GlobalLeaderboardTitleLabel, LeaderboardAvailable ? _globalEntries : none);
+		MenuGUI.CallbackButton(new Rect(column.x, column.y + column.height - 40, column.width, 40), LeaderboardButtonLabel, buttonStyle, LeaderboardButtonCallBack);
+		
+		_levelBGRect = new Rect(insideRec.x + insideRec.width - 120, insideRec.y, 120, 120);
+		_levelDefinition.Position = _levelBGRect;
+		_levelDefinition.Level = GameDataScript.currentLevelAfterCompletingSong;
+		_levelDefinition.NextLevelPercentage = GameDataScript.currentLevelPercentAfterCompletingSong;
+		Leveling.LevelGraphic(_levelDefinition);
+		GUI.Label(new Rect(_levelBGRect.x - 100, _levelBGRect.y + _levelBGRect.height, _levelBGRect.width + 100, 40), string.Format(ExperienceLabel, CurrentExperiencePoints, NeededExperiencePoints), _experienceTextStyle);
+	}
+	
 	void LeaderboardBox(Rect position, string label, DataGrid.RowEntry[] items)
 	{
 		

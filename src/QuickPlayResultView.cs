@@ -16,4 +16,9 @@ public class QuickPlayResultView : GameResultView
 		
 		AssignAssets();
     }
+
+    public override void DrawContents()
+    {
+        DrawResult(2, false);
+    }
 }

@@ -12,9 +12,6 @@ public static class Setting
 	
 	private const string MAPPED_KEY_CODES = "MappedKeyCodes";
 	
-	/// <summary>
-	/// Defaults of SETTINGS_NAMES 0-6 as the options view shows them.
-	/// </summary>
 	public static readonly string[] DefaultSettings = new string[] {"true", "true", "true", "false", "true", "true", "medium"};
 	
 	public static readonly KeyCode[] DefaultKeyCodes = new KeyCode[] {
@@ -23,9 +20,6 @@ public static class Setting
 		KeyCode.Space
 	};
 	
-	/// <summary>
-	/// The keys a binding can take.
-	/// </summary>
 	public static KeyCode[] KeyCodes = new KeyCode[] {
 		KeyCode.A, KeyCode.B, KeyCode.C, KeyCode.D, KeyCode.E, KeyCode.F, KeyCode.G, KeyCode.H, KeyCode.I,
 		KeyCode.J, KeyCode.K, KeyCode.L, KeyCode.M, KeyCode.N, KeyCode.O, KeyCode.P, KeyCode.Q, KeyCode.R,
@@ -78,9 +72,6 @@ public static class Setting
 		set { SetBool(5, value); }
 	}
 	
-	/// <summary>
-	/// easy, medium, hard or expert (GameDataFile.GetDifficulty).
-	/// </summary>
 	public static string QuickPlayDifficulty {
 		get { return PlayerPrefs.GetString(GameDataScript.SETTINGS_NAMES[6], DefaultSettings[6]); }
 		set { PlayerPrefs.SetString(GameDataScript.SETTINGS_NAMES[6], value); }
@@ -91,9 +82,6 @@ public static class Setting
 		set { PlayerPrefs.SetInt(GameDataScript.SETTINGS_NAMES[7], (int)value); }
 	}
 	
-	/// <summary>
-	/// Index into the options view's resolution strings.
-	/// </summary>
 	public static int Resolution {
 		get { return PlayerPrefs.GetInt(GameDataScript.SETTINGS_NAMES[8], 0); }
 		set { PlayerPrefs.SetInt(GameDataScript.SETTINGS_NAMES[8], value); }

@@ -18,6 +18,8 @@ public class SongDownloadViewController : ViewController
 	private void FeaturedSongAssetManager_DownloadCallBack(bool success, object result)
 	{
 		PopUpViewController.RemovePopUp(loadingView);
+		// Showing the song list again re-reads the current song's ogg flag, so its row turns playable.
+		ViewController.CurrentView.Visible = true;
 		if (!success) {
 			StringAssets.STRING message = (result is WebException) ? StringAssets.STRING.NO_CONNECTION : StringAssets.STRING.DOWNLOAD_FAILURE;
 			PopUpViewController.ShowMessage(StringAssets.GetString(StringAssets.STRING.ERROR_MESSAGE_TITLE), StringAssets.GetString(message));

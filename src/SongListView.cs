@@ -237,10 +237,6 @@ public class SongListView : View {
         songTitleRect = new Rect( titleListTitleRect.x, genreListRect.y, titleWidth, songlistHeight );
     }
 
-    /// <summary>
-    /// Genres, their artists and the artists' titles side by side; choosing a genre or an artist, or
-    /// turning a list's order, asks the controller to refill the lists.
-    /// </summary>
     public override void DrawContents() {
         GUI.skin = guiAssets.windowSkin;
 

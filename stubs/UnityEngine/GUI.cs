@@ -167,7 +167,7 @@ namespace UnityEngine
 		public bool enabled, on;
 		public override string ToString()
 		{
-			return kind + (text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "") + (string.IsNullOrEmpty(look) ? "" : " [" + look + "]") + (on ? " (on)" : "") + (enabled ? "" : " (disabled)")
+			return kind + (text != null ? " \"" + text.Replace("\n", "\\n") + "\"" : "") + (string.IsNullOrEmpty(look) ? "" : " [" + look + "]") + (image != null && (look == null || !look.StartsWith("image ")) ? " bg " + image : "") + (on ? " (on)" : "") + (enabled ? "" : " (disabled)")
 				+ string.Format(" ({0:0},{1:0} {2:0}x{3:0})", rect.x, rect.y, rect.width, rect.height);
 		}
 	}
@@ -218,7 +218,7 @@ namespace UnityEngine
 			if (!Visible(s)) return;
 			Texture img = c != null && c.image != null ? c.image : style != null ? style.normal.background : null;
 			string image = img == null ? null : string.IsNullOrEmpty(img.name) ? img.GetType().Name : img.name;
-			string look = image == null ? null : "image " + image;
+			string look = c != null && c.image != null ? "image " + image : null;
 			if (style != null && !string.IsNullOrEmpty(style.name)) look = look == null ? style.name : look + ", " + style.name;
 			drawing.Add(new GUIRecord { kind = kind, image = image, text = c == null || string.IsNullOrEmpty(c.text) ? (kind == "Button" || kind == "Label" || kind == "Box" || kind == "TextField" ? "" : null) : c.text, look = look, rect = s, enabled = GUI.enabled, on = on });
 		}

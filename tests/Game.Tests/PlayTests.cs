@@ -14,6 +14,17 @@ public class PlayTests
 	internal static AudioControl audio;
 	internal static GameDataScript data;
 
+	// The global object as the menu makes it, with the platform stand-in's user logged on.
+	static void Platform()
+	{
+		GameObject global = new GameObject("GlobalObject");
+		data = global.AddComponent<GameDataScript>();
+		global.AddComponent<ControllerManager>();
+		global.AddComponent<StatUpdateScript>();
+		ControllerManager.Singleton.AddController(typeof(ThreadController));
+		ControllerManager.Singleton.AddController(typeof(PlatformController));
+	}
+
 	// Writes a level file, the three curves and a silent song of the given length, and plays up to the start of the song.
 	internal static void Play(int difficulty, float length, string times, string bins, string sustains)
 	{
@@ -33,12 +44,7 @@ public class PlayTests
 			w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8); w.Write("data".ToCharArray()); w.Write(size); w.Write(new byte[size]);
 		}
 		Directory.SetCurrentDirectory(dir);
-		GameObject global = new GameObject("GlobalObject");
-		data = global.AddComponent<GameDataScript>();
-		global.AddComponent<ControllerManager>();
-		global.AddComponent<StatUpdateScript>();
-		ControllerManager.Singleton.AddController(typeof(ThreadController));
-		ControllerManager.Singleton.AddController(typeof(PlatformController));
+		Platform();
 		data.songDataFileName = Path.Combine(dir, "band_easy.xml");
 		data.oggFileName = Path.Combine(dir, "song.ogg");
 		data.volumeCurveFileName = Path.Combine(dir, "volume.curve");
@@ -123,8 +129,6 @@ public class PlayTests
 		At(2.5f + 25 * 0.2f);
 		Assert.True(desaturate.isDesaturating);
 		At(14);
-		Console.WriteLine("DEBUG " + typeof(DesaturateScript).GetField("gameStart", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(desaturate) + " " + desaturate.enabled + " " + typeof(ScoreSystemScript).GetField("isGameOver", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(score) + " " + score.performanceRating + " " + score.numMissingNote + " " + gms.gameState + " " + Application.loadedLevelName);
-		try { typeof(DesaturateScript).GetMethod("Update", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).Invoke(desaturate, null); Console.WriteLine("DEBUG2 " + data.gameResultState); } catch (Exception e) { Console.WriteLine("DEBUG3 " + e); }
 		Host.RunFrames(2);
 		Assert.Equal(GameDataScript.GAME_RESULT_STATE.FAIL, data.gameResultState);
 		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
@@ -141,5 +145,30 @@ public class PlayTests
 		Assert.Equal(GameDataScript.GAME_RESULT_STATE.SUCCESS, data.gameResultState);
 		Assert.Equal(2, data.hitNote);
 		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ALevelFileChangedOnDiskIsRefused()
+	{
+		Host.Reset();
+		Platform();
+		DatabaseDriver.Singleton.EnsureDatabase();
+		Song song = new Song();
+		song[Song.TITLE] = "Tampered";
+		song.Save();
+		DirectoryInfo files = Directory.CreateDirectory(Path.Combine(LocalFileSystemManager.DataDirectory, "tamper-" + Guid.NewGuid().ToString("N")));
+		foreach (string f in new[] { "band_easy.xml", "band_medium.xml", "band_hard.xml", "band_expert.xml", "volume.curve", "low.curve", "high.curve" })
+			File.WriteAllText(Path.Combine(files.FullName, f), f.EndsWith(".xml") ? "<songData><eventTimes>3</eventTimes></songData>" : "0.5 0.5");
+		SongAssetManager.AddFilesToSong(song, files);
+		SongAssetManager assets = new SongAssetManager();
+		foreach (bool tampered in new[] { false, true })
+		{
+			if (tampered) File.WriteAllText(Path.Combine(files.FullName, "band_easy.xml"), "<songData><eventTimes>4</eventTimes></songData>");
+			bool? ready = null;
+			assets.LoadAssets(song, (ok, result) => ready = ok);
+			for (int i = 0; i < 100 && ready == null; i++) ControllerManager.Singleton.Update();
+			Assert.Equal(tampered ? SongAssetManager.LoadingStatus.FilesTamperedWith : SongAssetManager.LoadingStatus.Ready, assets.CurrentStatus);
+			Assert.Equal(!tampered, ready);
+		}
 	}
 }

@@ -7,8 +7,8 @@ using Xunit;
 // platform user, the main menu and its sub-menus, and the exit dialog.
 public class StartupTests
 {
-	// Main-menu buttons are images: the first, second and fourth slot of the 1024x768 screen's button column.
-	const string FirstButton = "click 856 232", FourthButton = "click 856 505";
+	// Main-menu buttons are images, clicked by their texture's name.
+	const string FirstButton = "click PLAY", FourthButton = "click BACK";
 
 	static string Between(string output, string command, string next)
 	{
@@ -27,7 +27,7 @@ public class StartupTests
 	public void LoadingScreenThenMainMenuWithThePlatformUser()
 	{
 		string home = PlayerRun.NewHome();
-		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 1", "show", "key Return", "wait 6",
+		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 1", "show", "key Return", "wait 8",
 			"key KeypadEnter", "wait 3", "show", FirstButton, "wait 1", "show", FourthButton, "wait 1", "show", "quit");
 		string output = run.Output;
 		Assert.DoesNotContain("\nException:", "\n" + output);
@@ -61,7 +61,7 @@ public class StartupTests
 	public void EscapeOpensExitDialogNoClosesItYesQuits()
 	{
 		string home = PlayerRun.NewHome();
-		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 6", "key Return", "wait 2",
+		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 8", "key Return", "wait 2",
 			"key Escape", "wait 1", "show", "click NO", "wait 1", "show", "key Escape", "wait 1", "click YES", "wait 1", "show");
 		Assert.DoesNotContain("\nException:", "\n" + run.Output);
 		string dialog = Between(run.Output, "show", "click NO");

@@ -1,0 +1,77 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using TPC = ThirdPartyCommunityDataInterfaceScript;
+
+// Issue 15: stats, experience and achievements kept on the platform stand-in through StatUpdateScript and
+// ThirdPartyCommunityDataInterfaceScript, in process (the platform user of this test run).
+[Collection("game")]
+public class AchievementTests
+{
+	static StatUpdateScript stats;
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) { Host.RunFrames(1); Thread.Sleep(5); }
+	}
+
+	// The global object as the menu makes it, until the platform's start-up loads (leaderboards last) are done.
+	static void Platform()
+	{
+		bool done = false;
+		Host.Reset();
+		GameObject global = new GameObject("GlobalObject");
+		global.AddComponent<ControllerManager>();
+		stats = global.AddComponent<StatUpdateScript>();
+		ControllerManager.Singleton.AddController(typeof(ThreadController));
+		ControllerManager.Singleton.AddController(typeof(PlatformController));
+		PlatformController.Singleton.Updated += (s, e) => done |= e.type == PlatformController.UpdateEventType.LEADERBOARD;
+		for (int i = 0; i < 300 && !done; i++) Frames(1);
+		Assert.True(done);
+	}
+
+	// Loads the stats and achievements again from the platform, as the achievements screen does.
+	static void Reload()
+	{
+		bool done = false;
+		PlatformController.Singleton.Updated += (s, e) => done |= e.type == PlatformController.UpdateEventType.Achievements && e.success;
+		for (int i = 0; i < 300 && !PlatformController.Singleton.LoadStatsAndAchievements(); i++) Frames(1);
+		for (int i = 0; i < 300 && !done; i++) Frames(1);
+		Assert.True(done);
+	}
+
+	[Fact]
+	public void TheTwentyFifthCompletedSongEarnsBonusExperienceAndTheLevelFollowsTheExperience()
+	{
+		Platform();
+		stats.UpdateStat(TPC.STATS.TOTAL_SONGS_COMPLETED, StatUpdateScript.ACTION.SET, 24, false);
+		stats.UpdateStat(TPC.STATS.EXPERIENCE_POINTS, StatUpdateScript.ACTION.SET, 850, false);
+		stats.UpdateStat(TPC.STATS.TOTAL_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1, true);
+		Frames(30);
+		Assert.Equal(1850, TPC.getStatValue(TPC.STATS.EXPERIENCE_POINTS));
+		stats.UpdateStat(TPC.STATS.EXPERIENCE_POINTS, StatUpdateScript.ACTION.INCREMENT, 100, true);
+		Frames(30);
+		Reload();
+		Assert.Equal(25, TPC.getStatValue(TPC.STATS.TOTAL_SONGS_COMPLETED));
+		Assert.Equal(1950, TPC.getStatValue(TPC.STATS.EXPERIENCE_POINTS));
+		Assert.Equal(4, TPC.getStatValue(TPC.STATS.CURRENT_LEVEL));
+		Assert.Equal(0.05f, TPC.getNextLevelPercentage(4, 0), 3);
+		Assert.Equal(5, TPC.getLevelBasedOnExpPoints(950));
+		Assert.True(PlatformController.Singleton.UserAchievements[(int)TPC.ACHIEVEMENTS.LEVEL_UP_INTRO].unlocked);
+		Assert.False(TPC.DurationLongerThanMinimum("45000"));
+		Assert.True(TPC.DurationLongerThanMinimum(45001));
+	}
+
+	[Fact]
+	public void AnAchievementUnlockedInPlayIsUnlockedAfterAReload()
+	{
+		Platform();
+		stats.UnlockAchievement(TPC.ACHIEVEMENTS.CONTROL_SCHEME);
+		Frames(30);
+		Reload();
+		TPC.USER_ACHIEVEMENT achievement = PlatformController.Singleton.UserAchievements[(int)TPC.ACHIEVEMENTS.CONTROL_SCHEME];
+		Assert.Equal("Control Scheme", achievement.displayName);
+		Assert.True(achievement.unlocked);
+	}
+}

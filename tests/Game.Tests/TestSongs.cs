@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
+using Xunit;
+
+// Test data made at test time: songs made with sox, featured zips from the analysis stand-in's output, and the
+// server stand-in on a free loopback port.
+public static class TestSongs
+{
+	// A song of the given length at path (sox picks the format from the extension); tags as "TITLE=..." pairs.
+	public static string Make(string path, int seconds, params string[] tags)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		StringBuilder args = new StringBuilder("-n -r 22050 -c 1");
+		foreach (string tag in tags) args.Append(" --add-comment \"" + tag + "\"");
+		args.Append(" \"" + path + "\" synth " + seconds + " square 220 tremolo 2 95");
+		using (Process p = Process.Start(new ProcessStartInfo("sox", args.ToString()) { UseShellExecute = false, RedirectStandardError = true }))
+		{
+			string error = p.StandardError.ReadToEnd();
+			p.WaitForExit();
+			Assert.True(p.ExitCode == 0, "sox: " + error);
+		}
+		return path;
+	}
+
+	[DllImport("libmastercontroller.so", CharSet = CharSet.Unicode)]
+	static extern int transcodeAndAnalyze([In, Out] AnalysisInterface.FILEIO fio);
+
+	// Analyses the song with the analysis stand-in and zips what it writes as a featured song: <dir>/<guid>.zip.
+	public static string FeaturedZip(string song, string dir, string guid)
+	{
+		string work = Path.Combine(Path.GetTempPath(), "analysed-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(work);
+		AnalysisInterface.FILEIO fio = new AnalysisInterface.FILEIO { inputFilename = song, targetDirectory = work + "/", pathToTools = "" };
+		transcodeAndAnalyze(fio);
+		Assert.Equal(0u, fio.returnStatus);
+		List<string> files = new List<string>(Directory.GetFiles(Path.Combine(work, "song"))) { Path.Combine(work, "song.ogg"), Path.Combine(work, "song.fp") };
+		return Zip(Path.Combine(dir, guid + ".zip"), files.ToArray());
+	}
+
+	// A zip holding the files at its root.
+	public static string Zip(string path, params string[] files)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		using (ZipOutputStream zip = new ZipOutputStream(File.Create(path)))
+			foreach (string file in files)
+			{
+				zip.PutNextEntry(new ZipEntry(Path.GetFileName(file)));
+				byte[] data = File.ReadAllBytes(file);
+				zip.Write(data, 0, data.Length);
+			}
+		return path;
+	}
+
+	// The server stand-in (stubs/server) with the zips of featuredDir; Log holds its request lines.
+	public sealed class Server : IDisposable
+	{
+		readonly Process process;
+		readonly StringBuilder log = new StringBuilder();
+		public readonly int Port;
+
+		public Server(string featuredDir)
+		{
+			Directory.CreateDirectory(featuredDir);
+			string exe = Path.Combine(PlayerRun.RepoRoot, "stubs", "server", "bin", "Debug", "server.exe");
+			process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port 0 --featured \"" + featuredDir + "\"")
+				{ UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+			string first = process.StandardOutput.ReadLine();
+			Assert.True(first != null && first.StartsWith("listening on 127.0.0.1:"), "server: " + first);
+			Port = int.Parse(first.Substring(first.LastIndexOf(':') + 1));
+			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
+			process.BeginOutputReadLine();
+			process.BeginErrorReadLine();
+		}
+
+		public string Log { get { lock (log) return log.ToString(); } }
+
+		public void Dispose()
+		{
+			try { process.Kill(); } catch (InvalidOperationException) { }
+			process.WaitForExit(5000);
+		}
+	}
+
+	// One query's rows on the user's game database, columns joined with '|'.
+	public static string[] Query(string home, string sql)
+	{
+		string data = Path.Combine(home, ".platform-stand-in", "1001", "Data_l", "data");
+		List<string> rows = new List<string>();
+		using (var connection = new System.Data.SQLite.SQLiteConnection("URI=\"file:" + data + "\""))
+		{
+			connection.Open();
+			using (var command = new System.Data.SQLite.SQLiteCommand(sql, connection))
+			using (var reader = command.ExecuteReader())
+				while (reader.Read())
+				{
+					string[] row = new string[reader.FieldCount];
+					for (int i = 0; i < row.Length; i++) row[i] = reader[i].ToString();
+					rows.Add(string.Join("|", row));
+				}
+		}
+		return rows.ToArray();
+	}
+
+	// The part of a player's output from the echo of command up to the echo of next (or the end).
+	public static string Between(string output, string command, string next)
+	{
+		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
+		Assert.True(at >= 0, "no " + command + " in:\n" + output);
+		int end = next == null ? -1 : output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
+		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+	}
+}
