@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return World.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return World.Instantiate(original, position, rotation); }
 		public static Object FindObjectOfType(Type type) { return World.FindObjects(type).FirstOrDefault(); }
-		public static Object[] FindObjectsOfType(Type type) { return World.FindObjects(type).ToArray(); }
+		public static Object[] FindObjectsOfType(Type type) { Object[] f = (type == typeof(GameObject) ? World.objects.Where(g => !g.destroyed && g.activeSelf).Cast<Object>() : World.FindObjects(type)).ToArray(); Array a = Array.CreateInstance(type, f.Length); Array.Copy(f, a, f.Length); return (Object[])a; }
 		internal virtual void OnDestroyed() { }
 	}
 

@@ -70,6 +70,40 @@ public class PlayTests
 		while (audio.playbackPosition(0) < time && audio.soundIsPlaying(0)) Host.RunFrames(1);
 	}
 
+	// The job through the player: a song added in the song list, Start, Easy, Space, then each note's lane key at its time in
+	// the level file (the song starts about 6.07 s after Space: camera move, count-down, lead-in; a key command takes 2 frames).
+	[Fact]
+	public void APlayedSongEndsOnTheResultScreen()
+	{
+		string home = PlayerRun.NewHome();
+		TestSongs.Make(Path.Combine(home, "Music", "beat.flac"), 8, "TITLE=Beat Song");
+		string added = PlayerRun.Start(home, AddSongTests.ToSongList("click ADD SONG", "wait 1", "click beat.flac", "click beat.flac", "wait 4",
+			"click OK", "wait 1", "click YES", "wait 2")).Output;
+		Assert.DoesNotContain("\nException:", "\n" + added);
+		string level = TestSongs.Query(home, "SELECT file_path FROM GameDataFile WHERE mode = 'band' AND difficulty = 'easy'").Single();
+		System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+		xml.Load(Path.Combine(home, ".platform-stand-in", "1001") + level);
+		float[] times = xml.GetElementsByTagName("eventTimes")[0].InnerText.Split(' ').Select(t => float.Parse(t, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		int[] bins = xml.GetElementsByTagName("eventBins")[0].InnerText.Split(' ').Select(int.Parse).ToArray();
+		var play = AddSongTests.ToSongList("click Beat Song", "wait 1", "click START", "wait 2", "click 215 307", "wait 4", "key Space").ToList();
+		play.RemoveAt(play.Count - 1);
+		float at = -6.07f;
+		for (int i = 0; i < times.Length; i++)
+		{
+			if (times[i] - at < 0.1f) continue;
+			play.Add("wait " + (times[i] - at - 0.067f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			play.Add("key " + "ASDF"[Enumerable.Range(0, 4).First(b => (bins[i] & 1 << b) != 0)]);
+			at = times[i];
+		}
+		play.AddRange(new[] { "wait 6", "show", "quit" });
+		string output = PlayerRun.Run(home, null, 0, 120, play.ToArray()).Output;
+		Assert.DoesNotContain("\nException:", "\n" + output);
+		Assert.Contains("Label \"RESULTS\"", TestSongs.Shows(output).Last());
+		string[] game = TestSongs.Query(home, "SELECT score, failout FROM Game").Single().Split('|');
+		Assert.True(int.Parse(game[0]) > 0);
+		Assert.Equal("0", game[1]);
+	}
+
 	[Fact]
 	public void AKeyOnTimeHitsAndALateOneMisses()
 	{

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 // Issue 12 through the player: quick play.
@@ -9,6 +10,29 @@ public class QuickPlayTests
 		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
 		Assert.True(at >= 0, "no " + command + " in:\n" + output);
 		return output.Substring(at);
+	}
+
+	[Fact]
+	public void QuickPlayStartsOneOfTheSongsAtTheOptionsDifficultyAndShowsItsResult()
+	{
+		string home = PlayerRun.NewHome();
+		string[] titles = { "Quick One", "Quick Two", "Quick Three" };
+		using (TestSongs.Server server = new TestSongs.Server(ResultTests.Featured(home, titles)))
+		{
+			string[] download = titles.SelectMany(t => new[] { "click FEATURED SONGS", "wait 1", "click " + t, "wait 1", "click DOWNLOAD", "wait 3" }).ToArray();
+			string output = PlayerRun.Run(home, null, server.Port, 150, AddSongTests.ToSongList(download.Concat(new[] { "click BACK", "wait 2", "click PLAY", "wait 1",
+				"click QUICK PLAY", "wait 8", "key Space", "wait 26", "show", "click NEXT SONG", "wait 8", "scene" }).ToArray())).Output;
+			Assert.DoesNotContain("\nException:", "\n" + output);
+			string result = TestSongs.Shows(output).Last();
+			Assert.Contains("Label \"RESULTS\"", result);
+			Assert.Single(titles, t => result.Contains("Label \"" + t + "\""));
+			Assert.Contains("[image MediumDifficultyButtonActive]", result);
+			Assert.Contains("Button \"NEXT SONG\"", result);
+			Assert.DoesNotContain("LEADERBOARDS", result);
+			Assert.Contains("Level: " + ConstValue.GAME_LEVEL, After(output, "click NEXT SONG"));
+			Assert.DoesNotContain("POST /games.xml", server.Log);
+		}
+		Assert.Equal("0", TestSongs.Query(home, "SELECT COUNT(*) FROM Game").Single());
 	}
 
 	[Fact]

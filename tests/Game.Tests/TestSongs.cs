@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
@@ -68,13 +69,11 @@ public static class TestSongs
 			Directory.CreateDirectory(featuredDir);
 			string exe = Path.Combine(PlayerRun.RepoRoot, "stubs", "server", "bin", "Debug", "server.exe");
 			process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port 0 --featured \"" + featuredDir + "\"")
-				{ UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+				{ UseShellExecute = false, RedirectStandardOutput = true });
 			string first = process.StandardOutput.ReadLine();
 			Assert.True(first != null && first.StartsWith("listening on 127.0.0.1:"), "server: " + first);
 			Port = int.Parse(first.Substring(first.LastIndexOf(':') + 1));
-			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
-			process.BeginOutputReadLine();
-			process.BeginErrorReadLine();
+			new System.Threading.Thread(() => { string line; while ((line = process.StandardOutput.ReadLine()) != null) lock (log) log.AppendLine(line); }) { IsBackground = true }.Start();
 		}
 
 		public string Log { get { lock (log) return log.ToString(); } }
@@ -106,12 +105,10 @@ public static class TestSongs
 		return rows.ToArray();
 	}
 
-	// The part of a player's output from the echo of command up to the echo of next (or the end).
-	public static string Between(string output, string command, string next)
+	// What each `show` command of a player's run printed, in order.
+	public static string[] Shows(string output)
 	{
-		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
-		Assert.True(at >= 0, "no " + command + " in:\n" + output);
-		int end = next == null ? -1 : output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
-		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+		string[] parts = ("\n" + output).Split(new[] { "\n> show\n" }, StringSplitOptions.None);
+		return parts.Skip(1).Select(p => p.IndexOf("\n> ", StringComparison.Ordinal) < 0 ? p : p.Substring(0, p.IndexOf("\n> ", StringComparison.Ordinal))).ToArray();
 	}
 }
