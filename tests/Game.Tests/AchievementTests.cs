@@ -46,23 +46,22 @@ public class AchievementTests
 	public void AddingAndCompletingASongRaisesStatsExperienceAndUnlocksAchievementsKeptAfterARestart()
 	{
 		string home = PlayerRun.NewHome();
-		TestSongs.Make(System.IO.Path.Combine(home, "Music", "first.flac"), 12, "TITLE=First Song");
+		TestSongs.Make(System.IO.Path.Combine(home, "Music", "first.flac"), 46, "TITLE=First Song");
 		string[] menu = { "click I Accept", "wait 6", "key Return", "wait 3", "click RANK", "wait 1" };
-		string first = PlayerRun.Start(home, menu.Concat(new[] { "click MY ACHIEVEMENTS", "wait 3", "show", "click BACK", "wait 2", "click PLAY", "wait 1",
-			"click MY SONGS", "wait 2" }).Concat(ResultTests.AddAndPlay("first.flac", "First Song")).Concat(new[] { "wait 2", "quit" }).ToArray()).Output;
-		string second = PlayerRun.Start(home, menu.Concat(new[] { "click MY PROFILE", "wait 2", "show", "click BACK", "wait 2", "click RANK", "wait 1",
-			"click MY ACHIEVEMENTS", "wait 3", "show", "quit" }).ToArray()).Output;
+		string first = PlayerRun.Run(home, null, 0, 180, menu.Concat(new[] { "click MY ACHIEVEMENTS", "wait 3", "show", "click BACK", "wait 2", "click BACK", "wait 1", "click PLAY", "wait 1",
+			"click MY SONGS", "wait 2" }).Concat(ResultTests.AddAndPlay("first.flac", "First Song", 46)).Concat(new[] { "wait 2", "quit" }).ToArray()).Output;
+		string second = PlayerRun.Start(home, menu.Concat(new[] { "click MY PROFILE", "wait 2", "show", "click BACK", "wait 2", "click MY ACHIEVEMENTS", "wait 3", "show", "quit" }).ToArray()).Output;
 		Assert.DoesNotContain("\nException:", "\n" + first + second);
 		string locked = TestSongs.Shows(first)[0];
 		Assert.Contains("Label \"One Million Points\" [DialogTitleLabel] bg DialogTitleLabel (disabled)", locked);
 		Assert.False(System.Text.RegularExpressions.Regex.IsMatch(locked, @"DialogTitleLabel \(\d"), locked);
 		string[] shows = TestSongs.Shows(second);
 		Assert.Contains("Label \"Songs completed: 1\"", shows[0]);
-		Assert.Contains("Label \"Experience: 500 / 900\"", shows[0]);
+		Assert.Contains("Label \"Experience: 525 / 900\"", shows[0]);
 		Assert.Contains("Label \"Songs in library: 2\"", shows[0]);
 		Assert.Contains("Label \"ACHIEVEMENTS\"", shows[1]);
 		string platform = System.IO.File.ReadAllText(System.IO.Path.Combine(home, ".platform-stand-in", "1001", "stats.txt"));
-		foreach (string line in new[] { "stat TOTAL_SONGS_ADDED 1", "stat SONGS_COMPLETED_EASY 1", "stat EXPERIENCE_POINTS 500", "stat CURRENT_LEVEL 1",
+		foreach (string line in new[] { "stat TOTAL_SONGS_ADDED 1", "stat SONGS_COMPLETED_EASY 1", "stat EXPERIENCE_POINTS 525", "stat CURRENT_LEVEL 1",
 			"achievement SONGS_ADDED_INTRO", "achievement COMPLETE_SONGS_EASY_INTRO", "achievement LEVEL_UP_INTRO" })
 			Assert.Contains(line + "\n", platform);
 		Assert.DoesNotContain("achievement ONE_MILLION_POINTS", platform);

@@ -54,7 +54,7 @@ public class AddSongTests
 	{
 		string home = PlayerRun.NewHome(), music = Path.Combine(home, "Music");
 		TestSongs.Make(Path.Combine(music, "dup.flac"), 5, "TITLE=Dup Tune");
-		TestSongs.Make(Path.Combine(music, "long.flac"), 600);
+		TestSongs.Make(Path.Combine(music, "long.flac"), 1800);
 		File.WriteAllText(Path.Combine(music, "bad.mp3"), "not audio at all");
 		string output = PlayerRun.Start(home, ToSongList("click ADD SONG", "wait 1", "click dup.flac", "click OPEN", "wait 3", "click OK", "wait 1",
 			"click YES", "wait 2", "click ADD SONG", "wait 1", "click dup.flac", "click OPEN", "wait 1", "show", "click OK", "wait 1",

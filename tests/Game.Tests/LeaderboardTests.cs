@@ -1,14 +1,47 @@
 using System.Collections;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 14: the leaderboard's rows (DataGrid's comparers).
+// Issue 14: the leaderboards of two platform users who played two featured songs, and DataGrid's comparers.
 public class LeaderboardTests
 {
 	static string Order(ArrayList rows, IComparer comparer)
 	{
 		rows.Sort(comparer);
 		return string.Join(" ", rows.Cast<DataGrid.RowEntry>().Select(r => r.name));
+	}
+
+	[Fact]
+	public void TheGlobalTabRanksBothUsersPerSongAndDifficultyAndSongStatsShowThePlatformBoards()
+	{
+		string home = PlayerRun.NewHome(), second;
+		using (TestSongs.Server server = new TestSongs.Server(ResultTests.Featured(home, "Board One", "Board Two", "Board Three")))
+		{
+			string first = PlayerRun.Run(home, null, server.Port, 180, AddSongTests.ToSongList(ResultTests.Play("Board One", true)
+				.Concat(new[] { "click NEW SONG", "wait 2" }).Concat(ResultTests.Play("Board Two", false)).ToArray())).Output;
+			second = PlayerRun.Run(home, ResultTests.Rival, server.Port, 180, AddSongTests.ToSongList(ResultTests.Play("Board One", false)
+				.Concat(new[] { "click NEW SONG", "wait 2" }).Concat(ResultTests.Play("Board Two", true)).Concat(new[] { "click MAIN MENU", "wait 2",
+				"click RANK", "wait 1", "click MY STATS", "wait 3", "show", "click 330 209", "wait 1", "click 267 249", "wait 2", "show",
+				"click Board Two", "wait 2", "show", "click Board Three", "wait 2", "show", "click FRIENDS' SCORES", "wait 2", "show",
+				"click SONG STATS", "wait 3", "click Songs Completed", "wait 1", "show" }).ToArray())).Output;
+			Assert.DoesNotContain("\nException:", "\n" + first + second);
+		}
+		string[] shows = TestSongs.Shows(second).Skip(2).ToArray();
+		Assert.Contains("Box \"No stats yet.\"", shows[0]);
+		Assert.Contains("Button \"Board One\" [CurrentListItem]", shows[1]);
+		Assert.True(Rows(shows[1]) == "1 Player 2 Rival 2 Rival", shows[1]);
+		Assert.True(Rows(shows[2]) == "1 Rival 2 Player 1 Rival", shows[2]);
+		Assert.Contains("Box \"No stats yet.\"", shows[3]);
+		Assert.Contains("Toggle \"FRIENDS' SCORES\" [TabToggleButton] bg TabToggleButton (on)", shows[4]);
+		Assert.Contains("Box \"No stats yet.\"", shows[4]);
+		Assert.Equal("1 Player 2 2 Rival 2 2 Rival 2", Rows(shows[5]));
+	}
+
+	// The rank, name and detail labels of the grid's rows and the player's own row.
+	static string Rows(string show)
+	{
+		return string.Join(" ", Regex.Matches(show, "Label \"([^\"]*)\" \\[(?:Label)\\]").Cast<Match>().Select(m => m.Groups[1].Value).Where(v => !v.EndsWith("Points")));
 	}
 
 	[Fact]

@@ -14,7 +14,8 @@ public class PlayTests
 	internal static AudioControl audio;
 	internal static GameDataScript data;
 
-	// The global object as the menu makes it, with the platform stand-in's user logged on.
+	// The global object as the menu makes it, the platform stand-in's user logged on; the data root is then set back to
+	// the working folder (as before log-on) so that in-process tests keep databases of their own.
 	static void Platform()
 	{
 		GameObject global = new GameObject("GlobalObject");
@@ -23,6 +24,7 @@ public class PlayTests
 		global.AddComponent<StatUpdateScript>();
 		ControllerManager.Singleton.AddController(typeof(ThreadController));
 		ControllerManager.Singleton.AddController(typeof(PlatformController));
+		typeof(ThirdPartyCommunityDataInterfaceScript).GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
 	// Writes a level file, the three curves and a silent song of the given length, and plays up to the start of the song.
@@ -186,11 +188,14 @@ public class PlayTests
 	{
 		Host.Reset();
 		Platform();
+		string root = Path.Combine(Path.GetTempPath(), "tamper-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(root, "Data_l"));
+		Directory.SetCurrentDirectory(root);
 		DatabaseDriver.Singleton.EnsureDatabase();
 		Song song = new Song();
 		song[Song.TITLE] = "Tampered";
 		song.Save();
-		DirectoryInfo files = Directory.CreateDirectory(Path.Combine(LocalFileSystemManager.DataDirectory, "tamper-" + Guid.NewGuid().ToString("N")));
+		DirectoryInfo files = Directory.CreateDirectory(Path.Combine(LocalFileSystemManager.DataDirectory, "song"));
 		foreach (string f in new[] { "band_easy.xml", "band_medium.xml", "band_hard.xml", "band_expert.xml", "volume.curve", "low.curve", "high.curve" })
 			File.WriteAllText(Path.Combine(files.FullName, f), f.EndsWith(".xml") ? "<songData><eventTimes>3</eventTimes></songData>" : "0.5 0.5");
 		SongAssetManager.AddFilesToSong(song, files);

@@ -25,10 +25,10 @@ public class ResultTests
 	}
 
 	// From the song list: adds the song file of the user's music folder with its tags, plays it on Easy and shows the result.
-	internal static string[] AddAndPlay(string file, string title)
+	internal static string[] AddAndPlay(string file, string title, int seconds)
 	{
 		return new[] { "click ADD SONG", "wait 1", "click " + file, "click OPEN", "wait 3", "click OK", "wait 1", "click YES", "wait 2",
-			"click " + title, "wait 1", "click START", "wait 2", "click 215 307", "wait 6", "key Space", "wait 26", "show" };
+			"click " + title, "wait 1", "click START", "wait 2", "click 215 307", "wait 6", "key Space", "wait " + (seconds + 14), "show" };
 	}
 
 	internal static string Featured(string home, params string[] titles)
@@ -84,7 +84,7 @@ public class ResultTests
 	{
 		string home = PlayerRun.NewHome();
 		TestSongs.Make(Path.Combine(home, "Music", "down.flac"), 12, "TITLE=Offline Song");
-		string output = PlayerRun.Start(home, AddSongTests.ToSongList(AddAndPlay("down.flac", "Offline Song"))).Output;
+		string output = PlayerRun.Start(home, AddSongTests.ToSongList(AddAndPlay("down.flac", "Offline Song", 12))).Output;
 		Assert.DoesNotContain("\nException:", "\n" + output);
 		string result = TestSongs.Shows(output).Last();
 		Assert.Contains("Label \"Offline Song\"", result);

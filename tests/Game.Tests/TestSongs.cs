@@ -40,7 +40,9 @@ public static class TestSongs
 		transcodeAndAnalyze(fio);
 		Assert.Equal(0u, fio.returnStatus);
 		List<string> files = new List<string>(Directory.GetFiles(Path.Combine(work, "song"))) { Path.Combine(work, "song.ogg"), Path.Combine(work, "song.fp") };
-		return Zip(Path.Combine(dir, guid + ".zip"), files.ToArray());
+		string zip = Zip(Path.Combine(dir, guid + ".zip"), files.ToArray());
+		Directory.Delete(work, true);
+		return zip;
 	}
 
 	// A zip holding the files at its root.
