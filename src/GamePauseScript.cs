@@ -126,7 +126,6 @@ public class GamePauseScript : MonoBehaviour {
         scaledResolutionWidth = (int)(Screen.width / scale);
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(scale, scale, 1));
         if( !isPause ) {
-            // The resume count-down: one image a second, then every object is told to go on.
             curIndex = (int)(Time.time - startCountTime);
             if( curIndex >= startNumImgs.Length ) {
                 startCountTime = -1;
@@ -144,7 +143,6 @@ public class GamePauseScript : MonoBehaviour {
         if( isPressExit ) {
             DrawTitle(StringAssets.GetString(StringAssets.STRING.CONFIRM_EXIT));
             if( GUI.Button(left, StringAssets.GetString(StringAssets.STRING.YES)) ) {
-                // Leaving the song records no result; the menu opens on the song list.
                 Time.timeScale = 1;
                 audioControl.stopAllSounds();
                 gameDataScript.gameResultState = GameDataScript.GAME_RESULT_STATE.ABORT;

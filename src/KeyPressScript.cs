@@ -65,7 +65,6 @@ public class KeyPressScript : MonoBehaviour {
             statUpdateScript = (StatUpdateScript)FindObjectOfType(typeof(StatUpdateScript));
             audioControl = (AudioControl)FindObjectOfType(typeof(AudioControl));
             requiredAccuracyToScoreNote = gameManageScript.get_REQUIRED_ACCURACY_TO_SCORE();
-            // The lane's top-row and bottom-row keys.
             keyCode1 = Setting.MappedKeyCodes[LEDType];
             keyCode2 = Setting.MappedKeyCodes[LEDType + 4];
             hitButton = transform;
@@ -73,7 +72,6 @@ public class KeyPressScript : MonoBehaviour {
             hitMaterial = renderer.material;
             orgEmissiveColor = hitMaterial.GetColor("_Emission");
             sustainTopAnimationMaterial = sustainTopAnimation.renderer;
-            // Lane colours red, blue, green, yellow; mix power level n takes lane 3-n's colour.
             emissiveColors = new Color[] {Color.red, Color.blue, Color.green, Color.yellow};
             mixPowerEmisColors = sustainTopColors = new Color[] {Color.yellow, Color.green, Color.blue, Color.red};
             clearSustainVariables();

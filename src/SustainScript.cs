@@ -34,7 +34,6 @@ public class SustainScript : MonoBehaviour {
 	void Update () {
 		if(!isActive || isPause)
 			return;
-		// The head leaves the start position at the note's time and moves at the notes' speed.
 		float travelled = gameManageScript.trackTraversalDistance * (gameManageScript.getSongPlaybackPosition() - globalSongTimeWhereSustainEnds + sustainDuration) / gameManageScript.timeForLEDtoTravelDownTrack;
 		transform.position = new Vector3(startPosition.x, startPosition.y, startPosition.z - travelled);
 		sustainIsInTargetZone = isInTargetZone();

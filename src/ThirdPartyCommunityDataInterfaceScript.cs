@@ -1083,9 +1083,9 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		else if(thirdPartyCommunity == THIRD_PARTY_COMMUNITY.STEAM)
 		{					
 			if(userAchievements == null){
-				actionCallback((bool)false);	
+				ret_success = false;
 			}
-			if(!SteamScript.SetAchievement((int)achievementToUnlock))
+			else if(!SteamScript.SetAchievement((int)achievementToUnlock))
 			{				
 				ret_success = false;
 			}			

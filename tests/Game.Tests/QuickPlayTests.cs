@@ -2,7 +2,8 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Issue 12 through the player: quick play.
+// Issue 12: quick play through the player, and its no-fail rule.
+[Collection("game")]
 public class QuickPlayTests
 {
 	static string After(string output, string command)
@@ -21,7 +22,7 @@ public class QuickPlayTests
 		{
 			string[] download = titles.SelectMany(t => new[] { "click FEATURED SONGS", "wait 1", "click " + t, "wait 1", "click DOWNLOAD", "wait 3" }).ToArray();
 			string output = PlayerRun.Run(home, null, server.Port, 150, AddSongTests.ToSongList(download.Concat(new[] { "click BACK", "wait 2", "click PLAY", "wait 1",
-				"click QUICK PLAY", "wait 8", "key Space", "wait 26", "show", "click NEXT SONG", "wait 8", "scene" }).ToArray())).Output;
+				"click QUICK PLAY", "wait 8", "key Space", "wait 22", "show", "click NEXT SONG", "wait 8", "scene" }).ToArray())).Output;
 			Assert.DoesNotContain("\nException:", "\n" + output);
 			string result = TestSongs.Shows(output).Last();
 			Assert.Contains("Label \"RESULTS\"", result);
@@ -33,6 +34,17 @@ public class QuickPlayTests
 			Assert.DoesNotContain("POST /games.xml", server.Log);
 		}
 		Assert.Equal("0", TestSongs.Query(home, "SELECT COUNT(*) FROM Game").Single());
+	}
+
+	[Fact]
+	public void NoFailQuickPlayFinishesASongWithNoKeyPressed()
+	{
+		PlayTests.Play(3, 14, string.Join(" ", Enumerable.Range(0, 50).Select(i => (2.5f + i * 0.2f).ToString(System.Globalization.CultureInfo.InvariantCulture))), string.Join(" ", Enumerable.Repeat("2", 50)), null);
+		PlayTests.data.IsQuickPlay = PlayTests.data.QuickPlayNoFail = true;
+		PlayTests.At(14);
+		UnityEngine.Host.RunFrames(150);
+		Assert.Equal(GameDataScript.GAME_RESULT_STATE.SUCCESS, PlayTests.data.gameResultState);
+		Assert.Equal(50, PlayTests.data.missedNote);
 	}
 
 	[Fact]

@@ -19,7 +19,7 @@ public class ResultTests
 	{
 		List<string> c = new List<string> { "click FEATURED SONGS", "wait 1", "click " + title, "wait 1", "click DOWNLOAD", "wait 3",
 			"click START", "wait 2", "click 215 307", "wait 6", "key Space" };
-		for (int i = 0; i < 24; i++) c.AddRange(keys ? new[] { "key A", "key S", "key D", "key F", "wait 0.5" } : new[] { "wait 0.5" });
+		for (int i = 0; i < 16; i++) c.AddRange(keys ? new[] { "key A", "key S", "key D", "key F", "wait 0.5" } : new[] { "wait 0.5" });
 		c.AddRange(new[] { "wait 14", "show" });
 		return c.ToArray();
 	}
@@ -35,7 +35,7 @@ public class ResultTests
 	{
 		string featured = Path.Combine(home, "featured");
 		foreach (string title in titles)
-			TestSongs.FeaturedZip(TestSongs.Make(Path.Combine(home, "src", title + ".flac"), 12, "TITLE=" + title, "ARTIST=Band"), featured, title.Replace(' ', '-'));
+			TestSongs.FeaturedZip(TestSongs.Make(Path.Combine(home, "src", title + ".flac"), 8, "TITLE=" + title, "ARTIST=Band"), featured, title.Replace(' ', '-'));
 		return featured;
 	}
 
@@ -52,7 +52,7 @@ public class ResultTests
 		string home = PlayerRun.NewHome();
 		using (TestSongs.Server server = new TestSongs.Server(Featured(home, "Result Song")))
 		{
-			List<string> c = new List<string>(Play("Result Song", true)) { "click RETRY SONG", "wait 6", "scene", "key Space", "wait 26", "show", "click NEW SONG", "wait 2", "show" };
+			List<string> c = new List<string>(Play("Result Song", true)) { "click RETRY SONG", "wait 6", "scene", "key Space", "wait 22", "show", "click NEW SONG", "wait 2", "show" };
 			string first = PlayerRun.Run(home, null, server.Port, 150, AddSongTests.ToSongList(c.ToArray())).Output;
 			Assert.DoesNotContain("\nException:", "\n" + first);
 			string[] shows = TestSongs.Shows(first);
