@@ -1275,8 +1275,8 @@ public class GameManageScript : MonoBehaviour {
 				
 			Util.Debug_Log ("updating exp points stat: " + baseExperiencePointsEarned);
 			
-			// In the editor with TRACK_ONLY set, experience, level and the experience stat are left untouched.
-			if(!(Application.isEditor && TRACK_ONLY)) {
+			// With TRACK_ONLY set, experience, level and the experience stat are left untouched.
+			if(!TRACK_ONLY) {
 				gameDataScript.experienceGain = baseExperiencePointsEarned;				
 				
 				gameDataScript.currentLevelAfterCompletingSong = ThirdPartyCommunityDataInterfaceScript.getLevelBasedOnExpPoints(baseExperiencePointsEarned);

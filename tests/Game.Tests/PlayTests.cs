@@ -18,6 +18,7 @@ public class PlayTests
 	// the working folder (as before log-on) so that in-process tests keep databases of their own.
 	static void Platform()
 	{
+		GameManageScript.TRACK_ONLY = false;
 		GameObject global = new GameObject("GlobalObject");
 		data = global.AddComponent<GameDataScript>();
 		global.AddComponent<ControllerManager>();
