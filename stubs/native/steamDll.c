@@ -1,8 +1,8 @@
 /* Stand-in for the community platform library "steamDll" (and "steam_api"): one logged-on user from
    PLATFORM_USER_ID / PLATFORM_USER_NAME / PLATFORM_DATA_DIR, stats and achievements kept in
    <data dir>/stats.txt, leaderboards shared by every user of the same HOME in
-   $HOME/.platform-stand-in/leaderboards.txt, achievements tied to stats unlocked on commit, no friends, no avatar
-   images. It checks nothing. */
+   $HOME/.platform-stand-in/leaderboards.txt, achievements tied to stats unlocked on commit, no friends, a blank avatar for
+   the user. It checks nothing. */
 #define _GNU_SOURCE
 #include <stdio.h>
 #include <stdlib.h>
@@ -68,7 +68,8 @@ int IsLogOn(void) { LOCKED(); return 1; }
 uint32_t GetAccountID(void) { LOCKED(); return userId; }
 const char *GetLocalUserName(void) { LOCKED(); return userName; }
 const char *GetSteamUserDataFolder(void) { LOCKED(); return dataDir; }
-const void *GetLocalUserAvatarImage(uint32_t *size, uint32_t *w, uint32_t *h) { *size = *w = *h = 0; return NULL; }
+static uint8_t avatar[32 * 32 * 4];
+const void *GetLocalUserAvatarImage(uint32_t *size, uint32_t *w, uint32_t *h) { *w = *h = 32; *size = sizeof avatar; return avatar; }
 void LaunchSteamOverlayWithBrowser(const char *url) { fprintf(stderr, "platform overlay browser: %s\n", url ? url : ""); }
 
 /* ---- stats and achievements: lines "stat NAME VALUE" and "achievement NAME" ---- */
