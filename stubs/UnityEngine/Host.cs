@@ -75,11 +75,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Clicks the first control of the last repaint drawn with that text (buttons and toggles first), else with that image.
+		// Clicks the first control of the last repaint drawn with that text (enabled buttons and toggles first), else with that image.
 		public static bool Click(string text)
 		{
 			GUIRecord r = World.lastRepaint.Where(c => c.text == text).Concat(World.lastRepaint.Where(c => c.image == text))
-				.OrderBy(c => c.text == text ? 0 : 2).ThenBy(c => c.kind == "Button" || c.kind == "Toggle" || c.kind == "TextField" ? 0 : 1).FirstOrDefault();
+				.OrderBy(c => c.text == text ? 0 : 2).ThenBy(c => c.kind == "Button" || c.kind == "Toggle" || c.kind == "TextField" ? 0 : 1).ThenBy(c => c.enabled ? 0 : 1).FirstOrDefault();
 			if (r == null) return false;
 			ClickAt(r.rect.center.x, r.rect.center.y);
 			return true;

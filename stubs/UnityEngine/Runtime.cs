@@ -161,7 +161,7 @@ namespace UnityEngine
 		public static bool HasKey(string key) { lock (FileName) return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { lock (FileName) { Prefs.Remove(key); Save(); } }
 		public static void DeleteAll() { lock (FileName) { Prefs.Clear(); Save(); } }
-		internal static void Reload() { lock (FileName) prefs = null; }
+		internal static void Reload() { lock (FileName) { prefs = null; prefs = Prefs; } }
 		public static void Save()
 		{
 			lock (FileName)

@@ -4,8 +4,7 @@ using System.Linq;
 using Xunit;
 
 // Issue 7: ADD SONG in the song list: the file browser, the analysis stand-in, the saved song and its fingerprint
-// upload; a duplicate, a file that is not audio and a cancelled analysis add nothing. The browser's BACK is
-// clicked by its place (the song list behind it has a BACK too).
+// upload; a duplicate, a file that is not audio and a cancelled analysis add nothing.
 public class AddSongTests
 {
 	internal static string[] ToSongList(params string[] more)
@@ -25,7 +24,7 @@ public class AddSongTests
 		using (TestSongs.Server server = new TestSongs.Server(Path.Combine(home, "featured")))
 		{
 			string output = PlayerRun.Run(home, null, server.Port, 120, ToSongList("click ADD SONG", "wait 1", "show", "click Albums", "click Albums",
-				"wait 1", "show", "click 234 567", "wait 1", "click tune.flac", "click tune.flac", "wait 4", "show", "click OK", "wait 1", "show",
+				"wait 1", "show", "click BACK", "wait 1", "click tune.flac", "click tune.flac", "wait 4", "show", "click OK", "wait 1", "show",
 				"click YES", "wait 2", "show")).Output;
 			Assert.DoesNotContain("\nException:", "\n" + output);
 			Assert.Contains("POST /user_songs.xml", server.Log);

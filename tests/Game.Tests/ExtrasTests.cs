@@ -1,8 +1,9 @@
 using System;
+using System.Linq;
 using Xunit;
 
 // Issue 17 through the player: help categories from help.xml and a category's text, the scrolling credits,
-// and the profile with the platform user's name and the library's size.
+// and the profile with the platform user's name and the library's size, and its numbers after a completed song.
 public class ExtrasTests
 {
 	static string Between(string output, string command, string next)
@@ -36,5 +37,24 @@ public class ExtrasTests
 		Assert.Contains("Label \"Player\"", profile);
 		Assert.Contains("Label \"Songs in library: 1\"", profile);
 		Assert.Contains("Label \"Experience: 0 / 400\"", profile);
+	}
+
+	// A featured song (which earns experience at any length) played through on Easy, then the profile.
+	[Fact]
+	public void ProfileNumbersMoveAfterACompletedSong()
+	{
+		string home = PlayerRun.NewHome();
+		using (TestSongs.Server server = new TestSongs.Server(ResultTests.Featured(home, "Profile Song")))
+		{
+			string output = PlayerRun.Run(home, null, server.Port, 150, AddSongTests.ToSongList(ResultTests.Play("Profile Song", true)
+				.Concat(new[] { "click MAIN MENU", "wait 2", "click RANK", "wait 1", "click MY PROFILE", "wait 2", "show" }).ToArray())).Output;
+			Assert.DoesNotContain("\nException:", "\n" + output);
+			string profile = TestSongs.Shows(output).Last();
+			Assert.Contains("Texture [image Texture2D]", profile);
+			Assert.Contains("Label \"Songs completed: 1\"", profile);
+			Assert.Matches("Label \"Total points earned: [1-9]", profile);
+			Assert.Contains("Label \"Experience: 100 / 400\"", profile);
+			Assert.Matches(@"LevelFill\] \(\d+,\d+ 192x48\)", profile);
+		}
 	}
 }

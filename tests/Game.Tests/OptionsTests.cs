@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // Issue 16: the options as a new user changes them through the player: OK stores them across a restart,
-// Cancel drops a change, DEFAULT then OK brings the defaults back.
+// Cancel drops a change, DEFAULT then OK brings the defaults back; a lane key rebound there drives the lane in play.
+[Collection("game")]
 public class OptionsTests
 {
 	// EXTRA then OPTIONS in the main menu's image buttons; the gameplay toggles' and Hard's screen points.
@@ -37,5 +40,23 @@ public class OptionsTests
 		Assert.Equal(new[] { false, true, true, true, true, true }, Toggles(second.Output, 2, out hard));
 		Assert.Equal(new[] { true, true, true, false, true, true }, Toggles(second.Output, 3, out hard));
 		Assert.False(hard);
+	}
+
+	// The first lane's top binding (A) set to Q in the controls tab; then a song in process (PlayTests) with the stored bindings.
+	[Fact]
+	public void AReboundKeyHitsItsLaneAndTheOldOneDoesNot()
+	{
+		PlayerRun.Result run = PlayerRun.Start(PlayerRun.NewHome(), new[] { "click I Accept", "wait 8", "key Return", "wait 2" }.Concat(OpenOptions)
+			.Concat(new[] { "click CONTROLS", "wait 1", "click 220 349", "key Q", "click OK", "wait 1", "quit" }).ToArray());
+		Assert.DoesNotContain("\nException:", "\n" + run.Output);
+		Directory.SetCurrentDirectory(run.WorkDir);
+		PlayTests.Play(0, 8, "3 5", "1 1", null);
+		PlayTests.At(3); Host.Press(KeyCode.Q);
+		PlayTests.At(4);
+		Assert.Equal(1, PlayTests.score.hitNoteCount);
+		PlayTests.At(5); Host.Press(KeyCode.A);
+		PlayTests.At(7);
+		Assert.Equal(1, PlayTests.score.hitNoteCount);
+		Assert.Equal(1, PlayTests.score.numMissingNote);
 	}
 }
