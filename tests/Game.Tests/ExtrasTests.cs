@@ -6,14 +6,6 @@ using Xunit;
 // and the profile with the platform user's name and the library's size, and its numbers after a completed song.
 public class ExtrasTests
 {
-	static string Between(string output, string command, string next)
-	{
-		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
-		Assert.True(at >= 0, "no " + command + " in:\n" + output);
-		int end = output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
-		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
-	}
-
 	[Fact]
 	public void HelpCreditsAndProfile()
 	{
@@ -23,16 +15,16 @@ public class ExtrasTests
 			"click BACK", "wait 1", "click RANK", "wait 1", "click MY PROFILE", "wait 2", "show", "quit");
 		string output = run.Output;
 		Assert.DoesNotContain("\nException:", "\n" + output);
-		string help = Between(output, "show", "click Lane Keys");
+		string help = PlayerRun.Between(output, "show", "click Lane Keys");
 		foreach (string category in new[] { "Getting Started", "Adding Songs", "Choosing a Song", "Difficulties", "Lane Keys", "Mix Power", "Pause and Scoring" })
 			Assert.Contains("Button \"" + category + "\"", help);
 		Assert.Contains("Label \"Getting Started\"", help);
-		string lanes = Between(output, "click Lane Keys", "click BACK");
+		string lanes = PlayerRun.Between(output, "click Lane Keys", "click BACK");
 		Assert.Contains("By default the first keys are A, S, D and F", lanes);
-		string credits = Between(output, "wait 12", "click BACK");
+		string credits = PlayerRun.Between(output, "wait 12", "click BACK");
 		Assert.Contains("Label \"Game Team\"", credits);
 		Assert.Contains("Label \"Executive Producer\"", credits);
-		string profile = Between(output, "click MY PROFILE", "quit");
+		string profile = PlayerRun.Between(output, "click MY PROFILE", "quit");
 		Assert.Contains("Label \"PROFILE\"", profile);
 		Assert.Contains("Label \"Player\"", profile);
 		Assert.Contains("Label \"Songs in library: 1\"", profile);

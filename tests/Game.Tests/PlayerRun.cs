@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using UnityEngine;
+using Xunit;
 
 // Runs the player (mono player.exe) as a new user would: its own HOME, the working folder <home>/work, commands
 // on stdin. Passing the same home again is a restart of the same user on the same machine.
@@ -87,5 +88,14 @@ public static class PlayerRun
 			else p.WaitForExit();
 			lock (output) return new Result { Output = output.ToString(), ExitCode = exited ? p.ExitCode : -1, TimedOut = !exited, WorkDir = work };
 		}
+	}
+
+	// The output from the command up to the next one (or the end).
+	public static string Between(string output, string command, string next)
+	{
+		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
+		Assert.True(at >= 0, "no " + command + " in:\n" + output);
+		int end = next == null ? -1 : output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
+		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
 	}
 }

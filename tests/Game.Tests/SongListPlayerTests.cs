@@ -36,14 +36,6 @@ public class SongListPlayerTests
 		return root;
 	}
 
-	static string Between(string output, string command, string next)
-	{
-		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
-		Assert.True(at >= 0, "no " + command + " in:\n" + output);
-		int end = output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
-		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
-	}
-
 	[Fact]
 	public void BrowseEditAndDeleteSongs()
 	{
@@ -58,22 +50,22 @@ public class SongListPlayerTests
 			"click BACK", "wait 2", "quit");
 		string output = run.Output;
 		Assert.DoesNotContain("\nException:", "\n" + output);
-		string all = Between(output, "show", "click Jazz");
+		string all = PlayerRun.Between(output, "show", "click Jazz");
 		foreach (string name in new[] { "ALL", "FEATURED SONGS", "Jazz", "Rock", "Abe", "Zed", "Moon", "Sun", "Rain" })
 			Assert.Contains("\"" + name + "\"", all);
-		string abe = Between(output, "click 932 146", "click Rain");
+		string abe = PlayerRun.Between(output, "click 932 146", "click Rain");
 		Assert.DoesNotContain("\"Moon\"", abe);
 		Assert.DoesNotContain("\"Zed\"", abe);
 		Assert.True(abe.IndexOf("\"Sun\"", StringComparison.Ordinal) < abe.IndexOf("\"Rain\"", StringComparison.Ordinal));
-		Assert.Contains("\"RainDrizzle\"", Between(output, "click OK", "click Sun"));
-		string cancelled = Between(output, "click CANCEL", "click EDIT");
+		Assert.Contains("\"RainDrizzle\"", PlayerRun.Between(output, "click OK", "click Sun"));
+		string cancelled = PlayerRun.Between(output, "click CANCEL", "click EDIT");
 		Assert.Contains("\"Sun\"", cancelled);
 		Assert.DoesNotContain("\"Sunny\"", cancelled);
-		string deleted = Between(output, "click DELETE SONG", "click BACK");
+		string deleted = PlayerRun.Between(output, "click DELETE SONG", "click BACK");
 		Assert.DoesNotContain("\"Sun\"", deleted);
 		Assert.Contains("\"Moon\"", deleted);
 		Assert.False(Directory.Exists(root + "/Data_l/Analysis/Sun"));
 		Assert.True(Directory.Exists(root + "/Data_l/Analysis/Moon"));
-		Assert.Contains("MAIN_MENU", Between(output, "click BACK", "quit"));
+		Assert.Contains("MAIN_MENU", PlayerRun.Between(output, "click BACK", "quit"));
 	}
 }

@@ -10,14 +10,6 @@ public class StartupTests
 	// Main-menu buttons are images, clicked by their texture's name.
 	const string FirstButton = "click PLAY", FourthButton = "click BACK";
 
-	static string Between(string output, string command, string next)
-	{
-		int at = output.IndexOf("> " + command, StringComparison.Ordinal);
-		Assert.True(at >= 0, "no " + command + " in:\n" + output);
-		int end = next == null ? -1 : output.IndexOf("> " + next, at + 2, StringComparison.Ordinal);
-		return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
-	}
-
 	static int Count(string text, string part)
 	{
 		return text.Split(new[] { part }, StringSplitOptions.None).Length - 1;
@@ -31,15 +23,15 @@ public class StartupTests
 			"key KeypadEnter", "wait 3", "show", FirstButton, "wait 1", "show", FourthButton, "wait 1", "show", "quit");
 		string output = run.Output;
 		Assert.DoesNotContain("\nException:", "\n" + output);
-		string loading = Between(output, "show", "key Return");
+		string loading = PlayerRun.Between(output, "show", "key Return");
 		Assert.Contains("Label \"WARNING: A very small number of people may have seizures", loading);
 		Assert.Contains("[image LoadingPill3]", loading);
-		Assert.DoesNotContain("MAIN_MENU", Between(output, "key Return", "key KeypadEnter"));
-		string menu = Between(output, "key KeypadEnter", FirstButton);
+		Assert.DoesNotContain("MAIN_MENU", PlayerRun.Between(output, "key Return", "key KeypadEnter"));
+		string menu = PlayerRun.Between(output, "key KeypadEnter", FirstButton);
 		Assert.Contains("MAIN_MENU", menu);
 		Assert.Equal(4, Count(menu, "Button \"\" [MainMenuButton]"));
-		Assert.Contains("Texture [image CHALLENGE]", Between(output, FirstButton, FourthButton));
-		Assert.DoesNotContain("CHALLENGE", Between(output, FourthButton, null));
+		Assert.Contains("Texture [image CHALLENGE]", PlayerRun.Between(output, FirstButton, FourthButton));
+		Assert.DoesNotContain("CHALLENGE", PlayerRun.Between(output, FourthButton, null));
 
 		string data = Path.Combine(home, ".platform-stand-in", "1001", "Data_l", "data");
 		using (var connection = new SQLiteConnection("URI=\"file:" + data + "\""))
@@ -64,14 +56,14 @@ public class StartupTests
 		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 8", "key Return", "wait 2",
 			"key Escape", "wait 1", "show", "click NO", "wait 1", "show", "key Escape", "wait 1", "click YES", "wait 1", "show");
 		Assert.DoesNotContain("\nException:", "\n" + run.Output);
-		string dialog = Between(run.Output, "show", "click NO");
+		string dialog = PlayerRun.Between(run.Output, "show", "click NO");
 		Assert.Contains("Label \"Are you sure you want to quit?\"", dialog);
 		Assert.Contains("Button \"YES\"", dialog);
 		Assert.Contains("Button \"NO\"", dialog);
-		string closed = Between(run.Output, "click NO", "key Escape");
+		string closed = PlayerRun.Between(run.Output, "click NO", "key Escape");
 		Assert.Contains("[MainMenuButton]", closed);
 		Assert.DoesNotContain("Are you sure", closed);
-		string quit = Between(run.Output, "click YES", null);
+		string quit = PlayerRun.Between(run.Output, "click YES", null);
 		Assert.Contains("PlatformController.Shutdown", quit);
 		Assert.DoesNotContain("> show", quit);
 		Assert.False(run.TimedOut);
