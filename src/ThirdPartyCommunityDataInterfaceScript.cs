@@ -535,7 +535,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetUserIconThread gt = (GetUserIconThread) tc.GetThreadContainer(typeof(GetUserIconThread));
-		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetUserIcon_CallBack);
+		gt.CallBack = CompleteGetUserIcon_CallBack;
 		gt.execute();
 		return true;	
 	}
@@ -604,7 +604,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetFriendsThread gt = (GetFriendsThread) tc.GetThreadContainer(typeof(GetFriendsThread));
-		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetFriends_CallBack);
+		gt.CallBack = CompleteGetFriends_CallBack;
 		gt.execute();
 		return true;
 	}
@@ -694,7 +694,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		InitializeLeaderboardThread gt = (InitializeLeaderboardThread) tc.GetThreadContainer(typeof(InitializeLeaderboardThread));
-		gt.CallBack = new ThreadController.ResultCallBack(CompleteInitializeLeaderboard_CallBack);
+		gt.CallBack = CompleteInitializeLeaderboard_CallBack;
 		gt.execute();
 		return true;
 		
@@ -757,7 +757,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetLeaderboardThread gt = (GetLeaderboardThread) tc.GetThreadContainer(typeof(GetLeaderboardThread));
 		gt.maxLeaderboardEntries = 25;
-		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetLeaderboard_CallBack);
+		gt.CallBack = CompleteGetLeaderboard_CallBack;
 		gt.execute();
 		return true;		
 	}	
@@ -978,7 +978,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetStatsAndAchievementsThread gt = (GetStatsAndAchievementsThread) tc.GetThreadContainer(typeof(GetStatsAndAchievementsThread));
-		gt.CallBack = new ThreadController.ResultCallBack(CompleteGetStatsAndAchievements_CallBack);
+		gt.CallBack = CompleteGetStatsAndAchievements_CallBack;
 		gt.execute();
 		return true;
 	}
