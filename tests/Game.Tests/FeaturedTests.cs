@@ -30,7 +30,7 @@ public class FeaturedTests
 			Assert.Contains("Level: " + ConstValue.GAME_LEVEL, run.Output.Substring(run.Output.LastIndexOf("> scene", StringComparison.Ordinal)));
 		}
 		Assert.Equal("/Data_l/Content/" + One.Replace('-', '_') + "/song.ogg|4|3", TestSongs.Query(home, "SELECT ogg_song_file_path, "
-			+ "(SELECT COUNT(*) FROM GameDataFile WHERE Song_id = Song.id), (SELECT COUNT(*) FROM CurveFile WHERE Song_id = Song.id) FROM Song WHERE network_record_id = '" + One + "'").Single());
+			+ "(SELECT COUNT(*) FROM GameDataFile WHERE Song_id = Song.id), (SELECT COUNT(*) FROM CurveFile WHERE Song_id = Song.id) FROM Song WHERE network_record_id = @0", One).Single());
 	}
 
 	[Fact]
@@ -48,6 +48,6 @@ public class FeaturedTests
 			Assert.Contains("The song could not be downloaded.", shows[0]);
 			Assert.Contains("Button \"DOWNLOAD\"", shows[1]);
 		}
-		Assert.Equal("", TestSongs.Query(home, "SELECT ogg_song_file_path FROM Song WHERE network_record_id = '" + One + "'").Single());
+		Assert.Equal("", TestSongs.Query(home, "SELECT ogg_song_file_path FROM Song WHERE network_record_id = @0", One).Single());
 	}
 }

@@ -1,47 +1,30 @@
+using System.IO;
 using System.Linq;
-using UnityEngine;
+using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 10: Escape pauses a song (its clock stops), resuming counts down and play goes on; quitting leaves the
-// song for the menu's song list without a result.
-[Collection("game")]
+// Issue 10 through the player: Escape pauses a song (nothing moves), resuming counts down and play goes on; quitting
+// leaves the song for the menu's song list without a game saved.
 public class PauseTests
 {
 	[Fact]
-	public void PauseStopsTheClockAndResumeCountsDownThenPlayGoesOn()
+	public void PauseResumeWithACountDownThenQuitToTheSongListWithoutAGame()
 	{
-		PlayTests.Play(0, 10, "6", "1", null);
-		PlayTests.At(2);
-		Host.Press(KeyCode.Escape);
-		float stopped = PlayTests.audio.playbackPosition(0);
-		Host.RunFrames(60);
-		Assert.Equal(stopped, PlayTests.audio.playbackPosition(0));
-		Assert.Contains(Host.Show(), s => s.StartsWith("Button \"MAIN MENU\""));
-		Host.Press(KeyCode.Escape);
-		Host.RunFrames(45);
-		Assert.Contains(Host.Show(), s => s.Contains("Count2"));
-		Assert.Equal(stopped, PlayTests.audio.playbackPosition(0));
-		Host.RunFrames(60);
-		Assert.True(PlayTests.audio.playbackPosition(0) > stopped);
-		PlayTests.At(6); Host.Press(KeyCode.A);
-		Assert.Equal(1, PlayTests.score.hitNoteCount);
-	}
-
-	[Fact]
-	public void QuitFromThePauseWindowLeavesWithoutAResult()
-	{
-		PlayTests.Play(0, 10, "3", "1", null);
-		PlayTests.At(3); Host.Press(KeyCode.A);
-		Host.Press(KeyCode.Escape);
-		Host.RunFrames(1);
-		Assert.True(Host.Click("MAIN MENU"));
-		Host.RunFrames(1);
-		Assert.Contains(Host.Show(), s => s.Contains("Are you sure you want to quit?"));
-		Assert.True(Host.Click("YES"));
-		Host.RunFrames(2);
-		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
-		Assert.Equal(GameDataScript.GAME_RESULT_STATE.ABORT, PlayTests.data.gameResultState);
-		Assert.Equal(0, PlayTests.data.score);
-		Assert.Equal(1f, Time.timeScale);
+		string home = PlayerRun.NewHome();
+		TestSongs.Make(Path.Combine(home, "Music", "pause.flac"), 12, "TITLE=Pause Song");
+		string output = PlayerRun.Start(home, AddSongTests.ToSongList(ResultTests.AddAndStart("pause.flac", "Pause Song").Concat(new[] { "wait 8",
+			"key Escape", "wait 1", "show", "scene", "wait 1", "scene", "key Escape", "wait 1", "show", "wait 3", "scene",
+			"key Escape", "wait 1", "click MAIN MENU", "wait 1", "click YES", "wait 2", "show" }).ToArray())).Output;
+		Assert.DoesNotContain("\nException:", "\n" + output);
+		string[] shows = TestSongs.Shows(output), scenes = TestSongs.Shows(output, "scene");
+		Assert.Contains("Texture [image PauseWindow]", shows[0]);
+		Assert.Contains("Button \"MAIN MENU\"", shows[0]);
+		Assert.Contains("PauseMask", scenes[0]);
+		Assert.Equal(scenes[0], scenes[1]);
+		Assert.Contains("[image Count", shows[1]);
+		Assert.DoesNotContain("PauseMask", scenes[2]);
+		Assert.NotEqual(Regex.Replace(scenes[1], "PauseMask .*\n", ""), scenes[2]);
+		Assert.Contains("Label \"MY SONGS\"", shows[2]);
+		Assert.Equal("0", TestSongs.Query(home, "SELECT COUNT(*) FROM Game").Single());
 	}
 }

@@ -14,18 +14,15 @@ public class PlayTests
 	internal static AudioControl audio;
 	internal static GameDataScript data;
 
-	// The global object as the menu makes it, the platform stand-in's user logged on; the data root is then set back to
-	// the working folder (as before log-on) so that in-process tests keep databases of their own.
+	// The global object as the menu makes it (MainMenuManager.createGlobalObject), once its controllers are added.
 	static void Platform()
 	{
 		GameManageScript.TRACK_ONLY = false;
-		GameObject global = new GameObject("GlobalObject");
-		data = global.AddComponent<GameDataScript>();
-		global.AddComponent<ControllerManager>();
-		global.AddComponent<StatUpdateScript>();
-		ControllerManager.Singleton.AddController(typeof(ThreadController));
-		ControllerManager.Singleton.AddController(typeof(PlatformController));
-		typeof(ThirdPartyCommunityDataInterfaceScript).GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		bool added = false;
+		MainMenuManager.createGlobalObject(() => added = true);
+		for (int i = 0; i < 300 && !added; i++) { Host.RunFrames(1); System.Threading.Thread.Sleep(5); }
+		Assert.True(added);
+		data = UnityEngine.Object.FindObjectOfType(typeof(GameDataScript)) as GameDataScript;
 	}
 
 	// Writes a level file, the three curves and a silent song of the given length, and plays up to the start of the song.
@@ -75,6 +72,7 @@ public class PlayTests
 
 	// The job through the player: a song added in the song list, Start, Easy, Space, then each note's lane key at its time in
 	// the level file (the song starts about 6.07 s after Space: camera move, count-down, lead-in; a key command takes 2 frames).
+	// With no server the result is kept locally and its ranks are unavailable.
 	[Fact]
 	public void APlayedSongEndsOnTheResultScreen()
 	{
@@ -101,10 +99,13 @@ public class PlayTests
 		play.AddRange(new[] { "wait 6", "show", "quit" });
 		string output = PlayerRun.Run(home, null, 0, 120, play.ToArray()).Output;
 		Assert.DoesNotContain("\nException:", "\n" + output);
-		Assert.Contains("Label \"RESULTS\"", TestSongs.Shows(output).Last());
-		string[] game = TestSongs.Query(home, "SELECT score, failout FROM Game").Single().Split('|');
-		Assert.True(int.Parse(game[0]) > 0);
-		Assert.Equal("0", game[1]);
+		string result = TestSongs.Shows(output).Last();
+		Assert.Contains("Label \"RESULTS\"", result);
+		Assert.Contains("Label \"Beat Song\"", result);
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(result, "Label \"Data Not Available\"").Count);
+		string score = ResultTests.Value(result, "Score").Replace(",", "");
+		Assert.NotEqual("0", score);
+		Assert.Equal(score + "|0|", TestSongs.Query(home, "SELECT score, failout, network_record_created FROM Game").Single());
 	}
 
 	[Fact]
@@ -173,26 +174,10 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void APlayedThroughSongEndsInSuccess()
-	{
-		Play(0, 6, "3 4", "1 8", null);
-		At(3); Host.Press(KeyCode.A);
-		At(4); Host.Press(KeyCode.F);
-		Host.RunFrames(150);
-		Assert.Equal(GameDataScript.GAME_RESULT_STATE.SUCCESS, data.gameResultState);
-		Assert.Equal(2, data.hitNote);
-		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
-	}
-
-	[Fact]
 	public void ALevelFileChangedOnDiskIsRefused()
 	{
 		Host.Reset();
 		Platform();
-		string root = Path.Combine(Path.GetTempPath(), "tamper-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(root, "Data_l"));
-		Directory.SetCurrentDirectory(root);
-		DatabaseDriver.Singleton.EnsureDatabase();
 		Song song = new Song();
 		song[Song.TITLE] = "Tampered";
 		song.Save();

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 11: the result screen after a song: its numbers, the game saved and sent to the server, the ranks of two
-// platform users, Retry / New Song / Main Menu, the server-down path and the bonus rules.
+// platform users, Retry / New Song / Main Menu and the bonus rules (the server-down path: PlayTests' player run).
 [Collection("game")]
 public class ResultTests
 {
@@ -24,11 +24,17 @@ public class ResultTests
 		return c.ToArray();
 	}
 
-	// From the song list: adds the song file of the user's music folder with its tags, plays it on Easy and shows the result.
-	internal static string[] AddAndPlay(string file, string title, int seconds)
+	// From the song list: adds the song file of the user's music folder with its tags and starts it on Easy.
+	internal static string[] AddAndStart(string file, string title)
 	{
 		return new[] { "click ADD SONG", "wait 1", "click " + file, "click OPEN", "wait 3", "click OK", "wait 1", "click YES", "wait 2",
-			"click " + title, "wait 1", "click START", "wait 2", "click 215 307", "wait 6", "key Space", "wait " + (seconds + 14), "show" };
+			"click " + title, "wait 1", "click START", "wait 2", "click 215 307", "wait 6", "key Space" };
+	}
+
+	// As AddAndStart, then waits for the song's end and shows the result.
+	internal static string[] AddAndPlay(string file, string title, int seconds)
+	{
+		return AddAndStart(file, title).Concat(new[] { "wait " + (seconds + 14), "show" }).ToArray();
 	}
 
 	internal static string Featured(string home, params string[] titles)
@@ -39,7 +45,7 @@ public class ResultTests
 		return featured;
 	}
 
-	static string Value(string show, string label)
+	internal static string Value(string show, string label)
 	{
 		Match m = Regex.Match(show, "Label \"" + label + "\" .*\nLabel \"([^\"]*)\"");
 		Assert.True(m.Success, label + " in:\n" + show);
@@ -77,19 +83,6 @@ public class ResultTests
 			Assert.Contains("Label \"0 Points\"", global);
 			Assert.Contains("bg PLAY", shows[1]);
 		}
-	}
-
-	[Fact]
-	public void WithTheServerDownTheResultIsKeptLocallyAndTheRanksAreUnavailable()
-	{
-		string home = PlayerRun.NewHome();
-		TestSongs.Make(Path.Combine(home, "Music", "down.flac"), 12, "TITLE=Offline Song");
-		string output = PlayerRun.Start(home, AddSongTests.ToSongList(AddAndPlay("down.flac", "Offline Song", 12))).Output;
-		Assert.DoesNotContain("\nException:", "\n" + output);
-		string result = TestSongs.Shows(output).Last();
-		Assert.Contains("Label \"Offline Song\"", result);
-		Assert.Equal(2, Regex.Matches(result, "Label \"Data Not Available\"").Count);
-		Assert.Equal(Value(result, "Score").Replace(",", "") + "|0|", TestSongs.Query(home, "SELECT score, failout, network_record_created FROM Game").Single());
 	}
 
 	[Fact]

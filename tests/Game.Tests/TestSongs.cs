@@ -87,8 +87,8 @@ public static class TestSongs
 		}
 	}
 
-	// One query's rows on the user's game database, columns joined with '|'.
-	public static string[] Query(string home, string sql)
+	// One query's rows on the user's game database, columns joined with '|'; values bind to @0, @1 ... in the SQL.
+	public static string[] Query(string home, string sql, params object[] values)
 	{
 		string data = Path.Combine(home, ".platform-stand-in", "1001", "Data_l", "data");
 		List<string> rows = new List<string>();
@@ -96,21 +96,24 @@ public static class TestSongs
 		{
 			connection.Open();
 			using (var command = new System.Data.SQLite.SQLiteCommand(sql, connection))
-			using (var reader = command.ExecuteReader())
-				while (reader.Read())
-				{
-					string[] row = new string[reader.FieldCount];
-					for (int i = 0; i < row.Length; i++) row[i] = reader[i].ToString();
-					rows.Add(string.Join("|", row));
-				}
+			{
+				for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@" + i, values[i]);
+				using (var reader = command.ExecuteReader())
+					while (reader.Read())
+					{
+						string[] row = new string[reader.FieldCount];
+						for (int i = 0; i < row.Length; i++) row[i] = reader[i].ToString();
+						rows.Add(string.Join("|", row));
+					}
+			}
 		}
 		return rows.ToArray();
 	}
 
-	// What each `show` command of a player's run printed, in order.
-	public static string[] Shows(string output)
+	// What each `show` (or other) command of a player's run printed, in order.
+	public static string[] Shows(string output, string command = "show")
 	{
-		string[] parts = ("\n" + output).Split(new[] { "\n> show\n" }, StringSplitOptions.None);
+		string[] parts = ("\n" + output).Split(new[] { "\n> " + command + "\n" }, StringSplitOptions.None);
 		return parts.Skip(1).Select(p => p.IndexOf("\n> ", StringComparison.Ordinal) < 0 ? p : p.Substring(0, p.IndexOf("\n> ", StringComparison.Ordinal))).ToArray();
 	}
 }

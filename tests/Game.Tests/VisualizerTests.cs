@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the visualizers of a played song on the GAME_LEVEL scene (the player's builders), in process.
+// Issue 9: the visualizers of a played song on the GAME_LEVEL scene (the player's builders): through the player,
+// their objects move while the song plays; in process, the title and artist pick them and the first fades into the next.
 [Collection("game")]
 public class VisualizerTests
 {
@@ -19,6 +21,19 @@ public class VisualizerTests
 		string first = vms.GetCurrentBaseVisualizer().name;
 		Host.RunFrames(30 * 55);
 		return new[] { first, vms.GetCurrentBaseVisualizer().name };
+	}
+
+	[Fact]
+	public void TheVisualizerObjectsMoveWhileASongPlays()
+	{
+		string home = PlayerRun.NewHome();
+		TestSongs.Make(Path.Combine(home, "Music", "vis.flac"), 12, "TITLE=Visual Song");
+		string output = PlayerRun.Start(home, AddSongTests.ToSongList(ResultTests.AddAndStart("vis.flac", "Visual Song")
+			.Concat(new[] { "wait 7", "scene", "wait 2", "scene" }).ToArray())).Output;
+		Assert.DoesNotContain("\nException:", "\n" + output);
+		string[] objects = TestSongs.Shows(output, "scene").Select(s => string.Join("\n", s.Split('\n').Where(l => l.StartsWith("Vs")))).ToArray();
+		Assert.NotEqual("", objects[0]);
+		Assert.NotEqual(objects[0], objects[1]);
 	}
 
 	[Fact]
