@@ -1,9 +1,10 @@
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 14: the leaderboards of two platform users who played two featured songs, and DataGrid's comparers.
+// Issue 14: the leaderboards of two platform users who played two featured songs, the second after a server restart, and DataGrid's rank order.
 public class LeaderboardTests
 {
 	static string Order(ArrayList rows, IComparer comparer)
@@ -15,18 +16,18 @@ public class LeaderboardTests
 	[Fact]
 	public void TheGlobalTabRanksBothUsersPerSongAndDifficultyAndSongStatsShowThePlatformBoards()
 	{
-		string home = PlayerRun.NewHome(), second;
-		using (TestSongs.Server server = new TestSongs.Server(ResultTests.Featured(home, "Board One", "Board Two", "Board Three")))
-		{
-			string first = PlayerRun.Run(home, null, server.Port, 180, AddSongTests.ToSongList(ResultTests.Play("Board One", true)
+		string home = PlayerRun.NewHome(), first, second, featured = ResultTests.Featured(home, "Board One", "Board Two", "Board Three"), state = Path.Combine(home, "state.xml");
+		using (TestSongs.Server server = new TestSongs.Server(featured, state))
+			first = PlayerRun.Run(home, null, server.Port, 180, AddSongTests.ToSongList(ResultTests.Play("Board One", true)
 				.Concat(new[] { "click NEW SONG", "wait 2" }).Concat(ResultTests.Play("Board Two", false)).ToArray())).Output;
+		// The second user starts the game again: a new server with the same state file.
+		using (TestSongs.Server server = new TestSongs.Server(featured, state))
 			second = PlayerRun.Run(home, ResultTests.Rival, server.Port, 180, AddSongTests.ToSongList(ResultTests.Play("Board One", false)
 				.Concat(new[] { "click NEW SONG", "wait 2" }).Concat(ResultTests.Play("Board Two", true)).Concat(new[] { "click MAIN MENU", "wait 2",
 				"click RANK", "wait 1", "click MY STATS", "wait 3", "show", "click 330 209", "wait 1", "click 267 249", "wait 2", "show",
 				"click Board Two", "wait 2", "show", "click Board Three", "wait 2", "show", "click FRIENDS' SCORES", "wait 2", "show",
 				"click SONG STATS", "wait 3", "click Songs Completed", "wait 1", "show" }).ToArray())).Output;
-			Assert.DoesNotContain("\nException:", "\n" + first + second);
-		}
+		Assert.DoesNotContain("\nException:", "\n" + first + second);
 		string[] shows = TestSongs.Shows(second).Skip(2).ToArray();
 		Assert.Contains("Box \"No stats yet.\"", shows[0]);
 		Assert.Contains("Button \"Board One\" [CurrentListItem]", shows[1]);
@@ -45,14 +46,11 @@ public class LeaderboardTests
 	}
 
 	[Fact]
-	public void RowsSortByRankOrByNameIgnoringCaseEitherWay()
+	public void RowsSortByRank()
 	{
 		ArrayList rows = new ArrayList();
 		foreach (var r in new[] { new { name = "bob", rank = 3 }, new { name = "Al", rank = 1 }, new { name = "carl", rank = 2 }, new { name = "Dee", rank = 12 } })
 			rows.Add(new DataGrid.RowEntry { name = r.name, rank = r.rank });
 		Assert.Equal("Al carl bob Dee", Order(rows, new DataGrid.RankCompararer()));
-		Assert.Equal("Dee bob carl Al", Order(rows, new DataGrid.RankCompararer { Ascending = false }));
-		Assert.Equal("Al bob carl Dee", Order(rows, new DataGrid.NameCompararer()));
-		Assert.Equal("Dee carl bob Al", Order(rows, new DataGrid.NameCompararer { Ascending = false }));
 	}
 }

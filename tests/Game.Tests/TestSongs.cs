@@ -59,18 +59,18 @@ public static class TestSongs
 		return path;
 	}
 
-	// The server stand-in (stubs/server) with the zips of featuredDir; Log holds its request lines.
+	// The server stand-in (stubs/server) with the zips of featuredDir, keeping its data in state when given; Log holds its request lines.
 	public sealed class Server : IDisposable
 	{
 		readonly Process process;
 		readonly StringBuilder log = new StringBuilder();
 		public readonly int Port;
 
-		public Server(string featuredDir)
+		public Server(string featuredDir, string state = null)
 		{
 			Directory.CreateDirectory(featuredDir);
 			string exe = Path.Combine(PlayerRun.RepoRoot, "stubs", "server", "bin", "Debug", "server.exe");
-			process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port 0 --featured \"" + featuredDir + "\"")
+			process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port 0 --featured \"" + featuredDir + "\"" + (state == null ? "" : " --state \"" + state + "\""))
 				{ UseShellExecute = false, RedirectStandardOutput = true });
 			string first = process.StandardOutput.ReadLine();
 			Assert.True(first != null && first.StartsWith("listening on 127.0.0.1:"), "server: " + first);
