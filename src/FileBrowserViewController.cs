@@ -213,6 +213,10 @@ public class FileBrowserViewController : ViewController {
                 driveList.Add(di.FullName);
             }
         }
+        // A system without drive letters lists its root instead.
+        if (driveList.Count == 0) {
+            driveList.Add(Path.DirectorySeparatorChar.ToString());
+        }
         if (currentDirectory == null) {
             // The first browse starts in the user's Music folder.
             currentDirectory = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyMusic));

@@ -97,18 +97,8 @@ public class SongLibraryController : IController
 		/// </summary>
 		int IComparer.Compare (object x, object y)
 		{
-			int num;
-			int num2;
-			if (this.Order == SongLibraryController.ORDER.ASCEND)
-			{
-				num = -1;
-				num2 = 1;
-			}
-			else
-			{
-				num = 1;
-				num2 = -1;
-			}
+			int num = -1;
+			int num2 = 1;
 			SongLibraryController.SongProperty songProperty = (SongLibraryController.SongProperty)x;
 			SongLibraryController.SongProperty songProperty2 = (SongLibraryController.SongProperty)y;
 			if (songProperty == null && songProperty2 == null)

@@ -275,9 +275,9 @@ public class SongListView : View {
         titleRenderer.canEdit = !QuickPlay;
         titleRenderer.isEditing = false;
         titleRenderer.selectedNew = false;
+        _songHasOggFile = titleRenderer.songHasOggFile = CurrentSong != null && CurrentSong.HasOggFile;
         MenuGUI.List( songTitleRect, titleListDefinition, titleRenderer );
         if( titleRenderer.selectedNew ) {
-            _songHasOggFile = titleRenderer.songHasOggFile = CurrentSong != null && CurrentSong.HasOggFile;
             if( SongSelectedCallback != null ) {
                 SongSelectedCallback();
             }

@@ -45,8 +45,7 @@ public class SongListTests
 	{
 		SongLibraryController library = Library("Moon", "Zed", "Rock", "Sun", "Abe", "Jazz", "Rain", "Abe", "rock");
 		Assert.Equal(new[] { "ALL", "FEATURED SONGS", "Jazz", "Rock" }, Texts(library.GetGenreArray(true)));
-		string[] descending = Texts(library.GetGenreArray(false)).Where(t => t != "ALL" && t != "FEATURED SONGS").ToArray();
-		Assert.Equal(new[] { "Rock", "Jazz" }, descending);
+		Assert.Equal(new[] { "ALL", "FEATURED SONGS", "Rock", "Jazz" }, Texts(library.GetGenreArray(false)));
 	}
 
 	[Fact]
