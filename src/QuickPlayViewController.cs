@@ -14,6 +14,7 @@ public class QuickPlayViewController : ViewController
 		songListViewController.CompleteCallBack = SongListViewController_CompleteCallBack;
 		songListViewController.CancelCallBack = Back;
 		songListViewController.Show();
+		((SongListView)CurrentView).QuickPlay = true;
 	}
 	
 	private void SongListViewController_CompleteCallBack()
