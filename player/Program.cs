@@ -1,5 +1,5 @@
 // The host program: registers a builder for each scene of ConstValue, loads the first scene and runs the
-// stand-in engine's loop, taking commands typed on stdin (wait, key, down, up, click, type, show, scene, quit).
+// stand-in engine's loop, taking commands typed on stdin (wait, key, down, up, click, wheel, type, show, scene, quit).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -57,11 +57,15 @@ public static class Program
 				if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) Host.ClickAt(x, y);
 				else if (!Host.Click(arg)) Debug.Log("No control drawn with the text \"" + arg + "\"");
 				break;
+			case "wheel":
+				string[] w = arg.Split(' ');
+				Host.Wheel(float.Parse(w[0], CultureInfo.InvariantCulture), float.Parse(w[1], CultureInfo.InvariantCulture), int.Parse(w[2], CultureInfo.InvariantCulture));
+				break;
 			case "type": Host.Type(arg); break;
 			case "show": foreach (string s in Host.Show()) Debug.Log(s); break;
 			case "scene": Debug.Log("Level: " + Application.loadedLevelName); foreach (string s in Host.SceneList()) Debug.Log(s); break;
 			case "quit": Application.Quit(); Host.RunFrames(1); break;
-			default: Debug.Log("Unknown command: " + p[0] + " (wait S, key K, down K, up K, click TEXT, click X Y, type TEXT, show, scene, quit)"); break;
+			default: Debug.Log("Unknown command: " + p[0] + " (wait S, key K, down K, up K, click TEXT, click X Y, wheel X Y N, type TEXT, show, scene, quit)"); break;
 		}
 	}
 

@@ -25,7 +25,6 @@ namespace UnityEngine
 		Color[] Pixels() { return pixels ?? (pixels = new Color[width * height]); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = null; return true; }
 	}
 
 	public partial class RenderTexture : Texture
@@ -38,7 +37,6 @@ namespace UnityEngine
 	public partial class MovieTexture : Texture
 	{
 		public bool isPlaying { get { return false; } }
-		public bool isReadyToPlay { get { return true; } }
 		public bool loop;
 		public void Play() { }
 		public void Stop() { }
@@ -96,7 +94,6 @@ namespace UnityEngine
 			foreach (Vector3 v in vertices) { mn = Vector3.Min(mn, v); mx = Vector3.Max(mx, v); }
 			bounds = new Bounds((mn + mx) * 0.5f, mx - mn);
 		}
-		public void RecalculateNormals() { normals = new Vector3[vertices.Length]; }
 		internal Mesh Copy() { Mesh m = (Mesh)MemberwiseClone(); m.name = name; m.vertices = (Vector3[])vertices.Clone(); m.normals = (Vector3[])normals.Clone(); m.uv = (Vector2[])uv.Clone(); m.triangles = (int[])triangles.Clone(); m.colors = (Color[])colors.Clone(); return m; }
 	}
 
@@ -181,7 +178,6 @@ namespace UnityEngine
 		public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
 		public Vector3 localVelocity, worldVelocity, rndVelocity;
 		public Particle[] particles { get { return (Particle[])list.Clone(); } set { list = (Particle[])value.Clone(); } }
-		public int particleCount { get { return list.Length; } }
 		public void Emit() { Emit((int)Random.Range(minEmission, maxEmission)); }
 		public void Emit(int count)
 		{
@@ -197,7 +193,6 @@ namespace UnityEngine
 		{
 			list = list.Concat(new[] { new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color } }).ToArray();
 		}
-		public void ClearParticles() { list = new Particle[0]; }
 		internal override void Frame(float dt)
 		{
 			if (list.Length == 0) return;

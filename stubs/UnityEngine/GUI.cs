@@ -144,17 +144,11 @@ namespace UnityEngine
 				verticalScrollbarThumb, verticalScrollbarUpButton, verticalScrollbarDownButton, scrollView }.Concat(customStyles ?? new GUIStyle[0]).Where(s => s != null);
 		}
 		public GUIStyle FindStyle(string styleName) { return All().FirstOrDefault(s => string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase)); }
-		public GUIStyle GetStyle(string styleName)
-		{
-			GUIStyle s = FindStyle(styleName);
-			if (s == null) { Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'"); return GUIStyle.none; }
-			return s;
-		}
 	}
 
 	public sealed partial class GUILayoutOption
 	{
-		internal enum T { Width, Height, MinWidth, MaxWidth, MinHeight, MaxHeight, ExpandWidth, ExpandHeight }
+		internal enum T { Width, MaxWidth, MaxHeight }
 		internal T type; internal float value;
 		internal GUILayoutOption(T type, float value) { this.type = type; this.value = value; }
 	}
@@ -249,18 +243,12 @@ namespace UnityEngine
 		static GUIContent C(string t) { return new GUIContent(t ?? ""); }
 		static GUIContent C(Texture t) { return new GUIContent(t); }
 
-		public static void Label(Rect r, string text) { Label(r, C(text), skin.label); }
-		public static void Label(Rect r, Texture image) { Label(r, C(image), skin.label); }
-		public static void Label(Rect r, GUIContent content) { Label(r, content, skin.label); }
-		public static void Label(Rect r, string text, GUIStyle style) { Label(r, C(text), style); }
-		public static void Label(Rect r, Texture image, GUIStyle style) { Label(r, C(image), style); }
-		public static void Label(Rect r, GUIContent content, GUIStyle style) { GUIState.Record("Label", r, content, style); }
+		public static void Label(Rect r, string text) { Label(r, text, skin.label); }
+		public static void Label(Rect r, string text, GUIStyle style) { GUIState.Record("Label", r, C(text), style); }
 
 		public static void Box(Rect r, string text) { Box(r, C(text), skin.box); }
 		public static void Box(Rect r, Texture image) { Box(r, C(image), skin.box); }
-		public static void Box(Rect r, GUIContent content) { Box(r, content, skin.box); }
 		public static void Box(Rect r, string text, GUIStyle style) { Box(r, C(text), style); }
-		public static void Box(Rect r, Texture image, GUIStyle style) { Box(r, C(image), style); }
 		public static void Box(Rect r, GUIContent content, GUIStyle style) { GUIState.Record("Box", r, content, style); }
 
 		public static void DrawTexture(Rect r, Texture image) { DrawTexture(r, image, ScaleMode.StretchToFill, true, 0); }
@@ -272,12 +260,8 @@ namespace UnityEngine
 			GUIState.Record("Texture", r, C(image), null);
 		}
 
-		public static bool Button(Rect r, string text) { return Button(r, C(text), skin.button); }
-		public static bool Button(Rect r, Texture image) { return Button(r, C(image), skin.button); }
-		public static bool Button(Rect r, GUIContent content) { return Button(r, content, skin.button); }
-		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, C(text), style); }
-		public static bool Button(Rect r, Texture image, GUIStyle style) { return Button(r, C(image), style); }
-		public static bool Button(Rect r, GUIContent content, GUIStyle style) { return DoButton(GUIUtility.GetControlID(FocusType.Native), r, content, style, "Button", false); }
+		public static bool Button(Rect r, string text) { return Button(r, text, skin.button); }
+		public static bool Button(Rect r, string text, GUIStyle style) { return DoButton(GUIUtility.GetControlID(FocusType.Native), r, C(text), style, "Button", false); }
 
 		internal static bool DoButton(int id, Rect r, GUIContent content, GUIStyle style, string kind, bool on)
 		{

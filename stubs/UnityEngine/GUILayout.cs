@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public Rect rect;
 		public GUIContent content; public GUIStyle style;
-		public float fixW = -1, fixH = -1, minW, minH, maxW = float.MaxValue, maxH = float.MaxValue;
+		public float fixW = -1, fixH = -1, maxW = float.MaxValue, maxH = float.MaxValue;
 		public bool sw, sh;
 		public float mw, mh; // measured
 		public LItem(GUIStyle style, GUIContent content, GUILayoutOption[] options)
@@ -21,21 +21,16 @@ namespace UnityEngine
 				switch (o.type)
 				{
 					case GUILayoutOption.T.Width: fixW = o.value; sw = false; break;
-					case GUILayoutOption.T.Height: fixH = o.value; sh = false; break;
-					case GUILayoutOption.T.MinWidth: minW = o.value; break;
-					case GUILayoutOption.T.MinHeight: minH = o.value; break;
 					case GUILayoutOption.T.MaxWidth: maxW = o.value; break;
 					case GUILayoutOption.T.MaxHeight: maxH = o.value; break;
-					case GUILayoutOption.T.ExpandWidth: sw = o.value != 0; break;
-					case GUILayoutOption.T.ExpandHeight: sh = o.value != 0; break;
 				}
 		}
 		public virtual void Measure(float availW)
 		{
 			Vector2 s = style == null ? Vector2.zero : style.CalcSize(content ?? GUIContent.none);
-			mw = fixW >= 0 ? fixW : Mathf.Clamp(Mathf.Max(s.x, minW), 0, maxW);
+			mw = fixW >= 0 ? fixW : Mathf.Clamp(s.x, 0, maxW);
 			float w = sw ? Mathf.Min(availW, maxW) : Mathf.Min(mw, availW);
-			mh = fixH >= 0 ? fixH : Mathf.Clamp(Mathf.Max(style != null && style.wordWrap ? style.CalcHeight(content ?? GUIContent.none, w) : s.y, minH), 0, maxH);
+			mh = fixH >= 0 ? fixH : Mathf.Clamp(style != null && style.wordWrap ? style.CalcHeight(content ?? GUIContent.none, w) : s.y, 0, maxH);
 			if (style != null && style.wordWrap && fixW < 0) mw = Mathf.Min(mw, availW);
 		}
 		public virtual void Place(Rect r) { rect = r; }
@@ -72,7 +67,7 @@ namespace UnityEngine
 			if (scroll) { mh = Mathf.Min(mh, 0); }
 			if (fixW >= 0) mw = fixW;
 			if (fixH >= 0) mh = fixH;
-			mh = Mathf.Clamp(Mathf.Max(mh, minH), 0, maxH); mw = Mathf.Clamp(Mathf.Max(mw, minW), 0, maxW);
+			mh = Mathf.Clamp(mh, 0, maxH); mw = Mathf.Clamp(mw, 0, maxW);
 		}
 		public override void Place(Rect r)
 		{
@@ -192,34 +187,13 @@ namespace UnityEngine
 		static GUIContent C(string t) { return new GUIContent(t ?? ""); }
 		static GUIContent C(Texture t) { return new GUIContent(t); }
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(GUILayoutOption.T.Width, w); }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption(GUILayoutOption.T.Height, h); }
-		public static GUILayoutOption MinWidth(float w) { return new GUILayoutOption(GUILayoutOption.T.MinWidth, w); }
 		public static GUILayoutOption MaxWidth(float w) { return new GUILayoutOption(GUILayoutOption.T.MaxWidth, w); }
-		public static GUILayoutOption MinHeight(float h) { return new GUILayoutOption(GUILayoutOption.T.MinHeight, h); }
 		public static GUILayoutOption MaxHeight(float h) { return new GUILayoutOption(GUILayoutOption.T.MaxHeight, h); }
-		public static GUILayoutOption ExpandWidth(bool e) { return new GUILayoutOption(GUILayoutOption.T.ExpandWidth, e ? 1 : 0); }
-		public static GUILayoutOption ExpandHeight(bool e) { return new GUILayoutOption(GUILayoutOption.T.ExpandHeight, e ? 1 : 0); }
 
-		public static void Label(string text, params GUILayoutOption[] options) { Label(C(text), GUI.skin.label, options); }
-		public static void Label(Texture image, params GUILayoutOption[] options) { Label(C(image), GUI.skin.label, options); }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content, GUI.skin.label, options); }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(C(text), style, options); }
-		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { Label(C(image), style, options); }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(GUILayoutUtility.Item(content, style, options), content, style); }
-
-		public static void Box(string text, params GUILayoutOption[] options) { Box(C(text), GUI.skin.box, options); }
-		public static void Box(Texture image, params GUILayoutOption[] options) { Box(C(image), GUI.skin.box, options); }
-		public static void Box(GUIContent content, params GUILayoutOption[] options) { Box(content, GUI.skin.box, options); }
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Box(C(text), style, options); }
-		public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { Box(C(image), style, options); }
-		public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(GUILayoutUtility.Item(content, style, options), content, style); }
-
-		public static bool Button(string text, params GUILayoutOption[] options) { return Button(C(text), GUI.skin.button, options); }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return Button(C(image), GUI.skin.button, options); }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content, GUI.skin.button, options); }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(C(text), style, options); }
-		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return Button(C(image), style, options); }
-		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(GUILayoutUtility.Item(content, style, options), content, style); }
+		public static void Label(string text, params GUILayoutOption[] options) { Label(text, GUI.skin.label, options); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(GUILayoutUtility.Item(C(text), style, options), text, style); }
+		public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(GUILayoutUtility.Item(C(image), style, options), C(image), style); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(GUILayoutUtility.Item(C(text), GUI.skin.button, options), text, GUI.skin.button); }
 
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return Toggle(value, C(text), GUI.skin.toggle, options); }
 		public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) { return Toggle(value, C(image), GUI.skin.toggle, options); }

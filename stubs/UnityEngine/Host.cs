@@ -1,5 +1,5 @@
 // Stand-in engine's host API (not part of Unity): the player program and the tests drive the stand-in loop
-// through it: scene builders, frames, keys, clicks, typing, and what the last repaint and the scene show.
+// through it: scene builders, frames, keys, clicks, the mouse wheel, typing, and what the last repaint and the scene show.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,6 +94,13 @@ namespace UnityEngine
 			Queue(new Event { type = EventType.MouseUp, clickCount = 1 });
 			RunFrames(1);
 		}
+		// N notches of the mouse wheel at a screen point (positive scrolls down), 3 lines a notch as the engine reports.
+		public static void Wheel(float x, float y, int notches)
+		{
+			Input.mouse = new Vector2(x, y);
+			Queue(new Event { type = EventType.ScrollWheel, delta = new Vector2(0, 3f * notches) });
+			RunFrames(1);
+		}
 		public static void Type(string text)
 		{
 			foreach (char c in text) Queue(new Event { type = EventType.KeyDown, character = c, keyCode = c >= 'a' && c <= 'z' ? KeyCode.A + (c - 'a') : c >= 'A' && c <= 'Z' ? KeyCode.A + (c - 'A') : (KeyCode)(c < 128 ? c : 0) });
@@ -122,25 +129,6 @@ namespace UnityEngine
 			try { return new GameObject(name); }
 			finally { World.makingPrefab = false; }
 		}
-
-		// Width and height from a PNG, GIF, BMP or JPEG header; anything else stays a blank texture of its size.
-		internal static bool ImageSize(byte[] b, Texture2D t)
-		{
-			if (b == null || b.Length < 24) return false;
-			if (b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G') { t.Resize(BE(b, 16), BE(b, 20)); return true; }
-			if (b[0] == 'G' && b[1] == 'I' && b[2] == 'F') { t.Resize(b[6] | b[7] << 8, b[8] | b[9] << 8); return true; }
-			if (b[0] == 'B' && b[1] == 'M') { t.Resize(BitConverter.ToInt32(b, 18), Math.Abs(BitConverter.ToInt32(b, 22))); return true; }
-			if (b[0] == 0xFF && b[1] == 0xD8)
-				for (int i = 2; i + 9 < b.Length;)
-				{
-					if (b[i] != 0xFF) { i++; continue; }
-					int m = b[i + 1], len = b[i + 2] << 8 | b[i + 3];
-					if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC) { t.Resize(b[i + 7] << 8 | b[i + 8], b[i + 5] << 8 | b[i + 6]); return true; }
-					i += 2 + len;
-				}
-			return false;
-		}
-		static int BE(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
 
 		// An audio clip with the file's real length: Ogg Vorbis (last page's granule position / sample rate) or WAV (data size / block size).
 		internal static AudioClip Clip(string name, byte[] b, string ext)

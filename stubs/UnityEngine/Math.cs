@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public static partial class Mathf
 	{
-		public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity, Epsilon = float.Epsilon, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
+		public const float PI = (float)Math.PI, Epsilon = float.Epsilon;
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
@@ -16,11 +16,7 @@ namespace UnityEngine
 		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static float Log(float f, float b) { return (float)Math.Log(f, b); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
@@ -32,7 +28,6 @@ namespace UnityEngine
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
 		public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 	}
 
 	public partial struct Vector2
@@ -115,7 +110,7 @@ namespace UnityEngine
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
-			axis = axis.normalized; float h = angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(h);
+			axis = axis.normalized; float h = angle * Mathf.PI / 360f, s = Mathf.Sin(h);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(h));
 		}
 		public static Quaternion Euler(float x, float y, float z) { return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward); }
@@ -239,7 +234,6 @@ namespace UnityEngine
 		public static int Range(int min, int max) { lock (rng) return max <= min ? min : rng.Next(min, max); }
 		public static Vector3 onUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f || v.sqrMagnitude < 1E-4f); return v.normalized; } }
 		public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
-		public static Vector2 insideUnitCircle { get { Vector3 v = onUnitSphere; return new Vector2(v.x, v.y).magnitude > 0 ? (Vector2)(new Vector3(v.x, v.y, 0).normalized * Mathf.Sqrt(value)) : Vector2.zero; } }
 	}
 
 	public partial struct Bounds

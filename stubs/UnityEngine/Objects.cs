@@ -153,8 +153,6 @@ namespace UnityEngine
 			if (name.Contains("/")) return World.objects.Where(g => g.transform.parent == null && g.activeSelf).Select(g => g.transform.Find(name.TrimStart('/').Split(new[] { '/' }, 2)[0] == g.name ? name.TrimStart('/').Substring(g.name.Length).TrimStart('/') : "\0")).Where(t => t != null).Select(t => t.gameObject).FirstOrDefault(g => g.activeSelf);
 			return World.objects.FirstOrDefault(g => !g.destroyed && g.activeSelf && g.name == name);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return World.objects.Where(g => !g.destroyed && g.activeSelf && g.tag == tag).ToArray(); }
 	}
 
@@ -205,49 +203,28 @@ namespace UnityEngine
 	public partial class MonoBehaviour : Behaviour
 	{
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal bool awoken, started, onEnabled;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			MethodInfo m = World.Method(GetType(), methodName);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			return StartCoroutine(e, methodName);
+			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
 		}
-		Coroutine StartCoroutine(IEnumerator routine, string methodName)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) return null;
-			Coroutine c = new Coroutine(this, routine, methodName);
+			Coroutine c = new Coroutine(this, routine);
 			if (!go.activeSelf || !go.inScene) { Debug.LogError("Coroutine couldn't be started because the the game object '" + go.name + "' is inactive!"); c.done = true; return c; }
 			coroutines.Add(c);
 			c.Step();
 			return c;
 		}
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToArray()) c.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.Where(c => c.stack.Contains(routine)).ToArray()) c.Stop(); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new InvokeEntry { method = methodName, at = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { invokes.Clear(); }
 		public static void print(object message) { Debug.Log(message); }
-
-		internal void RunInvokes()
-		{
-			foreach (InvokeEntry i in invokes.ToArray())
-			{
-				if (Time.time < i.at || !invokes.Contains(i)) continue;
-				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
-				World.Call(this, i.method, null, false);
-			}
-		}
 	}
-
-	internal class InvokeEntry { public string method; public float at, repeat; }
 
 	public partial class Transform : Component, IEnumerable
 	{
@@ -326,13 +303,12 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly string methodName;
 		internal bool done;
 		object waitFor;
 		float resumeAt;
 		int resumeFrame;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator e, string methodName) { this.owner = owner; stack.Push(e); this.methodName = methodName; }
+		internal Coroutine(MonoBehaviour owner, IEnumerator e) { this.owner = owner; stack.Push(e); }
 		internal void Stop() { done = true; owner.coroutines.Remove(this); }
 		internal bool Ready()
 		{

@@ -29,8 +29,6 @@ namespace UnityEngine
 	{
 		public static float time, deltaTime, timeScale = 1f, fixedDeltaTime = 0.02f;
 		public static int frameCount;
-		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 	}
 
 	public sealed partial class AsyncOperation : YieldInstruction
@@ -54,22 +52,11 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
 
-	public partial struct Resolution
-	{
-		public int width, height, refreshRate;
-		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-	}
-
 	public static partial class Screen
 	{
 		public static int width { get; private set; } = 1024;
 		public static int height { get; private set; } = 768;
 		public static bool fullScreen, showCursor = true;
-		public static Resolution[] resolutions
-		{
-			get { return new[] { R(800, 600), R(1024, 768), R(1280, 720), R(1280, 1024), R(1600, 900), R(1920, 1080) }; }
-		}
-		static Resolution R(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
@@ -89,10 +76,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-		public static Vector3 mousePosition { get { return new Vector3(mouse.x, Screen.height - mouse.y, 0); } }
 
 		// Unity's key names ("a", "space", "return", "up", "left shift", "[1]" ...) or KeyCode names.
 		internal static KeyCode Key(string name)
@@ -152,15 +135,9 @@ namespace UnityEngine
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static bool HasKey(string key) { lock (FileName) return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { lock (FileName) { Prefs.Remove(key); Save(); } }
-		public static void DeleteAll() { lock (FileName) { Prefs.Clear(); Save(); } }
 		internal static void Reload() { lock (FileName) { prefs = null; prefs = Prefs; } }
 		public static void Save()
 		{
@@ -188,7 +165,6 @@ namespace UnityEngine
 	public static partial class Resources
 	{
 		static readonly string[] textExt = { ".txt", ".xml", ".bytes", ".json", ".csv", ".html", ".htm", ".yaml" };
-		static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".tif", ".tiff", ".gif" };
 		static readonly string[] audioExt = { ".ogg", ".wav" };
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
@@ -211,7 +187,6 @@ namespace UnityEngine
 			{
 				string ext = Path.GetExtension(file).ToLowerInvariant(), name = Path.GetFileNameWithoutExtension(file);
 				if (textExt.Contains(ext)) return new TextAsset { name = name, content = Text(bytes), data = bytes };
-				if (imageExt.Contains(ext)) { Texture2D t = new Texture2D(2, 2) { name = name }; Host.ImageSize(bytes, t); return t; }
 				if (audioExt.Contains(ext)) return Host.Clip(name, bytes, ext);
 				return null;
 			}
@@ -261,11 +236,8 @@ namespace UnityEngine
 		public byte[] bytes { get { return done ? body : new byte[0]; } }
 		public string text { get { return done ? Resources.Asset.Text(body) : ""; } }
 		public string data { get { return text; } }
-		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) }; if (done) Host.ImageSize(body, t); return t; } }
-		public AudioClip audioClip { get { return GetAudioClip(true); } }
 		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return done && err == null ? Host.Clip(Path.GetFileNameWithoutExtension(url), body, Path.GetExtension(url).ToLowerInvariant()) : null; }
-		public void LoadImageIntoTexture(Texture2D tex) { if (done) Host.ImageSize(body, tex); }
 		public void Dispose() { }
 	}
 }

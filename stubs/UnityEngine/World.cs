@@ -130,7 +130,7 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null)
 			{
-				b.StopAllCoroutines(); b.CancelInvoke();
+				b.StopAllCoroutines();
 				if (b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable", null, false); }
 				if (b.awoken) Call(b, "OnDestroy", null, false);
 			}
@@ -272,7 +272,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours(true))
 			{
 				if (b.destroyed) continue;
-				if (b.enabled) b.RunInvokes();
 				foreach (Coroutine c in b.coroutines.ToArray()) if (c.Ready()) c.Step();
 			}
 			foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.activeSelf) foreach (Component c in g.components.ToArray()) if (!c.destroyed) c.Frame(Time.deltaTime);

@@ -161,7 +161,6 @@ static class Server
 			if (method == "PUT" && path.StartsWith("/accounts/")) return Single(Update(accounts, "account_guid", path, ParseXml(body)));
 			if (method == "POST" && path == "/games.xml") return Single(CreateGame(ParseXml(body)));
 			if (method == "POST" && path == "/user_songs.xml") return Single(CreateUserSong(ParseMultipart(Get(headers, "Content-Type"), body)));
-			if (method == "PUT" && path.StartsWith("/user_songs/")) return Single(Update(songs, "song_guid", path, ParseXml(body)));
 			if (method == "GET" && path.EndsWith(".zip") && featuredDir != null) {
 				string file = Path.Combine(featuredDir, Path.GetFileName(path));
 				type = "application/zip";

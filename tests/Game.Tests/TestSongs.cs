@@ -13,12 +13,15 @@ using Xunit;
 public static class TestSongs
 {
 	// A song of the given length at path (sox picks the format from the extension); tags as "TITLE=..." pairs.
-	public static string Make(string path, int seconds, params string[] tags)
+	public static string Make(string path, int seconds, params string[] tags) { return Make(path, seconds + " square 220 tremolo 2 95", tags); }
+
+	// The same with sox's synth arguments: length and sound ("46 sine 220", a steady tone, has a single note).
+	public static string Make(string path, string synth, params string[] tags)
 	{
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		StringBuilder args = new StringBuilder("-n -r 22050 -c 1");
 		foreach (string tag in tags) args.Append(" --add-comment \"" + tag + "\"");
-		args.Append(" \"" + path + "\" synth " + seconds + " square 220 tremolo 2 95");
+		args.Append(" \"" + path + "\" synth " + synth);
 		using (Process p = Process.Start(new ProcessStartInfo("sox", args.ToString()) { UseShellExecute = false, RedirectStandardError = true }))
 		{
 			string error = p.StandardError.ReadToEnd();
