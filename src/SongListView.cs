@@ -270,14 +270,16 @@ public class SongListView : View {
             if( genreChosen ) {
                 artistListDefinition.CurrentItem = SongLibraryController.ALL_ARTIST;
             }
+            // The sort or filter can change the current title.
+            _songHasOggFile = titleRenderer.songHasOggFile = CurrentSong != null && CurrentSong.HasOggFile;
         }
 
         titleRenderer.canEdit = !QuickPlay;
         titleRenderer.isEditing = false;
         titleRenderer.selectedNew = false;
-        _songHasOggFile = titleRenderer.songHasOggFile = CurrentSong != null && CurrentSong.HasOggFile;
         MenuGUI.List( songTitleRect, titleListDefinition, titleRenderer );
         if( titleRenderer.selectedNew ) {
+            _songHasOggFile = titleRenderer.songHasOggFile = CurrentSong != null && CurrentSong.HasOggFile;
             if( SongSelectedCallback != null ) {
                 SongSelectedCallback();
             }
