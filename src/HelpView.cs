@@ -82,10 +82,10 @@ public class HelpView : View
 		
 		MenuGUI.List(sectionListRect, categoryListDefinition, stringRenderer);
 		
-		if (this.Sections != null)
+		if (this.Sections != null && this.Sections.Count > 0)
 		{
 			// Pulls an out-of-range selection back to 0 before indexing, e.g. after Sections gets
-			// shorter. An empty Sections would still fail at index 0.
+			// shorter. An empty Sections draws no section box.
 			if (this.Sections.Count <= categoryListDefinition.currentIndex || categoryListDefinition.currentIndex < 0)
 			{
 				categoryListDefinition.currentIndex = 0;

@@ -30,6 +30,9 @@ public class HelpViewController : ViewController
                 HelpXMLParser.ParseHelpXML(StringAssets.HelpXMLString, categoryList, categorySectionsList);
             } catch {
                 Debug.Log("Could not load help files");
+                // A parse that stops part way leaves misaligned lists, so none of it is shown.
+                categoryList.Clear();
+                categorySectionsList.Clear();
             }
         }
         

@@ -36,9 +36,9 @@ public static class HelpXMLParser {
         while (reader.Read()) {
             switch (reader.NodeType) {
             case XmlNodeType.Element: //element indicates a content block for the help screen
-                // Only a help element with attributes starts a new list. Categories and sections
-                // line up by index only when every help element carries a header.
-                if (reader.Name.Equals(HELP) && reader.AttributeCount > 0) {
+                // Only a help element with a header starts a new list, so categories and sections
+                // line up by index.
+                if (reader.Name.Equals(HELP) && reader.GetAttribute(HEADER) != null) {
                     currArrayList = new ArrayList();
                     while (reader.MoveToNextAttribute()) {
                         if (reader.Name.Equals(HEADER)) {	
@@ -69,8 +69,11 @@ public static class HelpXMLParser {
                 break;
             case XmlNodeType.EndElement: //element is indicator for content block end
                 if (reader.Name.Equals(HELP)) {
-                    // A help section is added even when it holds no content nodes.
-                    sections.Add(currArrayList);
+                    // A help section is added even when it holds no content nodes, but not for a
+                    // help element without a header, which started no list.
+                    if (currArrayList != null) {
+                        sections.Add(currArrayList);
+                    }
                     currArrayList = null;
                 }
                 else if (currArrayList != null) {

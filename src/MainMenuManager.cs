@@ -187,9 +187,9 @@ public class MainMenuManager:MonoBehaviour{
 	
 		}
 
-		// Escape is polled while held, so the 0.25 s gap keeps one press from opening and closing
-		// the dialog on the same frame.
-		if((Time.time-escapeKeyDownTime>.25) && Input.GetKey("escape")){
+		// Acts on the frame Escape goes down, so a held key toggles the dialog once; presses less
+		// than 0.25 s apart count once.
+		if((Time.time-escapeKeyDownTime>.25) && Input.GetKeyDown("escape")){
 			escapeKeyDownTime=Time.time;
 			if(exitAppDialogIsOpen){
                 exitAppDialogIsOpen = false;

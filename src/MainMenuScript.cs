@@ -119,6 +119,10 @@ public class MainMenuScript : View {
 				Rect buttonRect = new Rect(x, y, 
 										btnImages[i * 3].width * scaleX, 
 										btnImages[i * 3].height * scaleX);
+				// Button 1 is probed disabled, as it is drawn, while platform data is unavailable.
+				if(i == 1 && !PlatformDataAvailable){
+					GUI.enabled = false;
+				}
 				// Button 6 is only drawn as a texture and never acts as a button.
 				if( i == 6){
 					GUI.DrawTexture( buttonRect, btnStyle.normal.background );	
@@ -152,6 +156,7 @@ public class MainMenuScript : View {
 						}
 					}
 				}
+				GUI.enabled = !PopUpViewController.HasPopUp;
 			}
 
 			// With nothing held down, reset the hover index so the next press plays the sound

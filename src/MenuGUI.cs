@@ -95,9 +95,9 @@ public static class MenuGUI
 		//Repop Calculation: the up down arrow is at the top of the search list
 		float rowHeight = renderer.RowHeight;
 		// Stretches the row height so a whole number of rows fills the view. Example: a 100-high
-		// view with rows 30 high gives round(3.33) = 3 rows of 33.3. The result is infinite if the
-		// view is shorter than half a row.
-		float repopCount = Mathf.Round(viewRect.height/ rowHeight);
+		// view with rows 30 high gives round(3.33) = 3 rows of 33.3. A view shorter than half a
+		// row, e.g. an empty drop-down, still counts one row.
+		float repopCount = Mathf.Max(1f, Mathf.Round(viewRect.height/ rowHeight));
 		rowHeight = viewRect.height/repopCount;
 		
 		Rect rowRect = new Rect(renderer.ItemStyle.margin.left, 0f, 0f, rowHeight - renderer.ItemStyle.margin.top - renderer.ItemStyle.margin.bottom);

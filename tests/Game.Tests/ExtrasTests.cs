@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // Issue 17 through the player: help categories from help.xml and a category's text, the scrolling credits,
 // and the profile with the platform user's name and the library's size, and its numbers after a completed song.
+// Issue 33 in process: a help file that stops parsing in its first section.
 public class ExtrasTests
 {
 	[Fact]
@@ -48,5 +51,32 @@ public class ExtrasTests
 			Assert.Contains("Label \"Experience: 100 / 400\"", profile);
 			Assert.Matches(@"LevelFill\] \(\d+,\d+ 192x48\)", profile);
 		}
+	}
+
+	// An indent that is no number ends the parse before any section is complete: the help screen draws with no sections.
+	[Fact]
+	public void HelpFileThatFailsInItsFirstSectionDrawsNoSection()
+	{
+		string resources = Path.Combine(PlayerRun.NewHome(), "Resources"), en = Path.Combine(resources, "languages", "en");
+		Directory.CreateDirectory(Path.Combine(en, "help"));
+		File.Copy(Path.Combine(Host.ResourcesRoot, "languages", "en", "strings.txt"), Path.Combine(en, "strings.txt"));
+		File.WriteAllText(Path.Combine(en, "help", "help.xml"), "<helpfile><help header=\"Basics\"><text indent=\"one\">Press Return.</text></help></helpfile>");
+		Directory.SetCurrentDirectory(PlayerRun.NewHome());
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			bool done = false;
+			Host.ResourcesRoot = resources;
+			PlayerRun.Scene(() => { MainMenuManager.createGlobalObject(() => PlatformController.Singleton.Updated += (s, e) => done |= e.type == PlatformController.UpdateEventType.LEADERBOARD); Scene_MainMenu.Build(); }, 1);
+			for (int i = 0; i < 300 && !done; i++) { Host.RunFrames(1); System.Threading.Thread.Sleep(5); }
+			new GameObject("Help").AddComponent<HelpViewController>().Show();
+			Host.RunFrames(3);
+		}
+		finally { Console.SetOut(console); Host.ResourcesRoot = null; }
+		Assert.Contains("Could not load help files", log.ToString());
+		Assert.DoesNotContain("Exception:", log.ToString());
+		Assert.Contains("Button \"BACK\" [BlackButton]", string.Join("\n", Host.Show()));
 	}
 }
