@@ -54,15 +54,17 @@ public class StartupTests
 	{
 		string home = PlayerRun.NewHome();
 		PlayerRun.Result run = PlayerRun.Start(home, "click I Accept", "wait 8", "key Return", "wait 2",
-			"key Escape", "wait 1", "show", "click NO", "wait 1", "show", "key Escape", "wait 1", "click YES", "wait 1", "show");
+			"key Escape", "wait 1", "show", "click NO", "wait 1", "show", "down Escape", "wait 0.4", "show", "up Escape", "wait 1", "click YES", "wait 1", "show");
 		Assert.DoesNotContain("\nException:", "\n" + run.Output);
 		string dialog = PlayerRun.Between(run.Output, "show", "click NO");
 		Assert.Contains("Label \"Are you sure you want to quit?\"", dialog);
 		Assert.Contains("Button \"YES\"", dialog);
 		Assert.Contains("Button \"NO\"", dialog);
-		string closed = PlayerRun.Between(run.Output, "click NO", "key Escape");
+		string closed = PlayerRun.Between(run.Output, "click NO", "down Escape");
 		Assert.Contains("[MainMenuButton]", closed);
 		Assert.DoesNotContain("Are you sure", closed);
+		// A held Escape opens the dialog once; it does not close it again while held.
+		Assert.Contains("Are you sure", PlayerRun.Between(run.Output, "down Escape", "up Escape"));
 		string quit = PlayerRun.Between(run.Output, "click YES", null);
 		Assert.Contains("PlatformController.Shutdown", quit);
 		Assert.DoesNotContain("> show", quit);
