@@ -131,7 +131,7 @@ public class LightingScript : MonoBehaviour
 						
 						
 						int end = middle+divisions*2;
-						Vector3 newPos = Vector3.zero;
+						Vector3 newPos = hit.point;
 						for (int n=0; n<divisions; n++) {
 							float lerp = (float)(n+1)/(float)divisions;
 							newPos = Vector3.Lerp(positions[i], hit.point, lerp) + Random.insideUnitSphere*vetexWander;

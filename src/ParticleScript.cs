@@ -93,8 +93,8 @@ public class ParticleScript : MonoBehaviour {
 		for(int i = 0; i < numberOfParticles; i++)
 		{
 			// Worked example: a particle 0.5 units out along x with start_velocity 4 and no
-			// rigidbody gives (2,0,0) here, which is then replaced by a unit sideways vector
-			// below.
+			// rigidbody gives (2,0,0) here, whose speed of 2 the particle keeps along a sideways
+			// vector below.
 			velocities[i] = (particles[particle_i].position - transform.position) * start_velocity + system_velocity;
 			
 			// make an orthonormal matrix using up on the axis of velocity to get the two sideways vectors
@@ -111,9 +111,8 @@ public class ParticleScript : MonoBehaviour {
 				X = Vector3.Cross(Z,Y);
 			}
 			
-			// Only the unit sideways vector Y is stored, so the particle's speed is always 1 and
-			// the scaled value in velocities never reaches the particle.
-			particles[particle_i].velocity = Y;
+			// The particle moves along the unit sideways vector Y at the speed of velocities[i].
+			particles[particle_i].velocity = Y * velocities[i].magnitude;
 			
 			particle_i++;
 		}

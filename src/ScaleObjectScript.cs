@@ -19,9 +19,8 @@ public class ScaleObjectScript : MonoBehaviour {
     void Update()
     {
        
-        // Because preParamValue is stored halved, it matches param1 only when both are zero, so
-        // any nonzero param1 resets startTime every frame.
-        if (preParamValue != baseVisualizer.param1)
+        // preParamValue is stored halved, so it is compared with the halved param1.
+        if (preParamValue != baseVisualizer.param1 * 0.5f)
         {
             preParamValue = baseVisualizer.param1 * 0.5f;
             startTime = Time.time;
@@ -41,6 +40,8 @@ public class ScaleObjectScript : MonoBehaviour {
             }
 
             
+        } else {
+            transform.localScale = orgScale;
         }
     }
 }

@@ -157,9 +157,9 @@ public class TrackMorphScript : MonoBehaviour
 				
 				if(dir > 0) 
 				{
-					// Going up stops once the target index reaches dest, then starts the light
+					// Going up stops only after the target passes above dest, then starts the light
 					// movement.
-					if(m_curDestMeshIndex >= m_destMeshIndex)
+					if(m_curDestMeshIndex > m_destMeshIndex)
 					{
 						m_AnimateAutomatically = false;
 						if(lightMove)

@@ -48,7 +48,7 @@ public class TubeMashMorpher : MonoBehaviour
     /// The meshes in m_OrgMesh are per-object copies made in Awake, so they are destroyed here
     /// along with this component.
     /// </summary>
-    void OnDisable()
+    void OnDestroy()
     {
         for (int i = 0; i < m_OrgMesh.Length; i++)
         {

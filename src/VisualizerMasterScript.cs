@@ -131,7 +131,9 @@ public class VisualizerMasterScript : MonoBehaviour
         {
             
             // Slots are keyed by prefab index, so a scene that appears twice in the play list
-            // overwrites its earlier instance.
+            // replaces its earlier instance, which is destroyed first.
+            if (this.activeObjects[visualizerPlayIndex[i]])
+                Destroy(this.activeObjects[visualizerPlayIndex[i]]);
             this.activeObjects[visualizerPlayIndex[i]] = (GameObject)GameObject.Instantiate(this.visualizerPrefabs[visualizerPlayIndex[i]], this.transform.position, this.transform.rotation);
             this.activeObjects[visualizerPlayIndex[i]].SetActiveRecursively(false);
 

@@ -54,4 +54,47 @@ public class VisualizerTests
 		finally { Console.SetOut(stdout); }
 		Assert.DoesNotContain("Exception:", log.ToString());
 	}
+
+	// Issue 30, in process: a pulse falls back to the object's scale while param1 holds and when it drops to zero,
+	// a track piece morphs up to the mesh asked for, and the tunnel keeps its meshes when turned off and on.
+	[Fact]
+	public void PulsesAndMorphsEndOnTheirShapes()
+	{
+		Host.Reset();
+		GameObject pulse = new GameObject("Pulse");
+		BaseVisualizer bv = pulse.AddComponent<BaseVisualizer>();
+		bv.enabled = false; // param1 set here, not from a song's volume
+		pulse.AddComponent<ScaleObjectScript>();
+		bv.param1 = 0.5f;
+		Host.RunFrames(15);
+		Assert.Equal(Vector3.one, pulse.transform.localScale);
+		bv.param1 = 0.8f;
+		Host.RunFrames(2);
+		bv.param1 = 0;
+		Host.RunFrames(15);
+		Assert.Equal(Vector3.one, pulse.transform.localScale);
+
+		GameObject piece = Host.Prefab("TrackPiece");
+		piece.AddComponent<MeshFilter>();
+		TrackMorphScript morph = piece.AddComponent<TrackMorphScript>();
+		morph.m_Meshes = Enumerable.Range(0, 3).Select(i => new Mesh { vertices = new[] { new Vector3(i, 0, 0) } }).ToArray();
+		morph.trackTextures = new Texture2D[0];
+		morph = ((GameObject)UnityEngine.Object.Instantiate(piece)).GetComponent<TrackMorphScript>();
+		morph.SetMorph(2);
+		Host.RunFrames(30 * 3);
+		Assert.Equal(morph.m_Meshes[2].vertices, morph.m_Mesh.vertices);
+
+		GameObject tunnel = Host.Prefab("Tube");
+		tunnel.AddComponent<MeshFilter>();
+		TubeMashMorpher tube = tunnel.AddComponent<TubeMashMorpher>();
+		tube.m_Meshes = morph.m_Meshes;
+		tube.m_OrgObjects = new[] { tunnel };
+		tube = ((GameObject)UnityEngine.Object.Instantiate(tunnel)).GetComponent<TubeMashMorpher>();
+		tube.gameObject.SetActiveRecursively(false);
+		Host.RunFrames(1);
+		tube.gameObject.SetActiveRecursively(true);
+		tube.setMeshIndex(1);
+		Assert.True(tube.GetComponent<MeshFilter>().sharedMesh != null);
+		Assert.Equal(tube.m_Meshes[1].vertices, tube.GetComponent<MeshFilter>().sharedMesh.vertices);
+	}
 }
