@@ -847,14 +847,13 @@ public class GameManageScript : MonoBehaviour {
 		}
 		
 		// When a frame skips more than one sample, use the peak of the skipped samples so short
-		// loud spikes are not lost between frames. The peak covers curIndexCurve+1 up to index-1;
-		// the sample at index itself is not included on this path.
+		// loud spikes are not lost between frames. The peak covers curIndexCurve+1 up to index.
 		if(index > curIndexCurve + 1){
 			float aVolumeCurve = volumeCurveArray[curIndexCurve + 1];
 			float aLowPower = lowPowerArray[curIndexCurve + 1];
 			float aHighPower = highPowerArray[curIndexCurve + 1];
 			
-			for(int i = curIndexCurve + 2; i < index; ++i)
+			for(int i = curIndexCurve + 2; i <= index; ++i)
 	        {
 				if(volumeCurveArray[i] > aVolumeCurve)
 					aVolumeCurve = volumeCurveArray[i];

@@ -19,7 +19,7 @@ public class HUDDrawScript : MonoBehaviour {
     public GameObject multiChipEmitter;
     public GameObject multiHudEmitter;
 
-    private bool fillMultiMeter=false;
+    private bool fillMultiMeter=true;
     private int dropMultiMeterValue;    
     private float startMulitDropTime;
     private float dropAnimInterval = 0.5f;
@@ -60,7 +60,7 @@ public class HUDDrawScript : MonoBehaviour {
 
     private int dropHealthMeterValue;    
     private float startHealthDropTime;
-    private bool fillHealthMeter;
+    private bool fillHealthMeter = true;
     private float startHealthAnimTime;
     private float startAnimTime;
     private float intervalAnimation = 0.04f;
@@ -90,8 +90,8 @@ public class HUDDrawScript : MonoBehaviour {
     public GUIStyle userNameStyle;
     public GUIStyle messageStyle;
 
-    private Color userScoreColor;
-    private Color oppenentScoreColor;
+    private Color userScoreColor = Color.white;
+    private Color oppenentScoreColor = Color.gray;
 
   
     public int pieAnimRowNum; 
@@ -597,9 +597,10 @@ public class HUDDrawScript : MonoBehaviour {
     {
         startShowMessageTime = Time.time;
         steakNumber = streak;
-        // Stores the type to restore when a STREAK message times out. Calling this twice in a row
-        // stores STREAK itself.
-        preMessageType = messageType;
+        // Stores the type to restore when a STREAK message times out; a repeat of the shown type
+        // keeps the one stored before it.
+        if (messageType != type)
+            preMessageType = messageType;
         messageType = type;
     }
 

@@ -70,7 +70,7 @@ public class KeyMapScript : MonoBehaviour
         // XML 파일 읽기
         XmlDocument xmlDocument = new XmlDocument();
         xmlDocument.XmlResolver = null;
-        WWW xmlWWW = new WWW("file://" + fileName);
+        WWW xmlWWW = new WWW("file://" + fi.FullName);
         xmlDocument.LoadXml(xmlWWW.data);
         // XML 요소(엘리먼트) 추출
         XmlNodeList Elements = xmlDocument.GetElementsByTagName("key");

@@ -221,7 +221,7 @@ public class KeyPressScript : MonoBehaviour {
                     float forgiveness = 0;
                     // A frame longer than 20ms widens the late window by the excess, so slow
                     // frames do not push a note out of range.
-                    forgiveness = Time.deltaTime - 0.020f;
+                    forgiveness = Mathf.Max(0f, Time.deltaTime - 0.020f);
                     // A note is hittable when its percent lies in [required, 2 - required +
                     // forgiveness], symmetric around 1; e.g. required 0.8 gives 0.8 to 1.2.
                     if( newScript.getPercent() >= requiredAccuracyToScoreNote &&
@@ -275,6 +275,8 @@ public class KeyPressScript : MonoBehaviour {
                 }
             }
             if( Input.GetKeyUp(keyCode1) || Input.GetKeyUp(keyCode2) ) {
+                // A press the miss check below already ended has scored its miss.
+                bool pressOpen = keyPressed;
                 keyPressed = false;
                 keypressedTime = -1;
                 clearSustainVariables();
@@ -297,7 +299,7 @@ public class KeyPressScript : MonoBehaviour {
                     activeScoringSustain = null;
                 }
                 // A press and release that hit nothing scores a miss.
-                if( false == isHitNote ) {
+                if( false == isHitNote && pressOpen ) {
                     scoreSystemScript.MissedNote(true);
                 }
                 activeScoringSustain = null;

@@ -25,8 +25,9 @@ public class PlayTests
 		data = UnityEngine.Object.FindObjectOfType(typeof(GameDataScript)) as GameDataScript;
 	}
 
-	// Writes a level file, the three curves and a silent song of the given length, and plays up to the start of the song.
-	internal static void Play(int difficulty, float length, string times, string bins, string sustains)
+	// Writes a level file, the three curves and a silent song of the given length, and plays up to the start of the song
+	// (spaced: run on the frame after Space).
+	internal static void Play(int difficulty, float length, string times, string bins, string sustains, Action spaced = null)
 	{
 		Host.Reset();
 		string dir = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
@@ -61,6 +62,7 @@ public class PlayTests
 		audio = UnityEngine.Object.FindObjectOfType(typeof(AudioControl)) as AudioControl;
 		Assert.Equal(GameManageScript.GAME_STATE.SONG_INFO, gms.gameState);
 		Host.Press(KeyCode.Space);
+		if (spaced != null) spaced();
 		while (!gms.isPlayingSong) Host.RunFrames(1);
 	}
 
@@ -171,6 +173,36 @@ public class PlayTests
 		Assert.Equal(GameDataScript.GAME_RESULT_STATE.FAIL, data.gameResultState);
 		Assert.Equal(ConstValue.MENU_LEVEL, Application.loadedLevelName);
 		Assert.InRange(data.missedNote, 30, 45);
+	}
+
+	// The HUD: no focus power unit before any is collected (the start's Space would deploy it), the score and name drawn opaque, a repeated streak message clears.
+	[Fact]
+	public void TheHudGrantsNoFreeFocusShowsTheScoreAndClearsARepeatedStreak()
+	{
+		Play(0, 8, "6", "1", null, () => Assert.False(score.mixPowerIsOn));
+		HUDDrawScript hud = UnityEngine.Object.FindObjectOfType(typeof(HUDDrawScript)) as HUDDrawScript;
+		data.TextMessages = true;
+		hud.SetMessage(HUDDrawScript.MESSAGE_TYPE.STREAK, 50);
+		hud.SetMessage(HUDDrawScript.MESSAGE_TYPE.STREAK, 100);
+		At(1);
+		Assert.Contains(Host.Show(), l => l.StartsWith("Label \"100 Note Streak!\""));
+		Assert.Equal(1f, hud.scoreNumberStyle.normal.textColor.a);
+		Assert.Equal(1f, hud.userNameStyle.normal.textColor.a);
+		At(3.5f);
+		Assert.DoesNotContain(Host.Show(), l => l.Contains("Note Streak!"));
+	}
+
+	// A lane key held past the miss interval with no note scores one miss, not a second one at its release.
+	[Fact]
+	public void AHeldKeyThatHitsNothingMissesOnce()
+	{
+		Play(0, 8, "6", "1", null);
+		At(3); Host.KeyDown(KeyCode.A);
+		At(3.5f);
+		float once = score.performanceRating;
+		Assert.True(once < 0);
+		Host.KeyUp(KeyCode.A); Host.RunFrames(2);
+		Assert.Equal(once, score.performanceRating);
 	}
 
 	[Fact]
