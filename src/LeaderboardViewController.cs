@@ -14,6 +14,8 @@ public class LeaderboardViewController : ViewController
     
     private bool _tryAgain;
     private bool _leadeboardsLoaded;
+    // Counts the score requests; only the latest one's response fills the table.
+    private int _scoresRequest;
     private GameDataFile _gameDataFile;
     
 	public LeaderboardViewController ()
@@ -95,6 +97,10 @@ public class LeaderboardViewController : ViewController
                 _leadeboardsLoaded = true;
                 SetLeaderboardsCallBack();
             } else {
+                if (_loadingView != null) {
+                    PopUpViewController.RemovePopUp (_loadingView);
+                    _loadingView = null;
+                }
                 _leaderboardView.HasError = true;
                 _leaderboardView.ErrorMessage = StringAssets.GetString(StringAssets.STRING.LEADERBOARD_UNAVAILABLE);
             }
@@ -111,6 +117,9 @@ public class LeaderboardViewController : ViewController
         _leaderboardView.Loading = false;
         _leaderboardView.HasError = false;
         Util.Debug_Log("SetLeaderboardsCallBack");
+        // A tab or song change drops the response of a request still pending.
+        int request = ++_scoresRequest;
+        Model.ActionCallBack scoresCallBack = (success, result) => { if(request == _scoresRequest) Networkgame_AllScoresCallBack(success, result); };
         Song song;
         // Each score tab clears the rows at once, and the network callback fills them later.
         switch(_leaderboardView.CurrentTab) {
@@ -124,7 +133,7 @@ public class LeaderboardViewController : ViewController
                     if (song != null) {
                         _leaderboardView.Loading = true;
                         string difficulty = GameDataFile.GetDifficultyString(_leaderboardView.Difficulty);
-                        Networkgame.AllScores(song.NetworkRecordId, difficulty, friendLogins, Networkgame_AllScoresCallBack);
+                        Networkgame.AllScores(song.NetworkRecordId, difficulty, friendLogins, scoresCallBack);
                     } else {
                         _leaderboardView.HasError = true;
                         _leaderboardView.ErrorMessage = StringAssets.GetString(StringAssets.STRING.LEADERBOARD_UNAVAILABLE);
@@ -145,7 +154,7 @@ public class LeaderboardViewController : ViewController
                     _leaderboardView.Loading = true;
                     string difficulty = GameDataFile.GetDifficultyString(_leaderboardView.Difficulty);
                     // A null login list asks for global scores rather than friend scores.
-                    Networkgame.AllScores(song.NetworkRecordId, difficulty, (string[])null, Networkgame_AllScoresCallBack);
+                    Networkgame.AllScores(song.NetworkRecordId, difficulty, (string[])null, scoresCallBack);
                 } else {
                     _leaderboardView.HasError = true;
                     _leaderboardView.ErrorMessage = StringAssets.GetString(StringAssets.STRING.LEADERBOARD_UNAVAILABLE);

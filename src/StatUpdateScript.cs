@@ -69,9 +69,8 @@ public class StatUpdateScript : MonoBehaviour {
 		
 		r = new STAT_UPDATE_REQUEST(s, a, v);
 		requests.Add(r);
-		// Any later request overwrites this flag, so a non-immediate update after an immediate one
-		// cancels the early send.
-		dontWaitForAggregatesBeforeUpdating = updateImmediately;
+		// A non-immediate update after an immediate one keeps the early send.
+		dontWaitForAggregatesBeforeUpdating |= updateImmediately;
 	}
 
 	// Use this for initialization
@@ -104,14 +103,15 @@ public class StatUpdateScript : MonoBehaviour {
 			
 			ThirdPartyCommunityDataInterfaceScript.CommunityDataCallbackType callback = achievementUnlockComplete_CB;
 			
+			// Set before the call, since the callback may come before the call returns.
+			transactionPending = true;
 			bool rv = ThirdPartyCommunityDataInterfaceScript.unlockAchievement(a, callback);
 			
 			// If the call is refused, the same achievement is tried again next frame.
 			if(!rv) {
+				transactionPending = false;
 				return;
 			}
-			
-			transactionPending = true;
 		} else if(numRequests > 0 && !transactionPending) {
 			if(dontWaitForAggregatesBeforeUpdating || numRequests >= NUM_REQUESTS_TO_BUNDLE || timeAggregateSinceFirstUpdateRequest >= REQUEST_AGGREGATE_TIMEOUT) {
 				
@@ -171,16 +171,17 @@ public class StatUpdateScript : MonoBehaviour {
 				// just send all the updates at once
 				ThirdPartyCommunityDataInterfaceScript.CommunityDataCallbackType callback = transactionComplete_CB;
 				
+				transactionPending = true;
 				// If the commit is refused, the list is already cleared, so these updates are not
 				// sent again.
 				bool rv = ThirdPartyCommunityDataInterfaceScript.commitStats(callback);
 				
 				if(!rv) {
 					Util.Debug_Log("could not commit stats");
+					transactionPending = false;
 					return;
 				}
 				
-				transactionPending = true;
 				timeAggregateSinceFirstUpdateRequest = 0.0f;
 			}
 		} 
@@ -258,8 +259,10 @@ public class StatUpdateScript : MonoBehaviour {
 		// just send the first one
 		bool rv = ThirdPartyCommunityDataInterfaceScript.submitLeaderboardScore(ThirdPartyCommunityDataInterfaceScript.STAT_TO_LEADERBOARD_MAP[(int)s], u, callback);
 		
+		// If the submit is refused, the chain ends here and the queue goes out after the next commit.
 		if(!rv) {
 			Util.Debug_Log("could not submit leaderboard score");
+			transactionPending = false;
 		} else {
 			Util.Debug_Log("leaderboard score sent");
 		}

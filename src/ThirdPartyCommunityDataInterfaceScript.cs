@@ -536,6 +536,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetUserIconThread gt = (GetUserIconThread) tc.GetThreadContainer(typeof(GetUserIconThread));
 		gt.CallBack = CompleteGetUserIcon_CallBack;
+		dllExecuting = true;
 		gt.execute();
 		return true;	
 	}
@@ -605,6 +606,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetFriendsThread gt = (GetFriendsThread) tc.GetThreadContainer(typeof(GetFriendsThread));
 		gt.CallBack = CompleteGetFriends_CallBack;
+		dllExecuting = true;
 		gt.execute();
 		return true;
 	}
@@ -695,6 +697,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		InitializeLeaderboardThread gt = (InitializeLeaderboardThread) tc.GetThreadContainer(typeof(InitializeLeaderboardThread));
 		gt.CallBack = CompleteInitializeLeaderboard_CallBack;
+		dllExecuting = true;
 		gt.execute();
 		return true;
 		
@@ -756,8 +759,9 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetLeaderboardThread gt = (GetLeaderboardThread) tc.GetThreadContainer(typeof(GetLeaderboardThread));
-		gt.maxLeaderboardEntries = 25;
+		gt.maxLeaderboardEntries = maxEntriesPerLeaderboard;
 		gt.CallBack = CompleteGetLeaderboard_CallBack;
+		dllExecuting = true;
 		gt.execute();
 		return true;		
 	}	
@@ -934,6 +938,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		leaderboardScoreSubmit_val = scoreVal;		
 		
 		dllThread = new Thread(submitLeaderboardScore_exec);
+		dllExecuting = true;
 		dllThread.Start();
 		return true;
 	}
@@ -979,6 +984,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		GetStatsAndAchievementsThread gt = (GetStatsAndAchievementsThread) tc.GetThreadContainer(typeof(GetStatsAndAchievementsThread));
 		gt.CallBack = CompleteGetStatsAndAchievements_CallBack;
+		dllExecuting = true;
 		gt.execute();
 		return true;
 	}
@@ -1068,6 +1074,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		actionCallback = cb;
 		achievementToUnlock = a;
 		dllThread = new Thread(unlockAchievement_exec);
+		dllExecuting = true;
 		dllThread.Start();
 		return true;
 	}
@@ -1100,6 +1107,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		if(dllExecuting) return false;
 		actionCallback = cb;
 		dllThread = new Thread(commitStats_exec);
+		dllExecuting = true;
 		dllThread.Start();
 		return true;
 	}
@@ -1188,7 +1196,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		expPoints += additionalPoints;
 		//If greater that max level, return last level
 		if(expPoints >= EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[length - 1]) 
-			return length;
+			return length - 1;
 		
 		for(int i = 1; i < length; i++)
 		{

@@ -39,9 +39,9 @@ public class tempTestScript : MonoBehaviour
 				GUI.Box(r,ThirdPartyCommunityDataInterfaceScript.leaderboards[0].entries[0].icon.texture);
 			}
 		}
-		if(ThirdPartyCommunityDataInterfaceScript.friends != null)
+		if(ThirdPartyCommunityDataInterfaceScript.friends != null && ThirdPartyCommunityDataInterfaceScript.friends.Length > 1)
 		{
-			// This reads the second friend, index 1.
+			// This reads the second friend, index 1, when there is one.
 			if(ThirdPartyCommunityDataInterfaceScript.friends[1].icon.ready)
 			{
 				Rect r = new Rect(0,130,64,64);

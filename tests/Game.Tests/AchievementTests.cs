@@ -48,8 +48,8 @@ public class AchievementTests
 		Assert.Contains("Label \"Control Scheme\" [DialogTitleLabel] bg DialogTitleLabel (224,", shows[3]);
 	}
 
-	[Fact]
-	public void TheTwentyFifthCompletedSongEarnsBonusExperienceAndTheLevelFollowsTheExperience()
+	// The menu's global object in a new home, once the platform's start-up loads are done; its stat updater.
+	static StatUpdateScript Global()
 	{
 		bool done = false;
 		Host.Reset();
@@ -57,7 +57,13 @@ public class AchievementTests
 		MainMenuManager.createGlobalObject(() => PlatformController.Singleton.Updated += (s, e) => done |= e.type == PlatformController.UpdateEventType.LEADERBOARD);
 		for (int i = 0; i < 300 && !done; i++) Frames(1);
 		Assert.True(done);
-		StatUpdateScript stats = (StatUpdateScript)UnityEngine.Object.FindObjectOfType(typeof(StatUpdateScript));
+		return (StatUpdateScript)UnityEngine.Object.FindObjectOfType(typeof(StatUpdateScript));
+	}
+
+	[Fact]
+	public void TheTwentyFifthCompletedSongEarnsBonusExperienceAndTheLevelFollowsTheExperience()
+	{
+		StatUpdateScript stats = Global();
 		stats.UpdateStat(TPC.STATS.TOTAL_SONGS_COMPLETED, StatUpdateScript.ACTION.SET, 24, false);
 		stats.UpdateStat(TPC.STATS.EXPERIENCE_POINTS, StatUpdateScript.ACTION.SET, 850, false);
 		stats.UpdateStat(TPC.STATS.TOTAL_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1, true);
@@ -73,5 +79,46 @@ public class AchievementTests
 		Assert.Equal(5, TPC.getLevelBasedOnExpPoints(950));
 		Assert.False(TPC.DurationLongerThanMinimum("45000"));
 		Assert.True(TPC.DurationLongerThanMinimum(45001));
+	}
+
+	// As the first leaderboard submit after a commit is about to go out, another submit takes the platform (its worker
+	// waits for the console this line holds) and a third request is refused.
+	sealed class Interloper : StringWriter
+	{
+		public bool tried, refused;
+		public override void WriteLine(string line)
+		{
+			base.WriteLine(line);
+			if (line == "sendLeaderboardUpdate()" && !tried) { tried = true; refused = TPC.submitLeaderboardScore(TPC.LEADERBOARD_ID.SONGS_FAILED, 0, null) && !TPC.getUserIcon(null); }
+		}
+	}
+
+	// Issue 31: a request right after another is refused; a leaderboard submit refused after a commit leaves later
+	// updates going out; the debug overlay with a single friend draws without error.
+	[Fact]
+	public void ARefusedRequestLeavesLaterUpdatesGoingOut()
+	{
+		StatUpdateScript stats = Global();
+		stats.UpdateStat(TPC.STATS.TOTAL_SONGS_FAILED, StatUpdateScript.ACTION.INCREMENT, 1, true);
+		Frames(30);
+		TextWriter stdout = Console.Out;
+		Interloper log = new Interloper();
+		Console.SetOut(log);
+		try
+		{
+			stats.UpdateStat(TPC.STATS.TOTAL_SONGS_FAILED, StatUpdateScript.ACTION.INCREMENT, 1, true);
+			Frames(30);
+			stats.UpdateStat(TPC.STATS.NUM_VISUALIZERS_SEEN, StatUpdateScript.ACTION.SET, 7, true);
+			Frames(30);
+			TPC.friends = new TPC.FRIEND[1];
+			new GameObject("overlay").AddComponent<tempTestScript>();
+			Frames(2);
+		}
+		finally { Console.SetOut(stdout); TPC.friends = null; }
+		Assert.True(log.refused);
+		Assert.Contains("could not submit leaderboard score", log.ToString());
+		Assert.DoesNotContain("Exception:", log.ToString());
+		Reload();
+		Assert.Equal(7, TPC.getStatValue(TPC.STATS.NUM_VISUALIZERS_SEEN));
 	}
 }
