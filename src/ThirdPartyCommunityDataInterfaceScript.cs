@@ -472,7 +472,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 	}
 	
 	
-	//Returns true if it's currently destroying or loading something
+	//True while a request runs: set when the request is taken, before its worker starts, and cleared when the worker ends
 	private static bool dllExecuting = false;
 	public static bool CanExecute{
 		get{return !dllExecuting;}
