@@ -159,6 +159,7 @@ public static class AnalysisInterface{
 			dllCallback = callback;
 			ThreadController.GenericCallback cb = Fingerprint_CallBack;
 			ThreadController.GenericStart start = fingerprint_exec;
+			dllExecuting = true;
 	        dllContainer = ThreadController.RunOnThread(start, cb);		
 		}
 	}
@@ -174,9 +175,6 @@ public static class AnalysisInterface{
 	
 	private static void fingerprint_exec()
 	{
-		// Set on the worker thread rather than before starting it, so a second call made right
-		// after the first can still pass the dllExecuting check.
-		dllExecuting = true;
 		bool bReturn = fingerprint(fio);
 		
 		Util.Always_Log("fingerprint return: " + bReturn + " fingerprint filename: " + fio.fingerprintFile);
@@ -222,6 +220,7 @@ public static class AnalysisInterface{
 			dllCallback = callback;
 			ThreadController.GenericCallback cb = TranscodeAndAnalyze_CallBack; 
 			ThreadController.GenericStart start = transcodeAndAnalyze_exec;
+			dllExecuting = true;
         	dllContainer = ThreadController.RunOnThread(start, cb);
 			
 		}
@@ -238,7 +237,6 @@ public static class AnalysisInterface{
 
 	private static void transcodeAndAnalyze_exec()
 	{
-		dllExecuting = true;
 		bool bReturn = transcodeAndAnalyze(fio);
 		
 		Util.Always_Log("transcodeAndAnalyze return: " + bReturn);

@@ -21,11 +21,8 @@ public static class LocalFileSystemManager {
     static string analysisDirectory = null;
     static string contentDirectory = null;
 
-    [DllImport ("kernel32.dll", CharSet = CharSet.Auto)]
+    [DllImport ("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
     public static extern uint GetShortPathNameW(string lpszLongPath, StringBuilder lpszShortPath, uint cchBuffer);
-    
-    [DllImport ("kernel32.dll", CharSet = CharSet.Auto)]
-    private static extern int GetLastError ();
 
     private static string getRootDirForDataAndAnalysis() {
         return ThirdPartyCommunityDataInterfaceScript.GetUsersDataDirectory();
@@ -111,7 +108,7 @@ public static class LocalFileSystemManager {
         FileInfo fileInfo = new FileInfo(path);
         if (!fileInfo.Exists) {
             try {
-                fileInfo.Create();
+                fileInfo.Create().Close();
                 Util.Debug_Log(path + " Created");
             } catch (Exception exception) {
                 Util.Always_Log("Error creating file - " + path + ":\n" + exception.Message);
@@ -142,13 +139,14 @@ public static class LocalFileSystemManager {
         string result = UNICODE_PREFIX + longPath;
         StringBuilder shortNameBuffer = new StringBuilder(255);
         uint result1 = GetShortPathNameW(result, shortNameBuffer, (uint)shortNameBuffer.Capacity);
-        if (result1 > 0) {
+        // A result as large as the buffer is the size it needs; nothing was written to it.
+        if (result1 > 0 && result1 < shortNameBuffer.Capacity) {
             string shortPath = shortNameBuffer.ToString();
             // The result comes back with the prefix, so the prefix is stripped to match the
             // caller's form.
             return shortPath.Substring(UNICODE_PREFIX.Length);
         } else {
-            int lastError = GetLastError();
+            int lastError = Marshal.GetLastWin32Error();
             Util.Always_Log(String.Format("Getting short path failed: Error{0}", lastError));
             // On failure the long path is returned unchanged, so callers always get a usable path.
             return longPath;

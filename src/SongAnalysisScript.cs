@@ -158,6 +158,7 @@ public class SongAnalysisScript : MonoBehaviour
 			fio.targetDirectory = targetDir;
 			dllCallback = callback;
 			
+			dllExecuting = true;
 			dllThread = new Thread( fingerprint_exec );
 			dllThread.Start();
 		}
@@ -166,8 +167,6 @@ public class SongAnalysisScript : MonoBehaviour
 	// this is called from the dllThread above
 	void fingerprint_exec()
 	{
-		dllExecuting = true;
-
 		bool result = fingerprint( fio );
 		Debug.Log( "fingerprint return: " + result + " fingerprint filename: " + fio.fingerprintFile );
 		Debug.Log( "fio.returnStatus: " + fio.returnStatus );
@@ -193,6 +192,7 @@ public class SongAnalysisScript : MonoBehaviour
 			fio.targetDirectory = targetDir;
 			dllCallback = callback;
 
+			dllExecuting = true;
 			dllThread = new Thread( transcodeAndAnalyze_exec );
 			dllThread.Start();
 		}
@@ -201,8 +201,6 @@ public class SongAnalysisScript : MonoBehaviour
 	// this is called from the dllThread above
 	void transcodeAndAnalyze_exec()
 	{
-		dllExecuting = true;
-
 		bool result = transcodeAndAnalyze( fio );
 		Debug.Log( "transcodeAndAnalyze return: " + result );
 		Debug.Log( "fingerprint filename: " + fio.fingerprintFile );

@@ -191,7 +191,8 @@ public class ThreadController : IController
 			}
 			catch(Exception exception)
 			{
-				Util.Always_Log(exception.Message);
+				// DynamicInvoke wraps what the delegate threw, so the inner exception is logged.
+				Util.Always_Log((exception.InnerException ?? exception).Message);
 			}
         }
 	}

@@ -110,16 +110,17 @@ public class Song : NetworkModelOwner
 		
 		/// <summary>
 		/// Fingerprint file layout: a 4-byte title length, then the ASCII title, then the raw
-		/// fingerprint bytes to the end of the file. Any exception leaves success false, and the
-		/// callback still gets the model.
+		/// fingerprint bytes to the end of the file. Any exception or an error status leaves
+		/// success false, and the callback still gets the model.
 		/// </summary>
 		protected override void thread_exec() {
 			success = false;
+			FileStream fileStream = null;
 			try {
 				NetworkModelDriver nmdriver = (NetworkModelDriver) driver;
 
 				byte[] formData = new byte[0];
-				FileStream fileStream = new FileStream(finger_print_file_path, FileMode.Open);
+				fileStream = new FileStream(finger_print_file_path, FileMode.Open);
 
 				//get size of title string
 				byte[] buffer = new byte[4];
@@ -146,8 +147,8 @@ public class Song : NetworkModelOwner
 				Hashtable parameters = null;
 				ModelDriverStatus status = nmdriver.CreateSong(model.TableName, formData, formDataBoundary, out parameters);
 
-				// On an error status the model keeps no id, so it is not cached below, yet success
-				// is still reported as true.
+				// On an error status the model keeps no id, so it is not cached below, and success
+				// is reported as false.
 				if (status != ModelDriverStatus.Error) {
 					model.SetData(parameters);
 				}
@@ -161,9 +162,10 @@ public class Song : NetworkModelOwner
 						Model.ModelHashtable[uniqueHash] = model;
 					}
 				}
-				success = true;
+				success = status != ModelDriverStatus.Error;
 			}
 			catch (Exception er) {
+				if (fileStream != null) fileStream.Close();
 				Util.Debug_Log(er.Message + "\n" + er.StackTrace);
 			}
 	
@@ -198,6 +200,7 @@ public class Song : NetworkModelOwner
 						RecursiveDelete(dir, 0);
 					}
 				}
+				success = status == ModelDriverStatus.Success;
 			}
 			catch (Exception er) {
 				Util.Debug_Log(er.Message + "\n" + er.StackTrace);

@@ -96,4 +96,28 @@ public class DatabaseTests
 		driver.All("Song", out records);
 		Assert.Equal(2, records.Count);
 	}
+
+	[Fact]
+	public void DeletingASongRemovesItsRowAndFolderAndReportsSuccess()
+	{
+		FreshDatabase();
+		if (ControllerManager.Singleton == null)
+			new GameObject("GlobalObject").AddComponent<ControllerManager>();
+		string folder = Path.Combine(LocalFileSystemManager.AnalysisDirectory, "tune");
+		Directory.CreateDirectory(folder);
+		string ogg = Path.Combine(folder, "song.ogg");
+		LocalFileSystemManager.EnsureFileExists(ogg);
+		File.WriteAllText(ogg, "ogg");
+		Song song = new Song();
+		song["title"] = "Gone Soon";
+		song["ogg_song_file_path"] = LocalFileSystemManager.GetRelativePath(ogg);
+		song.Save();
+		bool? deleted = null;
+		song.Delete((success, result) => deleted = success);
+		for (int i = 0; i < 10 && deleted == null; i++)
+			ControllerManager.Singleton.Update();
+		Assert.True(deleted);
+		Assert.False(Directory.Exists(folder));
+		Assert.Equal(0L, Count("SELECT COUNT(*) FROM Song"));
+	}
 }
