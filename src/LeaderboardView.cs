@@ -76,15 +76,16 @@ public class LeaderboardView : View
     }
     public Song CurrentSong
     {
-        // With nothing selected, selects the first song before reading; this fails if the song
-        // list is empty.
+        // With nothing selected, selects the first song before reading; an empty song list gives
+        // no song.
         get
         {
             if (this.songListDefinition.CurrentItem == null)
             {
                 this.songListDefinition.currentIndex = 0;
             }
-            return ((SongLibraryController.SongProperty)this.songListDefinition.CurrentItem).song;
+            SongLibraryController.SongProperty current = (SongLibraryController.SongProperty)this.songListDefinition.CurrentItem;
+            return current == null ? null : current.song;
         }
         set
         {

@@ -39,6 +39,17 @@ public class LeaderboardTests
 		Assert.Equal("1 Player 2 2 Rival 2 2 Rival 2", Rows(shows[5]));
 	}
 
+	// With no songs in the library (the server features none) the global tab says the boards are unavailable.
+	[Fact]
+	public void AnEmptyLibrarySaysTheBoardsAreUnavailable()
+	{
+		string home = PlayerRun.NewHome(), output, featured = Directory.CreateDirectory(Path.Combine(home, "featured")).FullName;
+		using (TestSongs.Server server = new TestSongs.Server(featured))
+			output = PlayerRun.Run(home, null, server.Port, 120, "click I Accept", "wait 8", "key Return", "wait 2", "click RANK", "wait 1", "click MY STATS", "wait 2", "show").Output;
+		Assert.DoesNotContain("\nException:", "\n" + output);
+		Assert.Contains("Box \"The leaderboards are not available right now.\"", PlayerRun.Between(output, "show", null));
+	}
+
 	// The rank, name and detail labels of the grid's rows and the player's own row.
 	static string Rows(string show)
 	{
