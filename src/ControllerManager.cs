@@ -145,9 +145,8 @@ public class ControllerManager:MonoBehaviour{
 	}
     
     public bool HasController(Type type){
-        // Throws if no controller has been added or fetched yet, since the dictionary is still
-        // null then.
-        return controllerDictionary.ContainsKey(type);
+        // Before any controller has been added or fetched the dictionary is still null.
+        return controllerDictionary != null && controllerDictionary.ContainsKey(type);
     }
 
     //*************************************

@@ -199,7 +199,7 @@ public class NetworkModelDriver : IModelDriver {
 	//takes a response from the service and fills a given array list with all hashtables within
 	
 	private static void PopulateArrayList(string response, ArrayList arrayList) {
-		if(arrayList == null || response == null) {
+		if(arrayList == null || string.IsNullOrEmpty(response)) { //an Accepted or NoContent answer has no body
 			return;
 		}
 		
@@ -222,6 +222,11 @@ public class NetworkModelDriver : IModelDriver {
 				} else if(multipleModelName == null) {
 					multipleModelName = DashToUnderScore(reader.Name);
 					
+					//an empty object has no end tag, so it is pushed to the array list here
+					if(reader.IsEmptyElement) {
+						arrayList.Add(properties);
+						multipleModelName = null;
+					}
 					
 				//the third, is the opening tag of an individual server object whose properties are packed into
 				//a hashtable in the level below
@@ -255,7 +260,7 @@ public class NetworkModelDriver : IModelDriver {
 	//takes a response from the service and fills a given hashtable with the properties of its root element
 	private static void PopulateHashtable(string response, Hashtable properties) {
 		
-		if(response == null || properties == null) {
+		if(string.IsNullOrEmpty(response) || properties == null) { //an Accepted or NoContent answer has no body
 			return;
 		}
 		
@@ -299,9 +304,10 @@ public class NetworkModelDriver : IModelDriver {
 					Hashtable childHashtable = new Hashtable();
 					properties[parentKey] = childHashtable;
 					PopulateSingleLevelHashtable(reader, childHashtable);
+					parentKey = null; //the child has read the parent's end tag
+				} else if(!reader.IsEmptyElement) { //an empty element has no end tag and no value
+					parentKey = DashToUnderScore(reader.Name);
 				}
-				
-				parentKey = DashToUnderScore(reader.Name);
 				break;
 			case XmlNodeType.Text:
 				if(parentKey != null) {
@@ -417,22 +423,24 @@ public class NetworkModelDriver : IModelDriver {
 			Util.Always_Log("Server not available:\n" + e.Message);
 			return null;
 		}
-		switch(httpWebResponse.StatusCode) {
-		case HttpStatusCode.Accepted:
-		case HttpStatusCode.NoContent:
-			return "";
-		case HttpStatusCode.OK:
-		case HttpStatusCode.Created:
-			StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
-			string responseOutput = streamReader.ReadToEnd();
+		using (httpWebResponse) {
+			switch(httpWebResponse.StatusCode) {
+			case HttpStatusCode.Accepted:
+			case HttpStatusCode.NoContent:
+				return "";
+			case HttpStatusCode.OK:
+			case HttpStatusCode.Created:
+				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
+				string responseOutput = streamReader.ReadToEnd();
 
-			httpWebResponse.Close();
-			streamReader.Close();
-			Util.Debug_Log ("\n" + responseOutput + "\n");
-			return responseOutput;
-		default:
-			Util.Debug_Log("COMMUNICATION FAILURE");
-			return null;
+				httpWebResponse.Close();
+				streamReader.Close();
+				Util.Debug_Log ("\n" + responseOutput + "\n");
+				return responseOutput;
+			default:
+				Util.Debug_Log("COMMUNICATION FAILURE");
+				return null;
+			}
 		}
 	}
 	
@@ -536,14 +544,14 @@ public class NetworkModelDriver : IModelDriver {
 						foreach(string value in values) {
 							queryBuilder.Append(property.Key.ToString());
 							queryBuilder.Append(NetworkModelDriver.ARRAY_ENTRY_EQUALS);
-							queryBuilder.Append(value);
+							queryBuilder.Append(Uri.EscapeDataString(value));
 							queryBuilder.Append(NetworkModelDriver.AMPERSAND);
 						}
 					}
 				} else if(property.Value != null) {
 					queryBuilder.Append(property.Key.ToString());
 					queryBuilder.Append(NetworkModelDriver.EQUALS);
-					queryBuilder.Append(property.Value.ToString());
+					queryBuilder.Append(Uri.EscapeDataString(property.Value.ToString()));
 					queryBuilder.Append(NetworkModelDriver.AMPERSAND);
 				}
 			}

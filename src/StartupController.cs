@@ -145,13 +145,14 @@ public class StartupController : IController
 			//if there downloaded songs with the same NetworkRecordId do not attempt to create local record.
 			foreach(Networkfeatured_song featuredSong in networkfeaturedSongList)
 			{
-				// The key set includes songs deleted above, so a remote id is never recreated
-				// within the same sync.
+				// The key set includes songs deleted above and those created here, so a remote id
+				// is never recreated, nor created twice, within the same sync.
 				if(!featuredSongHashTable.ContainsKey(featuredSong.Id))
 				{
 					Song song = new Song();
 					this.SetProperties(featuredSong, song);
 					song.Save();
+					featuredSongHashTable[featuredSong.Id] = song;
 				}
 			}
 		}

@@ -6,7 +6,8 @@ public class UserController : IController
 {
 	/// <summary>
 	/// Unitialized leads to Requesting and then Initialized. Refresh starts the lookup only while
-	/// the status is Unitialized, so it runs at most once.
+	/// the status is Unitialized, so it runs once at a time; a failed lookup goes back to
+	/// Unitialized and the next Refresh asks again.
 	/// </summary>
 	private enum UserControllerStatus { Unitialized, Requesting, Initialized }
 	private UserControllerStatus currentStatus;
@@ -87,6 +88,10 @@ public class UserController : IController
 			{
 				CheckForNetworkExistence();
 			}
+		}
+		else
+		{
+			currentStatus = UserControllerStatus.Unitialized;
 		}
 	}
 	

@@ -127,6 +127,8 @@ public static class Util
 				{
 				}
 			}
+			// The post completes only once its response is asked for; closing it frees the connection.
+			hwr.GetResponse().Close();
 		}
 		catch
 		{

@@ -96,4 +96,23 @@ public class DatabaseTests
 		driver.All("Song", out records);
 		Assert.Equal(2, records.Count);
 	}
+
+	[Fact]
+	public void AFeaturedIdListedTwiceMakesOneLocalSong()
+	{
+		FreshDatabase();
+		ControllerManager manager = new GameObject("GlobalObject").AddComponent<ControllerManager>();
+		Assert.False(manager.HasController(typeof(SongLibraryController)));
+		Directory.CreateDirectory(LocalFileSystemManager.AnalysisDirectory);
+		StartupController startup = new StartupController();
+		startup.Startup();
+		for (int i = 0; i < 10; i++)
+			manager.Update();
+		Hashtable row = new Hashtable { { "song_guid", "f1" }, { "title", "Twice" }, { "timestamp", "5" }, { "zipfile", "/f1.zip" } };
+		Networkfeatured_song first = new Networkfeatured_song(), second = new Networkfeatured_song();
+		first.SetData(row);
+		second.SetData(row);
+		startup.Networkfeatured_song_AllCallback(true, new ArrayList { first, second });
+		Assert.Equal(1L, Count("SELECT COUNT(*) FROM Song WHERE network_record_id = 'f1'"));
+	}
 }

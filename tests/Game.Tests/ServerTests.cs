@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
 using Xunit;
 
 // Issue 5: the game against the server stand-in at start-up: the user's account (POST, then PUT on a new name),
@@ -74,5 +77,90 @@ public class ServerTests
 			Assert.Contains("POST /accounts.xml", server.Log);
 		}
 		Assert.Equal(36, Users(home).Single().Split('|')[1].Length);
+	}
+
+	static readonly IWebProxy UsualProxy = WebRequest.DefaultWebProxy;
+
+	// In-process: the game's network driver goes through a proxy on loopback at port; 0 puts the usual proxy back.
+	static void Proxy(int port)
+	{
+		WebRequest.DefaultWebProxy = port == 0 ? UsualProxy : new WebProxy("http://127.0.0.1:" + port);
+	}
+
+	// A proxy on loopback that answers each request with the next of answers ("202 Accepted|body"), keeping the connection open.
+	static int Answering(params string[] answers)
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int next = -1;
+		new Thread(() => { while (true) { TcpClient client = listener.AcceptTcpClient(); new Thread(() => {
+			StreamReader reader = new StreamReader(client.GetStream());
+			string line;
+			try { while ((line = reader.ReadLine()) != null) {
+				int length = 0;
+				for (; line != ""; line = reader.ReadLine()) if (line.StartsWith("Content-Length:")) length = int.Parse(line.Substring(15));
+				reader.ReadBlock(new char[length], 0, length);
+				string[] answer = answers[Interlocked.Increment(ref next)].Split('|');
+				byte[] bytes = System.Text.Encoding.UTF8.GetBytes("HTTP/1.1 " + answer[0] + "\r\nContent-Length: " + answer[1].Length + "\r\n\r\n" + answer[1]);
+				client.GetStream().Write(bytes, 0, bytes.Length);
+			} } catch (IOException) { }
+		}) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
+		return ((IPEndPoint)listener.LocalEndpoint).Port;
+	}
+
+	[Fact]
+	public void TheDriverReadsNestedAndEmptyElementsAndClosesEveryAnswer()
+	{
+		NetworkModelDriver driver = new NetworkModelDriver();
+		Proxy(Answering("200 OK|<root><id>7</id><stats><plays>2</plays></stats><title>T</title><genre nil=\"true\"/><artist>A</artist></root>",
+			"200 OK|<root><item><id>1</id></item><item/><item><id>3</id></item></root>", "204 No Content|",
+			"202 Accepted|<root></root>", "202 Accepted|<root></root>", "202 Accepted|<root></root>"));
+		try
+		{
+			Hashtable shown;
+			Assert.Equal(ModelDriverStatus.Success, driver.Show("Networkuser_song", "7", out shown));
+			Assert.Equal("2", ((Hashtable)shown["stats"])["plays"]);
+			Assert.Equal("7|T|A|False", shown["id"] + "|" + shown["title"] + "|" + shown["artist"] + "|" + shown.ContainsKey("genre"));
+			ArrayList rows;
+			Assert.Equal(ModelDriverStatus.Success, driver.All("Networkfeatured_song", out rows));
+			Assert.Equal(3, rows.Count);
+			Assert.Null(rows[1]);
+			Assert.Equal("3", ((Hashtable)rows[2])["id"]);
+			Assert.Equal(ModelDriverStatus.Modified, driver.Update("Networkaccount", "a1", new Hashtable { { "username", "Ann" } }));
+			for (int i = 0; i < 3; i++)
+				Assert.Equal(ModelDriverStatus.Success, driver.Show("Networkaccount", "a1", out shown));
+		}
+		finally { Proxy(0); }
+	}
+
+	[Fact]
+	public void QueryValuesAndExceptionPostsReachTheServerWhole()
+	{
+		using (TestSongs.Server server = new TestSongs.Server(Path.Combine(PlayerRun.NewHome(), "featured")))
+		{
+			NetworkModelDriver driver = new NetworkModelDriver();
+			Proxy(server.Port);
+			try
+			{
+				Hashtable account = new Hashtable { { "login", "Ann & Bo" }, { "platform_name", "STEAM" }, { "username", "Ann" } };
+				Assert.Equal(ModelDriverStatus.Success, driver.Create("Networkaccount", false, account));
+				driver.Create("Networkgame", true, new Hashtable { { "account_guid", account["account_guid"] }, { "song_guid", "s1" }, { "difficulty", "Hard" }, { "score", "50" } });
+				ArrayList rows;
+				driver.All("Networkgame", new Hashtable { { NetworkModelDriver.URL_OVERRIDE, "scores.xml" }, { "account_guid", "me" },
+					{ "song_guid", "s1" }, { "difficulty", "Hard" }, { "friends", new[] { "Ann & Bo" } } }, out rows);
+				Assert.Equal(2, rows.Count);
+				Assert.Equal("Ann", ((Hashtable)rows[1])["username"]);
+
+				if (ControllerManager.Singleton == null)
+					new GameObject("GlobalObject").AddComponent<ControllerManager>();
+				for (int i = 0; i < 3; i++)
+					Util.Exception_Log(new Exception("posted " + i), true);
+				Func<int> posts = () => server.Log.Split('\n').Count(l => l.StartsWith("POST /rzone_logger/log.php"));
+				for (int i = 0; i < 100 && posts() < 3; i++)
+					Thread.Sleep(100);
+				Assert.Equal(3, posts());
+			}
+			finally { Proxy(0); }
+		}
 	}
 }
