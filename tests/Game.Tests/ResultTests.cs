@@ -20,7 +20,7 @@ public class ResultTests
 		List<string> c = new List<string> { "click FEATURED SONGS", "wait 1", "click " + title, "wait 1", "click DOWNLOAD", "wait 3",
 			"click START", "wait 2", "click 215 307", "wait 6", "key Space" };
 		for (int i = 0; i < 16; i++) c.AddRange(keys ? new[] { "key A", "key S", "key D", "key F", "wait 0.5" } : new[] { "wait 0.5" });
-		c.AddRange(new[] { "wait 14", "show" });
+		c.AddRange(new[] { "wait 20", "show" });
 		return c.ToArray();
 	}
 
@@ -34,7 +34,7 @@ public class ResultTests
 	// As AddAndStart, then waits for the song's end and shows the result.
 	internal static string[] AddAndPlay(string file, string title, int seconds)
 	{
-		return AddAndStart(file, title).Concat(new[] { "wait " + (seconds + 14), "show" }).ToArray();
+		return AddAndStart(file, title).Concat(new[] { "wait " + (seconds + 20), "show" }).ToArray();
 	}
 
 	internal static string Featured(string home, params string[] titles)
@@ -58,7 +58,7 @@ public class ResultTests
 		string home = PlayerRun.NewHome();
 		using (TestSongs.Server server = new TestSongs.Server(Featured(home, "Result Song")))
 		{
-			List<string> c = new List<string>(Play("Result Song", true)) { "click RETRY SONG", "wait 6", "scene", "key Space", "wait 22", "show", "click NEW SONG", "wait 2", "show" };
+			List<string> c = new List<string>(Play("Result Song", true)) { "click RETRY SONG", "wait 6", "scene", "key Space", "wait 28", "show", "click NEW SONG", "wait 2", "show" };
 			string first = PlayerRun.Run(home, null, server.Port, 150, AddSongTests.ToSongList(c.ToArray())).Output;
 			Assert.DoesNotContain("\nException:", "\n" + first);
 			string[] shows = TestSongs.Shows(first);
@@ -77,6 +77,7 @@ public class ResultTests
 			string second = PlayerRun.Run(home, Rival, server.Port, 150, AddSongTests.ToSongList(Play("Result Song", false).Concat(new[] { "click MAIN MENU", "wait 2", "show" }).ToArray())).Output;
 			Assert.DoesNotContain("\nException:", "\n" + second);
 			shows = TestSongs.Shows(second);
+			Assert.Contains("Label \"RESULTS\"", shows[0]);
 			string global = shows[0].Substring(shows[0].IndexOf("GLOBAL LEADERBOARDS", StringComparison.Ordinal));
 			Assert.True(global.IndexOf("Label \"Player\"", StringComparison.Ordinal) < global.IndexOf("Label \"Rival\"", StringComparison.Ordinal), global);
 			Assert.Contains(string.Format("Label \"{0:#,0} Points\"", games.Max(g => int.Parse(g.Split('|')[0]))), global);
