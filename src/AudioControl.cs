@@ -128,7 +128,7 @@ public class AudioControl : MonoBehaviour {
 		
 		// When sound effects are off, every sound except the song is skipped but still reports
 		// true, so callers treat it as started.
-		if( sound != 0 && !gameDataScript.SoundEffects) {
+		if( sound != (int)SOUNDS.SOUND_SONG && !gameDataScript.SoundEffects) {
 			return true;
 		}
 	
@@ -149,7 +149,7 @@ public class AudioControl : MonoBehaviour {
 			return false;
 		}
 		
-		if( sound != 0 && !gameDataScript.SoundEffects) {
+		if( sound != (int)SOUNDS.SOUND_SONG && !gameDataScript.SoundEffects) {
 			return true;
 		}
 	
@@ -179,7 +179,7 @@ public class AudioControl : MonoBehaviour {
 			return false;
 		}
 		
-		if( sound != 0 && !gameDataScript.SoundEffects) {
+		if( sound != (int)SOUNDS.SOUND_SONG && !gameDataScript.SoundEffects) {
 			return true;
 		}
 	

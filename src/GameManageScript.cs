@@ -339,7 +339,7 @@ public class GameManageScript : MonoBehaviour {
 		  } else {
 			  // When the sound is not playing, return the frame-advanced clock, kept from falling
 			  // below the last reported position.
-			  if (!audioControl.soundIsPlaying(0)) {
+			  if (!audioControl.soundIsPlaying((int)AudioControl.SOUNDS.SOUND_SONG)) {
 				  if (appTrackedSongTime < lastQueriedSongPlaybackPosition) {
 					  // we've gone backwards in time, sync up so we read from now
 					  appTrackedSongTime = lastQueriedSongPlaybackPosition;
@@ -350,7 +350,7 @@ public class GameManageScript : MonoBehaviour {
 
 			  // Curve values are read at the raw audio position, not the track-shifted one, so the
 			  // loudness follows what is heard.
-			  float actualSongPlaybackPosition = audioControl.playbackPosition(0);
+			  float actualSongPlaybackPosition = audioControl.playbackPosition((int)AudioControl.SOUNDS.SOUND_SONG);
 			
 			  UpdateCurveData(actualSongPlaybackPosition);
 			  
@@ -475,7 +475,7 @@ public class GameManageScript : MonoBehaviour {
 					if(gameLeadInTime <= 0) {
 						gameLeadInTime = 0;
 						isPlayingSong = true;
-						audioControl.playSound(0);
+						audioControl.playSound((int)AudioControl.SOUNDS.SOUND_SONG);
 						desaturateScript.SetBWCamera(false);
 						appTrackedSongTime = 0;
 						lastQueriedSongPlaybackPosition = 0; // so we don't trip the "song is going backwards" check
@@ -515,7 +515,7 @@ public class GameManageScript : MonoBehaviour {
 	    		}
 				
 				//move to next section if time is determined by audio
-				if(currentSongSection < eventSongSectionsArray.Length && audioControl.playbackPosition(0) >= eventSongSectionsArray[currentSongSection]) {
+				if(currentSongSection < eventSongSectionsArray.Length && audioControl.playbackPosition((int)AudioControl.SOUNDS.SOUND_SONG) >= eventSongSectionsArray[currentSongSection]) {
 					currentSongSection += 1;
 				}
 			}
@@ -527,7 +527,7 @@ public class GameManageScript : MonoBehaviour {
 				reloadActiveLEDs();
 				
 				// Ends the round once the track is empty or the audio has stopped.
-				if(!CheckAnyNoteSustain() || !audioControl.soundIsPlaying(0))
+				if(!CheckAnyNoteSustain() || !audioControl.soundIsPlaying((int)AudioControl.SOUNDS.SOUND_SONG))
 				{					
 					gameState = GAME_STATE.GAME_OVER;
 					
@@ -540,7 +540,7 @@ public class GameManageScript : MonoBehaviour {
 			
 			// Waits up to GameOverInterval seconds for the audio to finish, then broadcasts
 			// GameOver(false) to every object, this one included.
-			if(!audioControl.soundIsPlaying (0) || Time.time - strarGameOverTime > GameOverInterval)
+			if(!audioControl.soundIsPlaying ((int)AudioControl.SOUNDS.SOUND_SONG) || Time.time - strarGameOverTime > GameOverInterval)
 			{
 				audioControl.stopAllSounds();
 				GameObject[] gameObjects = (GameObject[]) FindObjectsOfType(typeof(GameObject));
@@ -1147,7 +1147,7 @@ public class GameManageScript : MonoBehaviour {
 			}
 			
 			// Fraction of the song reached, used to count failures in the last 5 percent.
-			float songPlaybackPos01 = songPlaybackPosition / audioControl.soundLength(0);
+			float songPlaybackPos01 = songPlaybackPosition / audioControl.soundLength((int)AudioControl.SOUNDS.SOUND_SONG);
 			if (songPlaybackPos01 >= .95f) {
 				if(gameDataScript.difficultyLevel == 0) {
 					statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TIMES_FAILED_AFTER_95_PERCENT_EASY, StatUpdateScript.ACTION.INCREMENT, 1, false);

@@ -191,8 +191,8 @@ public class GameSetupManager {
     GameDataScript dataScript = (GameDataScript) UnityEngine.Object.FindObjectOfType(typeof(GameDataScript));
     dataScript.StartingExperiencePoints = PlatformController.CurrentExperience;
     // -1 means no score is known yet. The top-score callbacks overwrite these values.
-    dataScript.UserHighScore = -1;
-    dataScript.GlobalHighScore = -1;
+    dataScript.UserHighScore = GameDataScript.NO_SCORE_FOUND;
+    dataScript.GlobalHighScore = GameDataScript.NO_SCORE_FOUND;
     if (dataScript.songAssets != null) {
       SongAssets songAssets = dataScript.songAssets;
       Networkgame.TopScore(songAssets.TargetSong.NetworkRecordId,
@@ -227,7 +227,7 @@ public class GameSetupManager {
 
     // Local scores are checked only when the online lookup gave no score for the user, which
     // includes a failed request.
-    if (dataScript.UserHighScore == -1) {
+    if (dataScript.UserHighScore == GameDataScript.NO_SCORE_FOUND) {
       Util.Debug_Log("Check for local user high score");
       SongAssets songAssets = dataScript.songAssets;
       Game.TopScore(songAssets.TargetGameDataFile.Id, Game_TopScoreCallBack);

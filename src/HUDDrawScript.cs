@@ -503,7 +503,7 @@ public class HUDDrawScript : MonoBehaviour {
         
         
         // -1 means no stored high score, so only the single score box is shown.
-        if(gameDataScript.UserHighScore == -1)
+        if(gameDataScript.UserHighScore == GameDataScript.NO_SCORE_FOUND)
         {
             Rect scorebg_rect0 = new Rect(scorebg_offset_x, scorebg_offset_y, scorebg_width, scorebg_height);
             GUI.DrawTexture(scorebg_rect0, userScoreBoxBGImages[0]);

@@ -158,7 +158,7 @@ public class KeyPressScript : MonoBehaviour {
                     SustainScript newScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
                     // Status 0 for a held note's parent note means it was not hit, so the held
                     // note is marked missed.
-                    if( 0 == gameManageScript.spawnedNoteObjectStatus[newScript.getGameObjectArrayIndex()]) {
+                    if( (int)GameManageScript.NOTE_OBJECT_STATUS.MISSED == gameManageScript.spawnedNoteObjectStatus[newScript.getGameObjectArrayIndex()]) {
                         setSustainObjectMissed(newScript);
                     }
                 }
@@ -254,7 +254,7 @@ public class KeyPressScript : MonoBehaviour {
                             currentSustainScript = newScript;
                             // Status 1 means the parent note was hit; only then does holding
                             // count.
-                            if( 1 == gameManageScript.spawnedNoteObjectStatus[currentSustainScript.getGameObjectArrayIndex()]) {
+                            if( (int)GameManageScript.NOTE_OBJECT_STATUS.HIT == gameManageScript.spawnedNoteObjectStatus[currentSustainScript.getGameObjectArrayIndex()]) {
                                 sustaining = true;
                                 sustainTopAnimationMaterial.enabled = true;
                                 if(!scoreSystemScript.mixPowerIsOn) {
@@ -288,7 +288,7 @@ public class KeyPressScript : MonoBehaviour {
                         if( newScript.isInTargetZone()) {
                             // Releasing inside the zone marks the note status 2 and ends its
                             // scoring.
-                            gameManageScript.spawnedNoteObjectStatus[newScript.getGameObjectArrayIndex()] = 2;
+                            gameManageScript.spawnedNoteObjectStatus[newScript.getGameObjectArrayIndex()] = (int)GameManageScript.NOTE_OBJECT_STATUS.SUSTAIN_CANCELLED;
                             spawnTargetAreaMask(newScript.getDistanceLeftToTravel());
                             setSustainObjectMissed(newScript);
                         }
@@ -377,9 +377,9 @@ public class KeyPressScript : MonoBehaviour {
                     }
                 }
 				
-                gameManageScript.spawnedNoteObjectStatus[curScript.parentID] = 1;
-                if( 0 == gameManageScript.eventScoreStatusArray[curScript.parentID])
-                    gameManageScript.eventScoreStatusArray[curScript.parentID] = 2;
+                gameManageScript.spawnedNoteObjectStatus[curScript.parentID] = (int)GameManageScript.NOTE_OBJECT_STATUS.HIT;
+                if( (int)GameManageScript.EVENT_SCORE_STATUS.PRE_TRIGGER == gameManageScript.eventScoreStatusArray[curScript.parentID])
+                    gameManageScript.eventScoreStatusArray[curScript.parentID] = (int)GameManageScript.EVENT_SCORE_STATUS.TRIGGER_HIT_MAIN;
                 // Resets the miss timer so the hit press is not counted as a miss.
                 keypressedTime = Time.time;
                 curScript.destroyAtTargetPosition = true;

@@ -97,7 +97,7 @@ public class LEDScript: MonoBehaviour {
         // Materials are destroyed explicitly; the second child has its own material only when
         // mashQuality is 0.
         Destroy(transform.GetChild(0).renderer.material);
-        if( (int)gameDataScript.mashQuality == 0 )
+        if( gameDataScript.mashQuality == GameDataScript.POLY.LOW )
             Destroy (transform.GetChild(1).renderer.material);
         Destroy(parentObject);
         // Tells the key lanes to rebuild their active note arrays.

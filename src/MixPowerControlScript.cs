@@ -112,7 +112,7 @@ public class MixPowerControlScript : MonoBehaviour {
 				{
 					mixPowerScripts[0].CreateLaser();
 					laserShootCount++;
-					audioControl.playSound(6);
+					audioControl.playSound((int)AudioControl.SOUNDS.SOUND_MIX1);
 				}
 				if (Time.time-startMixPowerTime > 1 && laserShootCount == 1)
 				{
@@ -136,7 +136,7 @@ public class MixPowerControlScript : MonoBehaviour {
 				{
 					laserShootCount++;
 					mixPowerScripts[3].CreateLaser();
-					audioControl.playSound(7);
+					audioControl.playSound((int)AudioControl.SOUNDS.SOUND_MIX2);
 				}
 				
 				if (Time.time-startMixPowerTime > 1.5 && laserShootCount == 1)

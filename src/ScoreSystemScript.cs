@@ -208,7 +208,7 @@ public class ScoreSystemScript : MonoBehaviour {
 			// Song volume is the rating plus 0.5, clamped: a rating of 0 gives half volume and 0.5
 			// or more gives full volume.
 			float newVal = Mathf.Clamp(performanceRating + 0.5f, 0f, 1f);
-			audioControl.SetVolume(0,newVal);
+			audioControl.SetVolume((int)AudioControl.SOUNDS.SOUND_SONG,newVal);
 		}
 		// For example, multiplier 2, difficulty 2 (1.5), accuracy 3 (100) and numChord 1 (1.2)
 		// give 360. The multiplier is taken after the streak increment.
@@ -228,7 +228,7 @@ public class ScoreSystemScript : MonoBehaviour {
 		if (gameDataScript.SongDucking)
 		{
 			float newVal = Mathf.Clamp(performanceRating + 0.5f, 0f, 1f);
-			audioControl.SetVolume(0,newVal);
+			audioControl.SetVolume((int)AudioControl.SOUNDS.SOUND_SONG,newVal);
 		}
 		if (playAudio)
 			audioControl.ForcePlaySound((int)AudioControl.SOUNDS.SOUND_MISS); 
