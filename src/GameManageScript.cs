@@ -587,7 +587,6 @@ public class GameManageScript : MonoBehaviour {
 	private bool loadGameData(string gameDataFile, string songFile)
 	{
 		logAllMaterialNames = true;
-		bool result = true; //true - Okay , false - Failed
 		
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.XmlResolver = null;
@@ -733,7 +732,7 @@ public class GameManageScript : MonoBehaviour {
 			int chordCount = 0;
 			for(int j = 0; j < 4; ++j)
 			{
-				if(((int)eventBin & chordBit[j]) != 0) {
+				if((eventBin & chordBit[j]) != 0) {
 					numOfNoteObject++;
 					chordCount++;
 				}
@@ -770,7 +769,7 @@ public class GameManageScript : MonoBehaviour {
 			return false;
 		}
 		
-		return result;
+		return true;
 	}
 	
 	
@@ -841,7 +840,7 @@ public class GameManageScript : MonoBehaviour {
 	{
 		// Curves are sampled every curveInterval seconds; with 0.01, position 2.345 gives index
 		// 234. The index is clamped to the last sample.
-		int index = (int)Mathf.Floor((float)playbackPosition/curveInterval);
+		int index = (int)Mathf.Floor(playbackPosition/curveInterval);
 		if (index > numCurve-1) {
 		  index = numCurve-1;
 		}
@@ -1243,7 +1242,7 @@ public class GameManageScript : MonoBehaviour {
 				}
 			}
 			if(gameDataScript.isFeatureSong) {
-				baseExperiencePointsEarned = (int) ThirdPartyCommunityDataInterfaceScript.EXPERIENCE_POINTS_FOR_FINISHING_FEATURED_SONG_IN_DIFFICULTY_LEVEL[gameDataScript.difficultyLevel];
+				baseExperiencePointsEarned = ThirdPartyCommunityDataInterfaceScript.EXPERIENCE_POINTS_FOR_FINISHING_FEATURED_SONG_IN_DIFFICULTY_LEVEL[gameDataScript.difficultyLevel];
 				   
 				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_FEATURED_SONGS_COMPLETED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 

@@ -58,7 +58,6 @@ public class KeyMapScript : MonoBehaviour
 
     public bool loadXml()
     {
-        bool result = true;
         // Relative name, so the file is resolved against the current directory.
         FileInfo fi = new FileInfo(fileName);
         if (!fi.Exists)
@@ -86,7 +85,7 @@ public class KeyMapScript : MonoBehaviour
             keyMap[Convert.ToInt32(Elements[i].InnerText)] = Towers[i].InnerText;
         }
 
-        return result;
+        return true;
     }
 
     public void saveXml()

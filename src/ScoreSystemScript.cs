@@ -150,7 +150,7 @@ public class ScoreSystemScript : MonoBehaviour {
 		// The multiplier rises one step per 11 streak notes: streak 0-10 gives 1 and 11-21 gives
 		// 2, capped at 5, then doubled during mix power. Only a rise sets makeMultiGream and
 		// counts a stat.
-		newMulti = (int)(curStreak / 11) + 1;
+		newMulti = curStreak / 11 + 1;
 		if (newMulti > 5)
 			newMulti = 5;
 		
@@ -298,7 +298,7 @@ public class ScoreSystemScript : MonoBehaviour {
 		mixPowerIsOn = true;
 		mixPowerStartTime = Time.time;
 		//start mix power animation
-		mixPowerLevel = (int) (curMixPowerUnit/decreaseMixPowerUnit) - 1;
+		mixPowerLevel = curMixPowerUnit/decreaseMixPowerUnit - 1;
 		mixPowerControlScript.DoMixPower(mixPowerLevel);
 		for (int i = 0; i < keyPressScript.Length; i++) {
 			keyPressScript[i].DoMixPower(mixPowerLevel);
