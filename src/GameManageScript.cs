@@ -165,7 +165,7 @@ public class GameManageScript : MonoBehaviour {
 	
 	//GameOver
 	private float GameOverInterval = 2.0f;
-	private float strarGameOverTime = -1.0f;
+	private float startGameOverTime = -1.0f;
 	
 	public GameObject maskObject;
 	
@@ -531,7 +531,7 @@ public class GameManageScript : MonoBehaviour {
 				{					
 					gameState = GAME_STATE.GAME_OVER;
 					
-					strarGameOverTime = Time.time;
+					startGameOverTime = Time.time;
 					
 				}
 			}
@@ -540,7 +540,7 @@ public class GameManageScript : MonoBehaviour {
 			
 			// Waits up to GameOverInterval seconds for the audio to finish, then broadcasts
 			// GameOver(false) to every object, this one included.
-			if(!audioControl.soundIsPlaying ((int)AudioControl.SOUNDS.SOUND_SONG) || Time.time - strarGameOverTime > GameOverInterval)
+			if(!audioControl.soundIsPlaying ((int)AudioControl.SOUNDS.SOUND_SONG) || Time.time - startGameOverTime > GameOverInterval)
 			{
 				audioControl.stopAllSounds();
 				GameObject[] gameObjects = (GameObject[]) FindObjectsOfType(typeof(GameObject));
@@ -848,25 +848,25 @@ public class GameManageScript : MonoBehaviour {
 		// When a frame skips more than one sample, use the peak of the skipped samples so short
 		// loud spikes are not lost between frames. The peak covers curIndexCurve+1 up to index.
 		if(index > curIndexCurve + 1){
-			float aVolumeCurve = volumeCurveArray[curIndexCurve + 1];
-			float aLowPower = lowPowerArray[curIndexCurve + 1];
-			float aHighPower = highPowerArray[curIndexCurve + 1];
+			float peakVolumeCurve = volumeCurveArray[curIndexCurve + 1];
+			float peakLowPower = lowPowerArray[curIndexCurve + 1];
+			float peakHighPower = highPowerArray[curIndexCurve + 1];
 			
 			for(int i = curIndexCurve + 2; i <= index; ++i)
 	        {
-				if(volumeCurveArray[i] > aVolumeCurve)
-					aVolumeCurve = volumeCurveArray[i];
+				if(volumeCurveArray[i] > peakVolumeCurve)
+					peakVolumeCurve = volumeCurveArray[i];
 				
-				if(lowPowerArray[i] > aLowPower)
-					aLowPower = lowPowerArray[i];
+				if(lowPowerArray[i] > peakLowPower)
+					peakLowPower = lowPowerArray[i];
 				
-				if(highPowerArray[i] > aHighPower)
-					aHighPower = highPowerArray[i];
+				if(highPowerArray[i] > peakHighPower)
+					peakHighPower = highPowerArray[i];
 			}
 			
-			curVolumeCurve = aVolumeCurve;
-			curLowPower = aLowPower;
-			curHighPower = aHighPower;
+			curVolumeCurve = peakVolumeCurve;
+			curLowPower = peakLowPower;
+			curHighPower = peakHighPower;
 		}
 		else{
 			curVolumeCurve = volumeCurveArray[index];
@@ -1001,8 +1001,8 @@ public class GameManageScript : MonoBehaviour {
 		// Chords get their own connecting line object.
 		if(numChord > 1)
 		{
-			GameObject tmp = (GameObject)Instantiate(lineObj, lineObj.transform.position, lineObj.transform.rotation);
-			ledScript.lineObj = tmp;
+			GameObject chordLine = (GameObject)Instantiate(lineObj, lineObj.transform.position, lineObj.transform.rotation);
+			ledScript.lineObj = chordLine;
 		}
 
 		

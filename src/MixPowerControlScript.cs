@@ -118,7 +118,7 @@ public class MixPowerControlScript : MonoBehaviour {
 				{
 					laserShootCount++;
 					
-					TranformTrack(true);
+					TransformTrack(true);
 					
 					SetTrackParticle(true);
 					SetRailEmiter(true);
@@ -141,7 +141,7 @@ public class MixPowerControlScript : MonoBehaviour {
 				
 				if (Time.time-startMixPowerTime > 1.5 && laserShootCount == 1)
 				{
-					TranformTrack(false);
+					TransformTrack(false);
 					SetTrackParticle(false);
 					SetRailEmiter(false);
 					laserShootCount++;
@@ -159,7 +159,7 @@ public class MixPowerControlScript : MonoBehaviour {
 		}
 	}
 	
-	private void TranformTrack(bool separated)
+	private void TransformTrack(bool separated)
 	{
 		if (separated)
 		{
@@ -206,19 +206,19 @@ public class MixPowerControlScript : MonoBehaviour {
 		SetNoteColor(GameManageScript.activeYELLOW_LEDs,mixPowerLevel);
 	}
 	
-	private void SetNoteColor(GameObject[] LEDColon, int level)
+	private void SetNoteColor(GameObject[] LEDs, int level)
 	{
-		for (int i = 0; i < LEDColon.Length; i++)
+		for (int i = 0; i < LEDs.Length; i++)
 		{
 			// Child 0 is always recoloured; child 1 only at HIGH quality. Level indexes the note
 			// colour arrays.
-			Material m = (LEDColon[i].transform.GetChild(0)).renderer.material;
+			Material m = (LEDs[i].transform.GetChild(0)).renderer.material;
 			m.SetColor("_Color",NoteColor[level]);
 			m.SetColor("_SpecColor",NoteSpecColor[level]);
 			m.SetColor("_Emission",NoteEmisColor[level]);
 			if (gameDataScript.mashQuality == GameDataScript.POLY.HIGH )
 			{
-				Material m2 = (LEDColon[i].transform.GetChild(1)).renderer.material;
+				Material m2 = (LEDs[i].transform.GetChild(1)).renderer.material;
 				m2.SetColor("_Color",NoteColor[level]);
 				m2.SetColor("_SpecColor",NoteSpecColor[level]);
 				m2.SetColor("_Emission",NoteEmisColor[level]);

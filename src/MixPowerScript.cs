@@ -21,11 +21,11 @@ public class MixPowerScript : MonoBehaviour {
 		// Read at spawn, so a later material change affects only new beams.
 		newBeam.renderer.material = beamMaterial;
 		newBeam.AddComponent(typeof(MixPowerMoveScript));
-		MixPowerMoveScript mixPowerScript = (MixPowerMoveScript) newBeam.GetComponent(typeof(MixPowerMoveScript));
-		mixPowerScript.speed = speed;
+		MixPowerMoveScript moveScript = (MixPowerMoveScript) newBeam.GetComponent(typeof(MixPowerMoveScript));
+		moveScript.speed = speed;
 		// Arrays are references, so every beam shares this path array.
-		mixPowerScript.paths = paths;
-		mixPowerScript.destroyTime = destroyTime;
+		moveScript.paths = paths;
+		moveScript.destroyTime = destroyTime;
 	}
 	
 	public void CreateLaser()
