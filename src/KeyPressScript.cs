@@ -23,7 +23,7 @@ public class KeyPressScript : MonoBehaviour {
         bool				keyPressed;
         Transform			hitButton;
         Material			hitMaterial;
-        Vector3				orgHitButtionPosition;
+        Vector3				orgHitButtonPosition;
         bool				sustaining;
         public float		bounceUpperHeightOffsetFromOriginal;
         public float		bounceLowerHeightOffsetFromOriginal;
@@ -68,7 +68,7 @@ public class KeyPressScript : MonoBehaviour {
             keyCode1 = Setting.MappedKeyCodes[LEDType];
             keyCode2 = Setting.MappedKeyCodes[LEDType + 4];
             hitButton = transform;
-            orgHitButtionPosition = hitButton.position;
+            orgHitButtonPosition = hitButton.position;
             hitMaterial = renderer.material;
             orgEmissiveColor = hitMaterial.GetColor("_Emission");
             sustainTopAnimationMaterial = sustainTopAnimation.renderer;
@@ -99,9 +99,9 @@ public class KeyPressScript : MonoBehaviour {
         }
 	
         void spawnTargetAreaMask(float distToTravel) {
-            GameObject eff1 = (GameObject)Instantiate (sustainTargetAnimationMask, sustainTargetAnimationMask.transform.position, sustainTargetAnimationMask.transform.rotation);
-            eff1.renderer.enabled = true;
-            TargetZoneMaskScript maskScript = eff1.GetComponent("TargetZoneMaskScript") as TargetZoneMaskScript;
+            GameObject mask = (GameObject)Instantiate (sustainTargetAnimationMask, sustainTargetAnimationMask.transform.position, sustainTargetAnimationMask.transform.rotation);
+            mask.renderer.enabled = true;
+            TargetZoneMaskScript maskScript = mask.GetComponent("TargetZoneMaskScript") as TargetZoneMaskScript;
             maskScript.distanceToTravel = distToTravel;
         }
 	
@@ -155,11 +155,11 @@ public class KeyPressScript : MonoBehaviour {
             if( null != activeSustains ) {
                 for(int i=0;i<activeSustains.Length;i++) {
                     if( null == activeSustains[i]) continue;
-                    SustainScript newScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
+                    SustainScript sustainScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
                     // Status 0 for a held note's parent note means it was not hit, so the held
                     // note is marked missed.
-                    if( (int)GameManageScript.NOTE_OBJECT_STATUS.MISSED == gameManageScript.spawnedNoteObjectStatus[newScript.getGameObjectArrayIndex()]) {
-                        setSustainObjectMissed(newScript);
+                    if( (int)GameManageScript.NOTE_OBJECT_STATUS.MISSED == gameManageScript.spawnedNoteObjectStatus[sustainScript.getGameObjectArrayIndex()]) {
+                        setSustainObjectMissed(sustainScript);
                     }
                 }
             }
@@ -174,19 +174,19 @@ public class KeyPressScript : MonoBehaviour {
                 // then alternating every oscillationTime; e.g. at 0.35s with 0.2s and 0.1s, 150ms
                 // / 100 = 1 (odd), so the button is up.
                 if( passedTime < initialBounceTime / 2.0f) {
-                    hitButton.position = new Vector3(orgHitButtionPosition.x, orgHitButtionPosition.y + bounceUpperHeightOffsetFromOriginal, orgHitButtionPosition.z);
+                    hitButton.position = new Vector3(orgHitButtonPosition.x, orgHitButtonPosition.y + bounceUpperHeightOffsetFromOriginal, orgHitButtonPosition.z);
                 }
                 else
                 if( passedTime < initialBounceTime) {
-                    hitButton.position = new Vector3(orgHitButtionPosition.x, orgHitButtionPosition.y - bounceLowerHeightOffsetFromOriginal, orgHitButtionPosition.z);
+                    hitButton.position = new Vector3(orgHitButtonPosition.x, orgHitButtonPosition.y - bounceLowerHeightOffsetFromOriginal, orgHitButtonPosition.z);
                 }
                 else {
                     passedTime -= initialBounceTime;
                     passedTime *= 1000;
                     if( ((int)passedTime / (int)(oscillationTime * 1000)) % 2 == 0)
-                        hitButton.position = new Vector3(orgHitButtionPosition.x, orgHitButtionPosition.y, orgHitButtionPosition.z);
+                        hitButton.position = new Vector3(orgHitButtonPosition.x, orgHitButtonPosition.y, orgHitButtonPosition.z);
                     else
-                        hitButton.position = new Vector3(orgHitButtionPosition.x, orgHitButtionPosition.y + bounceUpperHeightOffsetFromOriginal, orgHitButtionPosition.z);
+                        hitButton.position = new Vector3(orgHitButtonPosition.x, orgHitButtonPosition.y + bounceUpperHeightOffsetFromOriginal, orgHitButtonPosition.z);
                 }
 				
                 if( null != activeScoringSustain) {
@@ -196,7 +196,7 @@ public class KeyPressScript : MonoBehaviour {
                 }
             }
             else {
-                hitButton.position = orgHitButtionPosition;
+                hitButton.position = orgHitButtonPosition;
                 if(mixPowerOn)
                     hitMaterial.SetColor("_Emission", mixPowerEmisColors[mixPowerLevel]);
                 else
@@ -217,22 +217,22 @@ public class KeyPressScript : MonoBehaviour {
                 if( null != activeLEDs )
                 for(int i=0;i<activeLEDs.Length;i++) {
                     if( null == activeLEDs[i]) continue;
-                    LEDScript newScript = (LEDScript)activeLEDs[i].GetComponent("LEDScript");
+                    LEDScript noteScript = (LEDScript)activeLEDs[i].GetComponent("LEDScript");
                     float forgiveness = 0;
                     // A frame longer than 20ms widens the late window by the excess, so slow
                     // frames do not push a note out of range.
                     forgiveness = Mathf.Max(0f, Time.deltaTime - 0.020f);
                     // A note is hittable when its percent lies in [required, 2 - required +
                     // forgiveness], symmetric around 1; e.g. required 0.8 gives 0.8 to 1.2.
-                    if( newScript.getPercent() >= requiredAccuracyToScoreNote &&
-                    newScript.getPercent() <= 1 + (1.0f - requiredAccuracyToScoreNote) + forgiveness) {
+                    if( noteScript.getPercent() >= requiredAccuracyToScoreNote &&
+                    noteScript.getPercent() <= 1 + (1.0f - requiredAccuracyToScoreNote) + forgiveness) {
                         if( null != activeSustains ) {
                             for(int j=0;j<activeSustains.Length;j++) {
                                 if( null == activeSustains[j]) continue;
                                 SustainScript checkScript = (SustainScript)activeSustains[j].GetComponent("SustainScript");
                                 // A held note whose parent is the note being hit becomes the one
                                 // scored while the key is held.
-                                if( checkScript.getGameObjectArrayIndex() == newScript.parentID) {
+                                if( checkScript.getGameObjectArrayIndex() == noteScript.parentID) {
                                     checkScript.parentNoteWasScored = true;
                                     checkScript.sustainIsInTargetZone = true;
                                     activeScoringSustain = checkScript;
@@ -249,9 +249,9 @@ public class KeyPressScript : MonoBehaviour {
                 if( null != activeSustains ) {
                     for(int i=0;i<activeSustains.Length;i++) {
                         if( null == activeSustains[i]) continue;
-                        SustainScript newScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
-                        if( newScript.isInTargetZone() ) {
-                            currentSustainScript = newScript;
+                        SustainScript sustainScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
+                        if( sustainScript.isInTargetZone() ) {
+                            currentSustainScript = sustainScript;
                             // Status 1 means the parent note was hit; only then does holding
                             // count.
                             if( (int)GameManageScript.NOTE_OBJECT_STATUS.HIT == gameManageScript.spawnedNoteObjectStatus[currentSustainScript.getGameObjectArrayIndex()]) {
@@ -268,7 +268,7 @@ public class KeyPressScript : MonoBehaviour {
                                 currentSustainScript.SetHit ();
                             }
                             else {
-                                setSustainObjectMissed(newScript);
+                                setSustainObjectMissed(sustainScript);
                             }
                         }
                     }
@@ -284,13 +284,13 @@ public class KeyPressScript : MonoBehaviour {
                 if( null != activeSustains ) {
                     for(int i=0;i<activeSustains.Length;i++) {
                         if( null == activeSustains[i]) continue;
-                        SustainScript newScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
-                        if( newScript.isInTargetZone()) {
+                        SustainScript sustainScript = (SustainScript)activeSustains[i].GetComponent("SustainScript");
+                        if( sustainScript.isInTargetZone()) {
                             // Releasing inside the zone marks the note status 2 and ends its
                             // scoring.
-                            gameManageScript.spawnedNoteObjectStatus[newScript.getGameObjectArrayIndex()] = (int)GameManageScript.NOTE_OBJECT_STATUS.SUSTAIN_CANCELLED;
-                            spawnTargetAreaMask(newScript.getDistanceLeftToTravel());
-                            setSustainObjectMissed(newScript);
+                            gameManageScript.spawnedNoteObjectStatus[sustainScript.getGameObjectArrayIndex()] = (int)GameManageScript.NOTE_OBJECT_STATUS.SUSTAIN_CANCELLED;
+                            spawnTargetAreaMask(sustainScript.getDistanceLeftToTravel());
+                            setSustainObjectMissed(sustainScript);
                         }
                     }
                 }
@@ -346,11 +346,11 @@ public class KeyPressScript : MonoBehaviour {
             if( curScript.isLive && curScript.ledColor == ledColor) {
                 isHitNote = true;
                 // Distance from perfect timing; 0 is exact.
-                float returnValue = Mathf.Abs(1.0f - curScript.getPercent());
+                float timingError = Mathf.Abs(1.0f - curScript.getPercent());
 				
                 // Clamps so the accuracy index below stays under NUM_INDICATORS.
-                if( returnValue >= 1.0f - requiredAccuracyToScoreNote) {
-                    returnValue = 1.0f - requiredAccuracyToScoreNote - 0.0001f;
+                if( timingError >= 1.0f - requiredAccuracyToScoreNote) {
+                    timingError = 1.0f - requiredAccuracyToScoreNote - 0.0001f;
                     Util.Debug_Log("*************FORGIVENESS HACK!");
                 }
 				
@@ -359,8 +359,8 @@ public class KeyPressScript : MonoBehaviour {
                 float masteryRangeRate = (1.0f - requiredAccuracyToScoreNote) / ((int)ACCURACY_INDICATORS.NUM_INDICATORS);
                 int idx = 0;
                 if( 0 != masteryRangeRate)
-                    idx = ((int)(returnValue / masteryRangeRate)) % hitTextures_mixPower.Length;
-                float score = 1.0f - returnValue;
+                    idx = ((int)(timingError / masteryRangeRate)) % hitTextures_mixPower.Length;
+                float score = 1.0f - timingError;
                 int	numChord = curScript.numChord;
                 if( 1 == numChord) {
                     scoreSystemScript.HitNote(curScript.index, score, idx, 0, curScript.isMixPowerNote, keyIndex);
@@ -389,18 +389,18 @@ public class KeyPressScript : MonoBehaviour {
                 if(scoreSystemScript.mixPowerIsOn) {
                     // During mix power the particle is picked by reversed power level but placed
                     // at this lane's position.
-                    ParticleEmitter eff1 = (ParticleEmitter)Instantiate (hitParticle[3-mixPowerLevel], hitParticle[ledColor].transform.position, hitParticle[ledColor].transform.rotation);
-                    eff1.emit = true;
+                    ParticleEmitter particle = (ParticleEmitter)Instantiate (hitParticle[3-mixPowerLevel], hitParticle[ledColor].transform.position, hitParticle[ledColor].transform.rotation);
+                    particle.emit = true;
                 }
                 else {
-                    ParticleEmitter eff1 = (ParticleEmitter)Instantiate (hitParticle[ledColor], hitParticle[ledColor].transform.position, hitParticle[ledColor].transform.rotation);
-                    eff1.emit = true;
+                    ParticleEmitter particle = (ParticleEmitter)Instantiate (hitParticle[ledColor], hitParticle[ledColor].transform.position, hitParticle[ledColor].transform.rotation);
+                    particle.emit = true;
                 }
 				
             }
         }
 
-		public void GameOver(bool falied) {
+		public void GameOver(bool failed) {
 			isGameOver = true;
 		}
 
