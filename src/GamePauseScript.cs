@@ -165,10 +165,10 @@ public class GamePauseScript : MonoBehaviour {
 		
         // The header is 800 wide, centred on the scaled width and placed 30 above its own height
         // over the window; e.g. width 1280 gives x = 240.
-        Rect r = new Rect( (scaledResolutionWidth - 800) / 2 , WindowRec.y - headerImage.height + 30, 800, headerImage.height);
-        GUI.DrawTexture(r, headerImage, ScaleMode.ScaleAndCrop);
+        Rect headerRect = new Rect( (scaledResolutionWidth - 800) / 2 , WindowRec.y - headerImage.height + 30, 800, headerImage.height);
+        GUI.DrawTexture(headerRect, headerImage, ScaleMode.ScaleAndCrop);
 		
-        Rect r1 = new Rect(r.x, r.y + titleOffsetY, r.width, titleHeight);
-        GUI.Label(r1,title);
+        Rect titleRect = new Rect(headerRect.x, headerRect.y + titleOffsetY, headerRect.width, titleHeight);
+        GUI.Label(titleRect,title);
     }
 }

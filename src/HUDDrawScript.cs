@@ -91,7 +91,7 @@ public class HUDDrawScript : MonoBehaviour {
     public GUIStyle messageStyle;
 
     private Color userScoreColor = Color.white;
-    private Color oppenentScoreColor = Color.gray;
+    private Color opponentScoreColor = Color.gray;
 
   
     public int pieAnimRowNum; 
@@ -107,7 +107,7 @@ public class HUDDrawScript : MonoBehaviour {
     
     private float startShowMessageTime;
 
-    private int steakNumber;
+    private int streakNumber;
     private string userName;
     public Texture2D userIcon;
 
@@ -534,8 +534,8 @@ public class HUDDrawScript : MonoBehaviour {
                 Rect scorebg_rect = new Rect(scorebg_offset_x,scorebg_offset_y, scorebg_width,scorebg_height);
                 GUI.DrawTexture(scorebg_rect, userScoreBoxBGImages[1]);
                 
-                scoreNumberStyle.normal.textColor = oppenentScoreColor;
-                userNameStyle.normal.textColor = oppenentScoreColor;
+                scoreNumberStyle.normal.textColor = opponentScoreColor;
+                userNameStyle.normal.textColor = opponentScoreColor;
                 string highScore =string.Format("{0:0,0}", gameDataScript.UserHighScore);
                 GUI.Label(highScoreBox, highScore , scoreNumberStyle);
             }
@@ -582,7 +582,7 @@ public class HUDDrawScript : MonoBehaviour {
                 break;
 
                 case MESSAGE_TYPE.STREAK:
-                currentMessage = steakNumber + " Note Streak!";
+                currentMessage = streakNumber + " Note Streak!";
                 break;
                 }
             
@@ -596,7 +596,7 @@ public class HUDDrawScript : MonoBehaviour {
     public void SetMessage(MESSAGE_TYPE type, int streak)
     {
         startShowMessageTime = Time.time;
-        steakNumber = streak;
+        streakNumber = streak;
         // Stores the type to restore when a STREAK message times out; a repeat of the shown type
         // keeps the one stored before it.
         if (messageType != type)
@@ -630,7 +630,7 @@ public class HUDDrawScript : MonoBehaviour {
         Debug.Log("offsetY " + offsetY);
 
 
-        int temp = 0;
+        int drawnWidth = 0;
         for(int i=0; i<scoreCount; i++)
         {
             // Picks digits from least significant up and places each leftward from the right edge
@@ -638,9 +638,9 @@ public class HUDDrawScript : MonoBehaviour {
             tempScore = score / ((int)Mathf.Pow(10, i));
             int numberValue = tempScore % 10;
             
-            temp += numberImages[numberValue].width;
+            drawnWidth += numberImages[numberValue].width;
             
-            Rect numberRect = new Rect(scoreBox.x + offsetX + totalWidth - temp,scoreBox.y + offsetY, numberImages[numberValue].width,numberImages[numberValue].height);
+            Rect numberRect = new Rect(scoreBox.x + offsetX + totalWidth - drawnWidth,scoreBox.y + offsetY, numberImages[numberValue].width,numberImages[numberValue].height);
             GUI.DrawTexture(numberRect, numberImages[numberValue]);
             
         }

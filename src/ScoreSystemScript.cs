@@ -56,7 +56,7 @@ public class ScoreSystemScript : MonoBehaviour {
 	private GameManageScript gameManageScript;
 	private GameDataScript gameDataScript;
 	private MixPowerControlScript mixPowerControlScript;
-	private	HUDDrawScript				hUDDrawScript;
+	private	HUDDrawScript				hudDrawScript;
 	private float sustainScoreTolerance = 0.05f;
 	private int totalSustainPoint;
 	private KeyCode keyCode;
@@ -71,7 +71,7 @@ public class ScoreSystemScript : MonoBehaviour {
 		gameDataScript = (GameDataScript) FindObjectOfType(typeof(GameDataScript));
 		gameManageScript = (GameManageScript) FindObjectOfType(typeof(GameManageScript));
 		mixPowerControlScript = (MixPowerControlScript) FindObjectOfType(typeof(MixPowerControlScript));
-		hUDDrawScript = (HUDDrawScript) FindObjectOfType(typeof(HUDDrawScript));
+		hudDrawScript = (HUDDrawScript) FindObjectOfType(typeof(HUDDrawScript));
 		ResetGame();
 	}
 	
@@ -177,18 +177,18 @@ public class ScoreSystemScript : MonoBehaviour {
 			//setup mixPower chip partical info
 			int curMixCollectmod = curMixPowerCollect % 11;
 			if (curMixCollectmod > 0)
-				hUDDrawScript.CreateMixChipParticle(curMixCollectmod-1);
+				hudDrawScript.CreateMixChipParticle(curMixCollectmod-1);
 		}
 		
 		curStreak++;
 
 		if ( curStreak % 50 == 0 && curStreak > 0)
-			hUDDrawScript.SetMessage(HUDDrawScript.MESSAGE_TYPE.STREAK, curStreak);
+			hudDrawScript.SetMessage(HUDDrawScript.MESSAGE_TYPE.STREAK, curStreak);
 		
 		//setup multiplyer chip partical info
 		int curMulmod = curStreak % 11;
 		if (curMulmod > 0)
-			hUDDrawScript.CreateMultiChipParticle(curMulmod-1);
+			hudDrawScript.CreateMultiChipParticle(curMulmod-1);
 		
 		if (curStreak > longestStreak)
 		{
@@ -364,9 +364,9 @@ public class ScoreSystemScript : MonoBehaviour {
 			// Captured before draining so the blur runs from 1 down to 0.
 			startMixPowerUnit = curMixPowerUnit;
 			curMixPowerCollect = 0;
-			hUDDrawScript.healthBaseGleam.enabled = true;
-			hUDDrawScript.curNumHealthBaseGleam = 0;
-			hUDDrawScript.startHealthBaseAnimTime = Time.time;
+			hudDrawScript.healthBaseGleam.enabled = true;
+			hudDrawScript.curNumHealthBaseGleam = 0;
+			hudDrawScript.startHealthBaseAnimTime = Time.time;
 			StartMixPower();
 
 			//NOT MANDITORY ACHIEVEMENT
