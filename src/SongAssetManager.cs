@@ -182,31 +182,31 @@ public class SongAssetManager
 
 		// One flag per band difficulty (easy, medium, hard, expert); all four are required, and
 		// drum or melody files do not count towards them.
-		bool hasExpectedGameFiles_0 = false;
-		bool hasExpectedGameFiles_1 = false;
-		bool hasExpectedGameFiles_2 = false;
-		bool hasExpectedGameFiles_3 = false;
+		bool hasEasyGameFile = false;
+		bool hasMediumGameFile = false;
+		bool hasHardGameFile = false;
+		bool hasExpertGameFile = false;
 		
     	foreach(GameDataFile gameDataFile in _gameDataFiles)
     	{
     		if("band".Equals(gameDataFile["mode"]))
     		{
-    			string _diff = gameDataFile["difficulty"].ToString();
-    			if("easy".Equals(_diff))
+    			string difficulty = gameDataFile["difficulty"].ToString();
+    			if("easy".Equals(difficulty))
     			{
-    				hasExpectedGameFiles_0 = true;
+    				hasEasyGameFile = true;
     			}
-    			else if("medium".Equals(_diff))
+    			else if("medium".Equals(difficulty))
     			{
-    				hasExpectedGameFiles_1 = true;
+    				hasMediumGameFile = true;
     			}
-    			else if("hard".Equals(_diff))
+    			else if("hard".Equals(difficulty))
     			{
-    				hasExpectedGameFiles_2 = true;
+    				hasHardGameFile = true;
     			}
-    			else if("expert".Equals(_diff))
+    			else if("expert".Equals(difficulty))
     			{
-    				hasExpectedGameFiles_3 = true;
+    				hasExpertGameFile = true;
     			}
     		}
     		SongAssetManager.LoadingStatus status = GetFileStatus(gameDataFile["file_path"], gameDataFile["hash"]);
@@ -219,7 +219,7 @@ public class SongAssetManager
 
 
     	// A missing band difficulty overrides any tampered or error status found above.
-    	if(!hasExpectedGameFiles_0 || !hasExpectedGameFiles_1 || !hasExpectedGameFiles_2 || !hasExpectedGameFiles_3)
+    	if(!hasEasyGameFile || !hasMediumGameFile || !hasHardGameFile || !hasExpertGameFile)
     	{
     		totalStatus = SongAssetManager.LoadingStatus.FilesMissing;
     	}
@@ -346,10 +346,10 @@ public class SongAssetManager
 			}
 			
 			int curveCount = 0;
-			bool hasExpectedGameFiles_0 = false;
-			bool hasExpectedGameFiles_1 = false;
-			bool hasExpectedGameFiles_2 = false;
-			bool hasExpectedGameFiles_3 = false;
+			bool hasEasyGameFile = false;
+			bool hasMediumGameFile = false;
+			bool hasHardGameFile = false;
+			bool hasExpertGameFile = false;
 			foreach(FileInfo fileInfo in fileReferences)
 			{
 				// Count the band GameDataFiles per difficulty and the CurveFiles
@@ -359,19 +359,19 @@ public class SongAssetManager
 		    		{
 			    		if(fileInfo.Name.Contains("easy"))
 				       	{
-				       		hasExpectedGameFiles_0 = true;
+				       		hasEasyGameFile = true;
 				       	}
 				    	else if(fileInfo.Name.Contains("medium"))
 				    	{
-				    		hasExpectedGameFiles_1 = true;
+				    		hasMediumGameFile = true;
 				    	}
 				    	else if(fileInfo.Name.Contains("hard"))
 				    	{
-				    		hasExpectedGameFiles_2 = true;
+				    		hasHardGameFile = true;
 				    	}
 				    	else if(fileInfo.Name.Contains("insane") || fileInfo.Name.Contains("expert"))
 				    	{
-				    		hasExpectedGameFiles_3 = true;
+				    		hasExpertGameFile = true;
 				    	}
 		    		}
 		    	}
@@ -384,7 +384,7 @@ public class SongAssetManager
 			if(curveCount < 3)
 				return(false);
 			
-			if(!hasExpectedGameFiles_0 || !hasExpectedGameFiles_1 || !hasExpectedGameFiles_2|| !hasExpectedGameFiles_3)
+			if(!hasEasyGameFile || !hasMediumGameFile || !hasHardGameFile|| !hasExpertGameFile)
 				return(false);
 			
 			return(true);
