@@ -241,14 +241,14 @@ public class VisualizerMasterScript : MonoBehaviour
 
 
         this.StopAnimation();
-        int temp = makePerVisualizerSeed(curVisualizer);
+        int visSeed = makePerVisualizerSeed(curVisualizer);
         {
             BaseVisualizer bv = this.GetCurrentBaseVisualizer();
 
             if (bv)
             {
                 Util.Debug_Log("ActiveVisualizer calling RandConfig");
-                bv.RandConfig(temp);
+                bv.RandConfig(visSeed);
             }
             else
             {
@@ -288,14 +288,14 @@ public class VisualizerMasterScript : MonoBehaviour
 
         {
 
-            int temp = makePerVisualizerSeed(curVisualizer);
+            int visSeed = makePerVisualizerSeed(curVisualizer);
             {
                 BaseVisualizer bv = this.GetCurrentBaseVisualizer();
 
                 if (bv)
                 {
                     Util.Debug_Log("InitVisalizer calling RandConfig");
-                    bv.RandConfig(temp);
+                    bv.RandConfig(visSeed);
                 }
                 else
                 {
@@ -363,11 +363,11 @@ public class VisualizerMasterScript : MonoBehaviour
 			cams[i].gameObject.active = false;
 		}
 		
-		Camera[] camsFadeIn = activeObjects[this.curVisualizer].GetComponentsInChildren<Camera>();
+		Camera[] camsFadeOut = activeObjects[this.curVisualizer].GetComponentsInChildren<Camera>();
 		
         // First pass fades from the current scene to the transition object, the second from the
         // transition object to the new scene.
-        yield return this.StartCoroutine(CrossFadeScript.use.CrossFadePro(camsFadeIn, cams, 4.0f,0,this.trackCamera));
+        yield return this.StartCoroutine(CrossFadeScript.use.CrossFadePro(camsFadeOut, cams, 4.0f,0,this.trackCamera));
 
         if (this.activeObjects[this.curVisualizer])
             Destroy(this.activeObjects[this.curVisualizer]);
@@ -388,8 +388,8 @@ public class VisualizerMasterScript : MonoBehaviour
 
 		}
 		
-		camsFadeIn = transitionObject.GetComponentsInChildren<Camera>();
-		yield return this.StartCoroutine(CrossFadeScript.use.CrossFadePro(camsFadeIn, cams, 4.0f,0,this.trackCamera));
+		camsFadeOut = transitionObject.GetComponentsInChildren<Camera>();
+		yield return this.StartCoroutine(CrossFadeScript.use.CrossFadePro(camsFadeOut, cams, 4.0f,0,this.trackCamera));
 		
    		if (this.transitionObject)
             Destroy(this.transitionObject);
@@ -402,14 +402,14 @@ public class VisualizerMasterScript : MonoBehaviour
 		{
 
 			
-			int temp = makePerVisualizerSeed(curVisualizer);
+			int visSeed = makePerVisualizerSeed(curVisualizer);
 			{
 		            BaseVisualizer bv = this.GetCurrentBaseVisualizer();
 
 					if(bv)
 					{
 						Util.Debug_Log("DoFade2 calling RandConfig");
-						bv.RandConfig(temp);
+						bv.RandConfig(visSeed);
 					}
 					else
 					{
@@ -430,9 +430,9 @@ public class VisualizerMasterScript : MonoBehaviour
 			cams[i].gameObject.active = false;
 		}
 		
-		Camera[] camsFadeIn = activeObjects[this.curVisualizer].GetComponentsInChildren<Camera>();
+		Camera[] camsFadeOut = activeObjects[this.curVisualizer].GetComponentsInChildren<Camera>();
 		
-        yield return this.StartCoroutine(CrossFadeScript.use.CrossFadePro(camsFadeIn, cams, 4.0f,0,this.trackCamera));
+        yield return this.StartCoroutine(CrossFadeScript.use.CrossFadePro(camsFadeOut, cams, 4.0f,0,this.trackCamera));
 
         if (this.activeObjects[this.curVisualizer].active == true)
             activeObjects[this.curVisualizer].SetActiveRecursively(false);
@@ -443,13 +443,13 @@ public class VisualizerMasterScript : MonoBehaviour
 		
 		//init visualizer
 		{
-			int temp = makePerVisualizerSeed(curVisualizer);
+			int visSeed = makePerVisualizerSeed(curVisualizer);
 		            BaseVisualizer bv = this.GetCurrentBaseVisualizer();
 
 					if(bv)
 					{
 						Util.Debug_Log("\t\t\t\t\t\t\tDoFade3 calling RandConfig");
-						bv.RandConfig(temp);
+						bv.RandConfig(visSeed);
 					}
 					else
 					{
@@ -480,7 +480,7 @@ public class VisualizerMasterScript : MonoBehaviour
 		
 		
 		{
-			int temp = makePerVisualizerSeed(fadeinVis);
+			int visSeed = makePerVisualizerSeed(fadeinVis);
 			{
 		            BaseVisualizer bv = (BaseVisualizer)this.activeObjects[fadeinVis].GetComponentInChildren(typeof(BaseVisualizer));
 					// The incoming scene is marked as settled and the outgoing one as
@@ -492,7 +492,7 @@ public class VisualizerMasterScript : MonoBehaviour
 					if(bv)
 					{
 						Util.Debug_Log("\t\t\t\t\t\t\tDoFade calling RandConfig");
-						bv.RandConfig(temp);
+						bv.RandConfig(visSeed);
 					}
 					else
 					{
@@ -520,13 +520,13 @@ public class VisualizerMasterScript : MonoBehaviour
 	            }
 		}
 	
-		Camera[] camsFadeIn = activeObjects[this.curVisualizer].GetComponentsInChildren<Camera>();
-		for (int i = 0; i < camsFadeIn.Length; i++)
+		Camera[] camsFadeOut = activeObjects[this.curVisualizer].GetComponentsInChildren<Camera>();
+		for (int i = 0; i < camsFadeOut.Length; i++)
 		{
 		
 			 if(gameDataScript.disableGlowEffect)
 			 {
-		        GlowEffect glowEffects = (GlowEffect)camsFadeIn[i].gameObject.GetComponent(typeof(GlowEffect));
+		        GlowEffect glowEffects = (GlowEffect)camsFadeOut[i].gameObject.GetComponent(typeof(GlowEffect));
 	            if (glowEffects)
 	            {
 	                glowEffects.enabled = false;
@@ -535,7 +535,7 @@ public class VisualizerMasterScript : MonoBehaviour
 		    
 		}
 		
-			yield return  this.StartCoroutine( CrossFadeScript.use.CrossFadePro(camsFadeIn,cams,4.0f,0,this.trackCamera));
+			yield return  this.StartCoroutine( CrossFadeScript.use.CrossFadePro(camsFadeOut,cams,4.0f,0,this.trackCamera));
 		
 		// Glow on the incoming cameras is enabled only after the fade when the setting allows it.
 		if(!gameDataScript.disableGlowEffect)
@@ -593,19 +593,19 @@ public class VisualizerMasterScript : MonoBehaviour
 		
 		
 		
-		BaseVisualizer bv2 = (BaseVisualizer)this.activeObjects[fadeinVis].GetComponentInChildren(typeof(BaseVisualizer));
-        bv2.beingTranstioning = false;
+		BaseVisualizer newBv = (BaseVisualizer)this.activeObjects[fadeinVis].GetComponentInChildren(typeof(BaseVisualizer));
+        newBv.beingTranstioning = false;
 		
 		
-		int temp = makePerVisualizerSeed(fadeinVis);
+		int visSeed = makePerVisualizerSeed(fadeinVis);
 		{
-		            BaseVisualizer bv = this.GetCurrentBaseVisualizer();
-					bv.beingTranstioning = true;
+		            BaseVisualizer curBv = this.GetCurrentBaseVisualizer();
+					curBv.beingTranstioning = true;
 					
-					if(bv2)
+					if(newBv)
 					{
 						Util.Debug_Log("FadePro calling RandConfig");
-						bv2.RandConfig(temp);
+						newBv.RandConfig(visSeed);
 					}
 					else
 					{
@@ -617,13 +617,13 @@ public class VisualizerMasterScript : MonoBehaviour
 		
 		
 		
-		 Camera[]  camsFadeIn2 = this.activeObjects[fadeinVis].GetComponentsInChildren<Camera>();
-		for (int i = 0; i < camsFadeIn2.Length; i++)
+		 Camera[]  camsFadeIn = this.activeObjects[fadeinVis].GetComponentsInChildren<Camera>();
+		for (int i = 0; i < camsFadeIn.Length; i++)
 		{
 			if(gameDataScript.disableGlowEffect)
 			{
 				
-            GlowEffect glowEffects = (GlowEffect)camsFadeIn2[i].gameObject.GetComponent(typeof(GlowEffect));
+            GlowEffect glowEffects = (GlowEffect)camsFadeIn[i].gameObject.GetComponent(typeof(GlowEffect));
             if (glowEffects)
             {
                 glowEffects.enabled = false;
@@ -634,7 +634,7 @@ public class VisualizerMasterScript : MonoBehaviour
 		}
 		
 		
-		yield return this.StartCoroutine(CrossFadeScript.use.FadePro(camsFadeIn2,this.trackCamera,true));
+		yield return this.StartCoroutine(CrossFadeScript.use.FadePro(camsFadeIn,this.trackCamera,true));
 		
 		
 		
@@ -681,19 +681,19 @@ public class VisualizerMasterScript : MonoBehaviour
 		
 		
 		
-		BaseVisualizer bv2 = (BaseVisualizer)this.activeObjects[fadeinVis].GetComponentInChildren(typeof(BaseVisualizer));
-        bv2.beingTranstioning = false;
+		BaseVisualizer newBv = (BaseVisualizer)this.activeObjects[fadeinVis].GetComponentInChildren(typeof(BaseVisualizer));
+        newBv.beingTranstioning = false;
 		
 		
-		int temp = makePerVisualizerSeed(fadeinVis);
+		int visSeed = makePerVisualizerSeed(fadeinVis);
 		{
-		            BaseVisualizer bv = this.GetCurrentBaseVisualizer();
-					bv.beingTranstioning = true;
+		            BaseVisualizer curBv = this.GetCurrentBaseVisualizer();
+					curBv.beingTranstioning = true;
 					
-					if(bv2)
+					if(newBv)
 					{
 						Util.Debug_Log("SimpleDoFade calling RandConfig");
-						bv2.RandConfig(temp);
+						newBv.RandConfig(visSeed);
 					}
 					else
 					{
@@ -705,13 +705,13 @@ public class VisualizerMasterScript : MonoBehaviour
 		
 		
 		
-		 Camera[]  camsFadeIn2 = this.activeObjects[fadeinVis].GetComponentsInChildren<Camera>();
-		for (int i = 0; i < camsFadeIn2.Length; i++)
+		 Camera[]  camsFadeIn = this.activeObjects[fadeinVis].GetComponentsInChildren<Camera>();
+		for (int i = 0; i < camsFadeIn.Length; i++)
 		{
 			if(gameDataScript.disableGlowEffect)
 			{
 				
-            GlowEffect glowEffects = (GlowEffect)camsFadeIn2[i].gameObject.GetComponent(typeof(GlowEffect));
+            GlowEffect glowEffects = (GlowEffect)camsFadeIn[i].gameObject.GetComponent(typeof(GlowEffect));
             if (glowEffects)
             {
                 glowEffects.enabled = false;
