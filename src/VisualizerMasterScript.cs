@@ -76,8 +76,7 @@ public class VisualizerMasterScript : MonoBehaviour
         foreach (Camera c in childCameras)
         {
             // Mask holds the single current layer bit, e.g. layer 31 gives 1 << 31.
-            int myLayer = (1 << currentCullingLayer);
-            c.cullingMask = myLayer;
+            c.cullingMask = 1 << currentCullingLayer;
 
         }
 
@@ -94,8 +93,8 @@ public class VisualizerMasterScript : MonoBehaviour
         this.random = new System.Random(this.Seed);
         // These two draws come first so that the same seed always yields the same A/B choice and
         // the same scene order.
-        bool useTunnelB = (random.Next(2) < 1) ? false : true;
-        bool useSpinnerB = (random.Next(2) < 1) ? false : true;
+        bool useTunnelB = random.Next(2) >= 1;
+        bool useSpinnerB = random.Next(2) >= 1;
         Util.Debug_Log("useTunnelB " + useTunnelB + " useSpinnerB " + useSpinnerB);
         int lastVis = -1;
         for (int i = 0; i < maxVis; i++)
