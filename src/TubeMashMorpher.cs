@@ -124,10 +124,9 @@ public class TubeMashMorpher : MonoBehaviour
 		int srcIndex=(int) t;
 		srcIndex=Mathf.Clamp(srcIndex,0,m_Meshes.Length-2);
 
-		float curveIndex = t - srcIndex;	// should be between 0 and 1 because the curves will not have the same number of meshes as the form
-		curveIndex = Mathf.Clamp (t-srcIndex, 0, 1);
+		float blend = Mathf.Clamp (t-srcIndex, 0, 1);	// should be between 0 and 1 because the curves will not have the same number of meshes as the form
 
-		SetComplexMorph(srcIndex,srcIndex+1,0,curCurveIndex,curveIndex,curCurveTime);
+		SetComplexMorph(srcIndex,srcIndex+1,0,curCurveIndex,blend,curCurveTime);
 	}
 	
 	void Awake()
