@@ -146,25 +146,25 @@ public class LightingScript : MonoBehaviour
 							end--;
 						}
 						
-						foreach (ParticleEmitter go in particleEffects) {
-							if (go) {
+						foreach (ParticleEmitter emitter in particleEffects) {
+							if (emitter) {
 								// Emission per frame scales with deltaTime; the cast truncates, so
 								// low rates can produce 0 particles on many frames.
-								int r = (int)Random.Range(go.minEmission*Time.deltaTime, go.maxEmission*Time.deltaTime);
-								for (int e=0; e<r; e++) {
+								int emitCount = (int)Random.Range(emitter.minEmission*Time.deltaTime, emitter.maxEmission*Time.deltaTime);
+								for (int e=0; e<emitCount; e++) {
 									// Sparks are pushed away from the hit surface.
 									Vector3 hitNormalVel = hit.normal*particleHitNormalVelocity;
 									Vector3 rndVelocity = new Vector3(
-										Random.Range(-go.rndVelocity.x/2, go.rndVelocity.x/2), 
-										Random.Range(-go.rndVelocity.y/2, go.rndVelocity.y/2), 
-										Random.Range(-go.rndVelocity.z/2, go.rndVelocity.z/2)
+										Random.Range(-emitter.rndVelocity.x/2, emitter.rndVelocity.x/2), 
+										Random.Range(-emitter.rndVelocity.y/2, emitter.rndVelocity.y/2), 
+										Random.Range(-emitter.rndVelocity.z/2, emitter.rndVelocity.z/2)
 									);
 									
 									rndVelocity += hitNormalVel;
-									float rndSize = Random.Range(go.minSize, go.maxSize);
-									float rndEnergy = Random.Range(go.minEnergy, go.maxEnergy);
+									float rndSize = Random.Range(emitter.minSize, emitter.maxSize);
+									float rndEnergy = Random.Range(emitter.minEnergy, emitter.maxEnergy);
 									// newPos is the last point of the bolt, near the hit point.
-									go.Emit (newPos, rndVelocity, rndSize, rndEnergy, Color.white);
+									emitter.Emit (newPos, rndVelocity, rndSize, rndEnergy, Color.white);
 								}
 							}
 						}
