@@ -50,19 +50,19 @@ public class Vs3ControllerScript : BaseVisualizer {
 		// The same seed always produces the same skin, mask and start shape.
 		System.Random random=new System.Random(12*(Seed-18));
 
-		TileAnimCrossFadeScript ct=parentObject.GetComponentInChildren<TileAnimCrossFadeScript>();
-		if (ct)
+		TileAnimCrossFadeScript tileAnim=parentObject.GetComponentInChildren<TileAnimCrossFadeScript>();
+		if (tileAnim)
 		{
-			int numSkin=random.Next(ct.textures.Length);
-			ct.setTextureIdx(numSkin);
+			int skinIdx=random.Next(tileAnim.textures.Length);
+			tileAnim.setTextureIdx(skinIdx);
 		}
 		
-		ProTileAnimCrossFadeScript pt=parentObject.GetComponentInChildren<ProTileAnimCrossFadeScript>();
-		if (pt)
+		ProTileAnimCrossFadeScript proTileAnim=parentObject.GetComponentInChildren<ProTileAnimCrossFadeScript>();
+		if (proTileAnim)
 		{
-			int numSkin = random.Next(pt.textures.Length);
-			int numMask = random.Next(pt.maskTexture.Length);
-			pt.setTextureIdxs(numSkin,numMask);
+			int skinIdx = random.Next(proTileAnim.textures.Length);
+			int maskIdx = random.Next(proTileAnim.maskTexture.Length);
+			proTileAnim.setTextureIdxs(skinIdx,maskIdx);
 		}
 		
 		Util.Debug_Log ("Tunnel RandConfig");
