@@ -15,8 +15,7 @@ public class CubeControlScript : MonoBehaviour
 	{
 		for (int i =0 ; i < cubes.Length; i++) 
 		{
-			GameObject cube	;
-			cube = (GameObject)Instantiate(cubes[i],cubes[i].transform.position, cubes[i].transform.rotation);
+			GameObject cube = (GameObject)Instantiate(cubes[i],cubes[i].transform.position, cubes[i].transform.rotation);
 			cube.AddComponent(typeof(CubeMoveScript));
 		}
 	}

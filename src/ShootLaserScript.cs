@@ -17,11 +17,10 @@ public class ShootLaserScript : MonoBehaviour {
 	/// </summary>
 	void InitLaser(int index)
 	{
-		GameObject beam0;
-		beam0 = (GameObject)Instantiate(Beam,paths0[0].position, Quaternion.identity);
-		beam0.AddComponent(typeof(MixPowerMoveScript));
+		GameObject beam = (GameObject)Instantiate(Beam,paths0[0].position, Quaternion.identity);
+		beam.AddComponent(typeof(MixPowerMoveScript));
 		MixPowerMoveScript mixPowerMoveScript = 
-			(MixPowerMoveScript)beam0.GetComponent(typeof(MixPowerMoveScript));
+			(MixPowerMoveScript)beam.GetComponent(typeof(MixPowerMoveScript));
 		mixPowerMoveScript.speed = speed;
 		// Index 0 selects paths0; any other value selects paths1.
 		if(index == 0)
