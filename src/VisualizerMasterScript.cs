@@ -218,12 +218,12 @@ public class VisualizerMasterScript : MonoBehaviour
     }
     private int makePerVisualizerSeed(int visIdx)
     {
-        int temp = this.Seed;
+        int visSeed = this.Seed;
         // Integer seed is scaled down then multiplied by a per-scene factor, e.g. seed 3700 and
         // index 2 give 100 * 5 = 500; the same song and scene always get the same config.
-        temp = (int)((float)(temp) / (37.0f));
-        temp = temp * (visIdx + 3);
-        return (temp);
+        visSeed = (int)((float)(visSeed) / (37.0f));
+        visSeed = visSeed * (visIdx + 3);
+        return (visSeed);
     }
     public void ActiveVisualizer(int curVis)
     {
