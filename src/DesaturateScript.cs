@@ -47,10 +47,7 @@ public class DesaturateScript : MonoBehaviour {
 		if( !gameStart) 
 			return;
 		
-		float score_meter;
-	
-	
-		score_meter = scoreSystemScript.GamePerformanceRatingMeter();
+		float score_meter = scoreSystemScript.GamePerformanceRatingMeter();
 		
 		// No grey or noise effect is shown in no-fail quick play, or when failure warnings are
 		// off.
