@@ -308,8 +308,8 @@ public class SteamScript
 			// These start at 0, so a zero bufSize after the call leaves icon.pixels null.
 			uint bufSize = 0, w = 0, h = 0;
 			IntPtr icon = GetAchievementIcon(i, ref bufSize, ref w, ref h);
-			achievements[i].icon.width = (uint)w;
-			achievements[i].icon.height = (uint)h;
+			achievements[i].icon.width = w;
+			achievements[i].icon.height = h;
 			// The icon is handed back as raw colours only, and ready stays false until something
 			// else builds the texture.
 			achievements[i].icon.ready = false;

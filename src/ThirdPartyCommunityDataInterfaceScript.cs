@@ -584,7 +584,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			userIcon.texture = SteamScript.GetTexture2DFromColorArray(userIcon.pixels, userIcon.width, userIcon.height);
 			userIcon.ready = true;									
 		}
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 		
 	}
 	
@@ -684,7 +684,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			}			
 		}
 		
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 		
 	}
 	
@@ -741,7 +741,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 	{
 		Util.Debug_Log("CompleteInitializeLeaderboard_CallBack accessed");
 		
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 		
 	}
 	
@@ -902,7 +902,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			}		
 		}
 		
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 	}
 	
 	private static void printLeaderboardInfo()
@@ -964,7 +964,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		}
 		dllExecuting = false;		
 		Util.Debug_Log("actionCallback != null: "+(actionCallback != null));
-		if(actionCallback != null) actionCallback((bool)ret_success);
+		if(actionCallback != null) actionCallback(ret_success);
 	}		
 	
 	public static bool loadAllStatsAndAchievements(CommunityDataCallbackType cb)
@@ -1064,7 +1064,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 				userAchievements[i].icon.ready = true;
 			}
 		}
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 	}
 	
 	private static ACHIEVEMENTS achievementToUnlock;
@@ -1098,7 +1098,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			}			
 		}
 		dllExecuting = false;
-		if(actionCallback != null) actionCallback((bool)ret_success);
+		if(actionCallback != null) actionCallback(ret_success);
 	}	
 	
 	
@@ -1141,7 +1141,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 				Util.Debug_Log("stats updated");
 		}
 		dllExecuting = false;
-		if(actionCallback != null) actionCallback((bool)ret_success);
+		if(actionCallback != null) actionCallback(ret_success);
 	}
 
 	
