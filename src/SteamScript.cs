@@ -262,11 +262,11 @@ public class SteamScript
 	{
 		// Any count mismatch returns null rather than a partial array, so callers must handle
 		// null.
-		if (STEAM_STAT_API_NAMES.Length != 33 || STEAM_STAT_API_NAMES.Length != ThirdPartyCommunityDataInterfaceScript.defaultStatsNames.Length) {
+		if (STEAM_STAT_API_NAMES.Length != (int)ThirdPartyCommunityDataInterfaceScript.STATS.NUM_STATS || STEAM_STAT_API_NAMES.Length != ThirdPartyCommunityDataInterfaceScript.defaultStatsNames.Length) {
 			Util.Always_Log ("looks like a discrepency in number of stats between abstraction layer and steam layer");
 			return null;
 		}
-		int numStats = 33;
+		int numStats = (int)ThirdPartyCommunityDataInterfaceScript.STATS.NUM_STATS;
 		ThirdPartyCommunityDataInterfaceScript.USER_STAT[] stats = new ThirdPartyCommunityDataInterfaceScript.USER_STAT[numStats];
 		
 		for (int i = 0; i < numStats; i++) {
@@ -287,9 +287,9 @@ public class SteamScript
 
 	public static ThirdPartyCommunityDataInterfaceScript.USER_ACHIEVEMENT[] getAllUserAchievements ()
 	{
-		// The count of 67 is fixed here, so adding or removing an achievement name means updating
-		// this check too.
-		if (STEAM_ACHIEVEMENT_API_NAMES.Length != 67) {
+		// The count must equal ACHIEVEMENTS.NUM_ACHIEVEMENTS (67), so adding or removing an
+		// achievement name means updating that enum too.
+		if (STEAM_ACHIEVEMENT_API_NAMES.Length != (int)ThirdPartyCommunityDataInterfaceScript.ACHIEVEMENTS.NUM_ACHIEVEMENTS) {
 			Util.Always_Log("looks like a discrepency in number of achievements between abstraction layer and steam layer");
 			return null;
 		}

@@ -376,7 +376,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 
 		if(thirdPartyCommunity == THIRD_PARTY_COMMUNITY.STEAM)
 		{
-			userIsOnline = initializeSteam(67);
+			userIsOnline = initializeSteam((uint)ACHIEVEMENTS.NUM_ACHIEVEMENTS);
 		}
 		
 		//Initialize level up to experience point array
