@@ -362,7 +362,6 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 	
 	public static bool initialize()
 	{
-		bool success = true;
 		Util.Debug_Log ("ThirdPartyCommunityDataInterfaceScript.initialize()");
 		
 		#if UNITY_EDITOR
@@ -1173,11 +1172,10 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 
 	public static float getNextLevelPercentage(int currentLevel, int additionalExperiencePoints)
 	{
-		int nextLevel = currentLevel;
-		if(nextLevel >= (EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL.Length -1)) //Max Level
+		if(currentLevel >= (EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL.Length -1)) //Max Level
 			return 1.0f;
-		int nextLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[nextLevel+1];
-		int currentLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[nextLevel];
+		int nextLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[currentLevel+1];
+		int currentLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[currentLevel];
 		int currLifeXP = getStatValue(ThirdPartyCommunityDataInterfaceScript.STATS.EXPERIENCE_POINTS) +additionalExperiencePoints;
 		
 		float lvlPerc = ((currLifeXP - currentLevelPoints)/(float)(nextLevelPoints - currentLevelPoints));
