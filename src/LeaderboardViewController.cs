@@ -13,7 +13,7 @@ public class LeaderboardViewController : ViewController
     private PlatformController _platformController;
     
     private bool _tryAgain;
-    private bool _leadeboardsLoaded;
+    private bool _leaderboardsLoaded;
     // Counts the score requests; only the latest one's response fills the table.
     private int _scoresRequest;
     private GameDataFile _gameDataFile;
@@ -33,7 +33,7 @@ public class LeaderboardViewController : ViewController
 	
 	public override void Show ()
 	{
-        _leadeboardsLoaded = false;
+        _leaderboardsLoaded = false;
         _leaderboardView = (LeaderboardView)AddCurrentView(typeof(LeaderboardView));
         _leaderboardView.BackButtonPressed = Back;
         _leaderboardView.UpdateLeaderboardInfo = SetLeaderboardsCallBack;
@@ -94,7 +94,7 @@ public class LeaderboardViewController : ViewController
             Util.Debug_Log("Got what we needed");
             _tryAgain = false;
             if(e.success) {
-                _leadeboardsLoaded = true;
+                _leaderboardsLoaded = true;
                 SetLeaderboardsCallBack();
             } else {
                 if (_loadingView != null) {
@@ -166,7 +166,7 @@ public class LeaderboardViewController : ViewController
             case LeaderboardView.TABS.SONG_STATS:
                 // Stat boards load only once. A loading popup stays up until the platform event
                 // comes back, and Cancel goes back.
-                if(!_leadeboardsLoaded) {
+                if(!_leaderboardsLoaded) {
                     _loadingView = (LoadingView)PopUpViewController.ShowPopUp("LoadingView");
                     _loadingView.ButtonPressCallBack = Back;
                     _loadingView.ButtonLabel = StringAssets.GetString(StringAssets.STRING.CANCEL);
