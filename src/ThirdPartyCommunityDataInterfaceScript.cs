@@ -362,7 +362,6 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 	
 	public static bool initialize()
 	{
-		bool success = true;
 		Util.Debug_Log ("ThirdPartyCommunityDataInterfaceScript.initialize()");
 		
 		#if UNITY_EDITOR
@@ -376,7 +375,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 
 		if(thirdPartyCommunity == THIRD_PARTY_COMMUNITY.STEAM)
 		{
-			userIsOnline = initializeSteam(67);
+			userIsOnline = initializeSteam((uint)ACHIEVEMENTS.NUM_ACHIEVEMENTS);
 		}
 		
 		//Initialize level up to experience point array
@@ -584,7 +583,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			userIcon.texture = SteamScript.GetTexture2DFromColorArray(userIcon.pixels, userIcon.width, userIcon.height);
 			userIcon.ready = true;									
 		}
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 		
 	}
 	
@@ -684,7 +683,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			}			
 		}
 		
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 		
 	}
 	
@@ -741,7 +740,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 	{
 		Util.Debug_Log("CompleteInitializeLeaderboard_CallBack accessed");
 		
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 		
 	}
 	
@@ -902,7 +901,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			}		
 		}
 		
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 	}
 	
 	private static void printLeaderboardInfo()
@@ -964,7 +963,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 		}
 		dllExecuting = false;		
 		Util.Debug_Log("actionCallback != null: "+(actionCallback != null));
-		if(actionCallback != null) actionCallback((bool)ret_success);
+		if(actionCallback != null) actionCallback(ret_success);
 	}		
 	
 	public static bool loadAllStatsAndAchievements(CommunityDataCallbackType cb)
@@ -1064,7 +1063,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 				userAchievements[i].icon.ready = true;
 			}
 		}
-		if(actionCallback != null) actionCallback((bool)success);
+		if(actionCallback != null) actionCallback(success);
 	}
 	
 	private static ACHIEVEMENTS achievementToUnlock;
@@ -1098,7 +1097,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 			}			
 		}
 		dllExecuting = false;
-		if(actionCallback != null) actionCallback((bool)ret_success);
+		if(actionCallback != null) actionCallback(ret_success);
 	}	
 	
 	
@@ -1141,7 +1140,7 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 				Util.Debug_Log("stats updated");
 		}
 		dllExecuting = false;
-		if(actionCallback != null) actionCallback((bool)ret_success);
+		if(actionCallback != null) actionCallback(ret_success);
 	}
 
 	
@@ -1173,11 +1172,10 @@ public static class ThirdPartyCommunityDataInterfaceScript  {
 
 	public static float getNextLevelPercentage(int currentLevel, int additionalExperiencePoints)
 	{
-		int nextLevel = currentLevel;
-		if(nextLevel >= (EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL.Length -1)) //Max Level
+		if(currentLevel >= (EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL.Length -1)) //Max Level
 			return 1.0f;
-		int nextLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[nextLevel+1];
-		int currentLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[nextLevel];
+		int nextLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[currentLevel+1];
+		int currentLevelPoints = EXPERIENCE_POINTS_REQUIRED_FOR_LEVEL[currentLevel];
 		int currLifeXP = getStatValue(ThirdPartyCommunityDataInterfaceScript.STATS.EXPERIENCE_POINTS) +additionalExperiencePoints;
 		
 		float lvlPerc = ((currLifeXP - currentLevelPoints)/(float)(nextLevelPoints - currentLevelPoints));
