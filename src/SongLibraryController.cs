@@ -67,9 +67,9 @@ public class SongLibraryController : IController
 					return songProperty;
 				}
 			}
-			SongLibraryController.SongProperty songProperty2 = new SongLibraryController.SongProperty(text);
-			propertyList.Add(songProperty2);
-			return songProperty2;
+			SongLibraryController.SongProperty newProperty = new SongLibraryController.SongProperty(text);
+			propertyList.Add(newProperty);
+			return newProperty;
 		}
 		
 		public override string ToString()
@@ -86,9 +86,9 @@ public class SongLibraryController : IController
 		{
 		}
 		
-		public SongPropertyComparer(SongLibraryController.ORDER o)
+		public SongPropertyComparer(SongLibraryController.ORDER order)
 		{
-			this.Order = o;
+			this.Order = order;
 		}
 		
 		/// <summary>
@@ -97,45 +97,45 @@ public class SongLibraryController : IController
 		/// </summary>
 		int IComparer.Compare (object x, object y)
 		{
-			int num = -1;
-			int num2 = 1;
-			SongLibraryController.SongProperty songProperty = (SongLibraryController.SongProperty)x;
-			SongLibraryController.SongProperty songProperty2 = (SongLibraryController.SongProperty)y;
-			if (songProperty == null && songProperty2 == null)
+			int xFirst = -1;
+			int yFirst = 1;
+			SongLibraryController.SongProperty xProperty = (SongLibraryController.SongProperty)x;
+			SongLibraryController.SongProperty yProperty = (SongLibraryController.SongProperty)y;
+			if (xProperty == null && yProperty == null)
 			{
 				return 0;
 			}
-			if (songProperty == null && songProperty2 != null)
+			if (xProperty == null && yProperty != null)
 			{
-				return num2;
+				return yFirst;
 			}
-			if (songProperty != null && songProperty2 == null)
+			if (xProperty != null && yProperty == null)
 			{
-				return num;
+				return xFirst;
 			}
-			if (songProperty == SongLibraryController.ALL_GENRE || songProperty == SongLibraryController.ALL_ARTIST)
+			if (xProperty == SongLibraryController.ALL_GENRE || xProperty == SongLibraryController.ALL_ARTIST)
 			{
-				return num;
+				return xFirst;
 			}
-			if (songProperty2 == SongLibraryController.ALL_GENRE || songProperty2 == SongLibraryController.ALL_ARTIST)
+			if (yProperty == SongLibraryController.ALL_GENRE || yProperty == SongLibraryController.ALL_ARTIST)
 			{
-				return num2;
+				return yFirst;
 			}
-			if (songProperty == SongLibraryController.FEATURED_GENRE)
+			if (xProperty == SongLibraryController.FEATURED_GENRE)
 			{
-				return num;
+				return xFirst;
 			}
-			if (songProperty2 == SongLibraryController.FEATURED_GENRE)
+			if (yProperty == SongLibraryController.FEATURED_GENRE)
 			{
-				return num2;
+				return yFirst;
 			}
 			if (this.Order == SongLibraryController.ORDER.ASCEND)
 			{
 				// string.CompareTo is culture-sensitive and case-aware, unlike the
 				// case-insensitive match in GetSongProperty.
-				return songProperty.textValue.CompareTo(songProperty2.textValue);
+				return xProperty.textValue.CompareTo(yProperty.textValue);
 			}
-			return songProperty2.textValue.CompareTo(songProperty.textValue);
+			return yProperty.textValue.CompareTo(xProperty.textValue);
 		}
 	}
 	
@@ -204,26 +204,26 @@ public class SongLibraryController : IController
 	{
 		get
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList playableSongs = new ArrayList();
 			
 			foreach(Song song in SongLibraryController.songs)
 			{
 				if(song.HasOggFile)
-					arrayList.Add(song);
+					playableSongs.Add(song);
 			}
 			
 			Song result = null;
 			
 			System.Random random = new System.Random();
 			
-			if(arrayList.Count > 0)
+			if(playableSongs.Count > 0)
 			{
 				// Terminates only because Count > 1 guarantees another song can be drawn.
 				do
 				{
-					result = (Song)arrayList[random.Next(arrayList.Count)];
+					result = (Song)playableSongs[random.Next(playableSongs.Count)];
 				}
-				while(result == this._lastSong && arrayList.Count > 1);
+				while(result == this._lastSong && playableSongs.Count > 1);
 			}
 			
 			this._lastSong = result;
@@ -250,37 +250,37 @@ public class SongLibraryController : IController
 
 			foreach(Song song in SongLibraryController.songs)
 			{
-				SongLibraryController.SongProperty songProperty;
+				SongLibraryController.SongProperty genreProperty;
 				
 				if(song[Song.GENRE] != null)
-					songProperty = SongLibraryController.SongProperty.GetSongProperty((string)song[Song.GENRE], this._genreList);
+					genreProperty = SongLibraryController.SongProperty.GetSongProperty((string)song[Song.GENRE], this._genreList);
 				else
-					songProperty = SongLibraryController.SongProperty.GetSongProperty(StringAssets.GetString(StringAssets.STRING.UNKNOWN_GENRE), this._genreList);
+					genreProperty = SongLibraryController.SongProperty.GetSongProperty(StringAssets.GetString(StringAssets.STRING.UNKNOWN_GENRE), this._genreList);
 				
-				SongLibraryController.SongProperty songProperty2;
+				SongLibraryController.SongProperty artistProperty;
 				if(song[Song.ARTIST] != null)
-					songProperty2 = SongLibraryController.SongProperty.GetSongProperty((string)song[Song.ARTIST], this._artistList);
+					artistProperty = SongLibraryController.SongProperty.GetSongProperty((string)song[Song.ARTIST], this._artistList);
 				else
-					songProperty2 = SongLibraryController.SongProperty.GetSongProperty(StringAssets.GetString(StringAssets.STRING.UNKNOWN_ARTIST), this._artistList);
+					artistProperty = SongLibraryController.SongProperty.GetSongProperty(StringAssets.GetString(StringAssets.STRING.UNKNOWN_ARTIST), this._artistList);
 				
 				// Set only, never cleared, so one featured song marks its whole artist as
 				// featured.
 				if(song.Featured)
-					songProperty2.isFeatured = true;
+					artistProperty.isFeatured = true;
 				
-				songProperty2.parentProperty = songProperty;
-				SongLibraryController.SongProperty songProperty3;
+				artistProperty.parentProperty = genreProperty;
+				SongLibraryController.SongProperty titleProperty;
 				if(song[Song.TITLE] != null)
-					songProperty3 = new SongLibraryController.SongProperty((string)song[Song.TITLE]);
+					titleProperty = new SongLibraryController.SongProperty((string)song[Song.TITLE]);
 				else
-					songProperty3 = new SongLibraryController.SongProperty(StringAssets.GetString(StringAssets.STRING.UNKNOWN_TITLE));
-				songProperty3.parentProperty = songProperty2;
-				songProperty3.song = song;
+					titleProperty = new SongLibraryController.SongProperty(StringAssets.GetString(StringAssets.STRING.UNKNOWN_TITLE));
+				titleProperty.parentProperty = artistProperty;
+				titleProperty.song = song;
 				
 				if(song.Featured)
-					songProperty3.isFeatured = true;
+					titleProperty.isFeatured = true;
 				
-				this._titleList.Add(songProperty3);
+				this._titleList.Add(titleProperty);
 			}
 		}
 		
@@ -359,11 +359,11 @@ public class SongLibraryController : IController
 			SongLibraryController.SongProperty songProperty = (SongLibraryController.SongProperty)this._titleList[i];
 			// An artist filter of ALL or null accepts every title. A FEATURED genre matches titles
 			// whose own song is featured.
-			bool flag3 = songProperty.parentProperty.ToString().Equals(artistProperty);
-			bool flag4 = SongLibraryController.ALL_ARTIST.ToString().Equals(artistProperty) || artistProperty == null;
-			bool flag5 = songProperty.parentProperty.parentProperty.ToString().Equals(genreProperty) || (SongLibraryController.FEATURED_GENRE.ToString().Equals(genreProperty) && songProperty.isFeatured);
-			bool flag6 = genreProperty == null || SongLibraryController.ALL_GENRE.ToString().Equals(genreProperty);
-			if((flag3 || flag4) && (flag5 || flag6))
+			bool artistMatches = songProperty.parentProperty.ToString().Equals(artistProperty);
+			bool anyArtist = SongLibraryController.ALL_ARTIST.ToString().Equals(artistProperty) || artistProperty == null;
+			bool genreMatches = songProperty.parentProperty.parentProperty.ToString().Equals(genreProperty) || (SongLibraryController.FEATURED_GENRE.ToString().Equals(genreProperty) && songProperty.isFeatured);
+			bool anyGenre = genreProperty == null || SongLibraryController.ALL_GENRE.ToString().Equals(genreProperty);
+			if((artistMatches || anyArtist) && (genreMatches || anyGenre))
 				this._resultTitleArray.Add(songProperty);
 			
 		}
