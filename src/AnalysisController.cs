@@ -138,14 +138,14 @@ public class AnalysisController : IController
 		// analysis failed.
 		if(Status == AnalysisStatus.Cancelled)
 		{
-			if(AnalysisInterface.fio.returnStatus == 2)
+			if(AnalysisInterface.fio.returnStatus == AnalysisInterface.RETURN_STATUS_FAILURE_GENERAL)
 			{
 				Util.Always_Log("Received Failure Message On Cancel");
 			}
 			Status = AnalysisStatus.None;
 			return;
 		}
-		else if(AnalysisInterface.fio.returnStatus == 2)
+		else if(AnalysisInterface.fio.returnStatus == AnalysisInterface.RETURN_STATUS_FAILURE_GENERAL)
 		{
 			Util.Debug_Log("AnalysisCallBack AnalysisInterface.RETURN_STATUS_FAILURE_GENERAL");
 			

@@ -20,7 +20,7 @@ public static class AnalysisInterface{
 	public const uint PROGRESS_STATUS_GAMEDATA_GENERATED = 0x00000010;
 	
 	/// <summary>
-	/// Return codes are plain values, not bits; the callbacks test returnStatus against 1, which is
+	/// Return codes are plain values, not bits; the callbacks test returnStatus against
 	/// RETURN_STATUS_CANCEL.
 	/// </summary>
 	public const uint RETURN_STATUS_SUCCESS 		= 0x0;
@@ -167,7 +167,7 @@ public static class AnalysisInterface{
 	private static void Fingerprint_CallBack()
 	{
 		// A cancelled run skips the caller's callback altogether.
-		if (fio.returnStatus != 1) //The song was not canceled
+		if (fio.returnStatus != RETURN_STATUS_CANCEL) //The song was not canceled
 		{
 			dllCallback();
 		}
@@ -175,9 +175,9 @@ public static class AnalysisInterface{
 	
 	private static void fingerprint_exec()
 	{
-		bool bReturn = fingerprint(fio);
+		bool result = fingerprint(fio);
 		
-		Util.Always_Log("fingerprint return: " + bReturn + " fingerprint filename: " + fio.fingerprintFile);
+		Util.Always_Log("fingerprint return: " + result + " fingerprint filename: " + fio.fingerprintFile);
 
 		Util.Always_Log("fio.returnStatus: " + fio.returnStatus);
 		Util.Always_Log("fio.progressStatus: " + fio.progressStatus);
@@ -229,7 +229,7 @@ public static class AnalysisInterface{
 	
 	private static void TranscodeAndAnalyze_CallBack()
 	{
-		if (fio.returnStatus != 1) //The song was not canceled
+		if (fio.returnStatus != RETURN_STATUS_CANCEL) //The song was not canceled
 		{
 			dllCallback();
 		}
@@ -237,9 +237,9 @@ public static class AnalysisInterface{
 
 	private static void transcodeAndAnalyze_exec()
 	{
-		bool bReturn = transcodeAndAnalyze(fio);
+		bool result = transcodeAndAnalyze(fio);
 		
-		Util.Always_Log("transcodeAndAnalyze return: " + bReturn);
+		Util.Always_Log("transcodeAndAnalyze return: " + result);
 		Util.Always_Log("fingerprint filename: " + fio.fingerprintFile);
 		Util.Always_Log("ogg filename: " + fio.oggFile);
 		
