@@ -136,11 +136,11 @@ public static class LocalFileSystemManager {
     }
 
     public static string GetShortName(string longPath) {
-        string result = UNICODE_PREFIX + longPath;
+        string prefixedPath = UNICODE_PREFIX + longPath;
         StringBuilder shortNameBuffer = new StringBuilder(255);
-        uint result1 = GetShortPathNameW(result, shortNameBuffer, (uint)shortNameBuffer.Capacity);
+        uint shortPathLength = GetShortPathNameW(prefixedPath, shortNameBuffer, (uint)shortNameBuffer.Capacity);
         // A result as large as the buffer is the size it needs; nothing was written to it.
-        if (result1 > 0 && result1 < shortNameBuffer.Capacity) {
+        if (shortPathLength > 0 && shortPathLength < shortNameBuffer.Capacity) {
             string shortPath = shortNameBuffer.ToString();
             // The result comes back with the prefix, so the prefix is stripped to match the
             // caller's form.
