@@ -111,7 +111,7 @@ public class ThreadController : IController
 			// field, so a container is reusable only after its callback has run.
 			if (thread == null)
 			{
-				if (start != null && start != null)
+				if (start != null)
 				{
 					this.hasCalledBack = false;
 					thread = new System.Threading.Thread(start);
@@ -150,10 +150,9 @@ public class ThreadController : IController
 		}
 		
 		//No unused free Thread Container, Create a new one
-		System.Type dynamicType = type;
-		System.Reflection.ConstructorInfo ObjReflector = dynamicType.GetConstructor(System.Type.EmptyTypes);
+		System.Reflection.ConstructorInfo constructor = type.GetConstructor(System.Type.EmptyTypes);
 		object[] args = {};
-		result = (ThreadContainer) ObjReflector.Invoke(args);
+		result = (ThreadContainer) constructor.Invoke(args);
 		
 		// New containers wait in newContainers until the next Refresh, so a container created this
 		// frame cannot be handed out again before then.
@@ -227,17 +226,17 @@ public class ThreadController : IController
 		Util.Assert(StartDelegate.Method.GetParameters().Length == StartParameters.Length, "the parameter count for the start delegate and the parameter array should be equal");
 
 		// Get ThreadController
-		ThreadController tc = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
+		ThreadController threadController = (ThreadController)ControllerManager.Singleton.GetController(typeof(ThreadController));
 		
 		// This cast holds because GetThreadContainer only returns instances of the requested type.
-		ThreadController.GenericThreadContainer gtc = (ThreadController.GenericThreadContainer) tc.GetThreadContainer(typeof(ThreadController.GenericThreadContainer));
+		ThreadController.GenericThreadContainer container = (ThreadController.GenericThreadContainer) threadController.GetThreadContainer(typeof(ThreadController.GenericThreadContainer));
 	
 		// Creat thread
-		gtc.Initialize(StartDelegate, CallbackDelegate, StartParameters);
-		gtc.execute();
+		container.Initialize(StartDelegate, CallbackDelegate, StartParameters);
+		container.execute();
 	
 		// Return Container
-		return gtc;
+		return container;
     }
 
 	
