@@ -36,7 +36,7 @@ public class StartupController : IController
 			foreach(FileInfo file in fileArray)
 			{
 				// The comparison is case-sensitive, so ".WAV" files stay.
-				if(file.Extension.Equals(".wav"))
+				if(file.Extension.Equals(WAV_EXTENSION))
 					file.Delete();
 			}
 		}
@@ -53,7 +53,7 @@ public class StartupController : IController
 		foreach(FileInfo file in fileArray)
 		{
 			Util.Debug_Log("extension: " + file.Extension);
-			if(file.Extension.Equals(".error") || file.Extension.Equals(".debug"))
+			if(file.Extension.Equals(ERROR_EXTENSION) || file.Extension.Equals(DEBUG_EXTENSION))
 				file.Delete();
 		}
 	}
