@@ -90,8 +90,8 @@ public class Game : NetworkModelOwner
 			game["mode"] = mode;
 			game["failout"] = this["failout"];
 			game["score"] = this["score"];
-			game["game_version"] = "1.0.4";
-			game["data_version"] = "1.0";
+			game["game_version"] = MenuEnvironment.GameVersion;
+			game["data_version"] = MenuEnvironment.DataVersion;
 			game.Save(NetworkModel_SaveCallBack);
 		}
 		else
