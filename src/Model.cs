@@ -269,7 +269,7 @@ public class Model
     	get{ return(null != Id); }
     }
 
-	public virtual object this[string i]
+	public virtual object this[string key]
 	{
 		get
 		{
@@ -277,9 +277,9 @@ public class Model
 			{
 				propertyHashtable = new Hashtable();
 			}
-			if(propertyHashtable.ContainsKey(i))
+			if(propertyHashtable.ContainsKey(key))
 			{
-				return(propertyHashtable[i]);
+				return(propertyHashtable[key]);
 			}
 			return(null);
 		}
@@ -289,7 +289,7 @@ public class Model
 			{
 				propertyHashtable = new Hashtable();
 			}
-			propertyHashtable[i] = value;
+			propertyHashtable[key] = value;
 		}
 	}
 	
