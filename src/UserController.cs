@@ -130,8 +130,8 @@ public class UserController : IController
 		else 
 		{
 			//Only worry about chaning the network if there are any difference
-			bool contains = User.CurrentUser["username"].ToString().Equals(platformController.PlatformUserName);
-			if (!contains)
+			bool sameUsername = User.CurrentUser["username"].ToString().Equals(platformController.PlatformUserName);
+			if (!sameUsername)
 			{
 				User.CurrentUser["username"] = platformController.PlatformUserName;
 				User.CurrentUser.UpdateNetworkRecord();
