@@ -117,7 +117,7 @@ public class Song : NetworkModelOwner
 			success = false;
 			FileStream fileStream = null;
 			try {
-				NetworkModelDriver nmdriver = (NetworkModelDriver) driver;
+				NetworkModelDriver networkDriver = (NetworkModelDriver) driver;
 
 				byte[] formData = new byte[0];
 				fileStream = new FileStream(finger_print_file_path, FileMode.Open);
@@ -145,7 +145,7 @@ public class Song : NetworkModelOwner
 				formData = MultipartFormDataBuilder.GetMultipartFormData(keys, values, formDataBoundary);
 
 				Hashtable parameters = null;
-				ModelDriverStatus status = nmdriver.CreateSong(model.TableName, formData, formDataBoundary, out parameters);
+				ModelDriverStatus status = networkDriver.CreateSong(model.TableName, formData, formDataBoundary, out parameters);
 
 				// On an error status the model keeps no id, so it is not cached below, and success
 				// is reported as false.
@@ -188,9 +188,9 @@ public class Song : NetworkModelOwner
 		protected override void thread_exec() {
 			success = false;
 			try {
-				DatabaseDriver mdriver = (DatabaseDriver) model.Driver;
+				DatabaseDriver databaseDriver = (DatabaseDriver) model.Driver;
 				
-				ModelDriverStatus status = mdriver.Delete(model.TableName, model.Id);
+				ModelDriverStatus status = databaseDriver.Delete(model.TableName, model.Id);
 				
 				// Files are removed only after the row is deleted.
 				if (status == ModelDriverStatus.Success && model["ogg_song_file_path"] != null) {
@@ -296,12 +296,12 @@ public class Song : NetworkModelOwner
 	/// Copies the prefixed title, artist and album as they are, even null. Genre is copied only
 	/// when it is non-empty.
 	/// </summary>
-	private void SetTags(string prepend) {
-		this["title"] = this[prepend + "title"];
-		this["artist"] = this[prepend + "artist"];
-		this["album"] = this[prepend + "album"];
-		if (this[prepend + "genre"] != null && !this[prepend + "genre"].ToString().Equals("")) {
-			this["genre"] = this[prepend + "genre"];
+	private void SetTags(string prefix) {
+		this["title"] = this[prefix + "title"];
+		this["artist"] = this[prefix + "artist"];
+		this["album"] = this[prefix + "album"];
+		if (this[prefix + "genre"] != null && !this[prefix + "genre"].ToString().Equals("")) {
+			this["genre"] = this[prefix + "genre"];
 		}
 	}
 	
