@@ -102,21 +102,21 @@ public static class Util
 			string contentType = string.Format(@"multipart/form-data; boundary={0}", boundary);
 			multipartFormData = MultipartFormDataBuilder.GetMultipartFormData(keys, objs, boundary);
 
-			HttpWebRequest hwr = WebRequest.Create(LOG_URL) as HttpWebRequest;
-			if (hwr == null)
+			HttpWebRequest request = WebRequest.Create(LOG_URL) as HttpWebRequest;
+			if (request == null)
 			{
 				return;
 			}
 
-			hwr.Method = "POST";
-			hwr.CookieContainer = new CookieContainer();
-			hwr.UserAgent = USER_AGENT;
+			request.Method = "POST";
+			request.CookieContainer = new CookieContainer();
+			request.UserAgent = USER_AGENT;
 			// ContentLength must be set before GetRequestStream is called.
-			hwr.ContentLength = multipartFormData.Length;
-			hwr.ContentType = contentType;
+			request.ContentLength = multipartFormData.Length;
+			request.ContentType = contentType;
 
 
-			using (Stream requestStream = hwr.GetRequestStream())
+			using (Stream requestStream = request.GetRequestStream())
 			{
 				try
 				{
@@ -128,7 +128,7 @@ public static class Util
 				}
 			}
 			// The post completes only once its response is asked for; closing it frees the connection.
-			hwr.GetResponse().Close();
+			request.GetResponse().Close();
 		}
 		catch
 		{
