@@ -56,8 +56,8 @@ public static class FeaturedSongAssetManager {
             // A random file name keeps separate downloads in the same folder from overwriting each
             // other.
             filePath = folder + Path.DirectorySeparatorChar + randomizer.Next() + ".zip";
-            System.Net.WebClient callServer = new WebClient();
-            callServer.DownloadFile(url, filePath);
+            System.Net.WebClient webClient = new WebClient();
+            webClient.DownloadFile(url, filePath);
 
             return filePath;
         }
@@ -82,10 +82,10 @@ public static class FeaturedSongAssetManager {
         
         string destinationRoot = Path.GetFullPath(destinationFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
         
-        using(ZipInputStream s = new ZipInputStream(File.OpenRead(filePath))) {
+        using(ZipInputStream zipStream = new ZipInputStream(File.OpenRead(filePath))) {
             ZipEntry theEntry;
 
-            while ((theEntry = s.GetNextEntry()) != null) {
+            while ((theEntry = zipStream.GetNextEntry()) != null) {
                 string completeFileName = destinationFolder + Path.DirectorySeparatorChar + theEntry.Name;
                 Console.WriteLine(completeFileName);
                 // Skips entries whose resolved path leaves the destination folder, such as names
@@ -113,7 +113,7 @@ public static class FeaturedSongAssetManager {
                             int size = 2048;
                             byte[] data = new byte[2048];
                             while (true) {
-                                size = s.Read(data, 0, data.Length);
+                                size = zipStream.Read(data, 0, data.Length);
                                 if (size > 0) {
                                     streamWriter.Write(data, 0, size);
                                 } else {
