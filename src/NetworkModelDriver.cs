@@ -454,11 +454,11 @@ public class NetworkModelDriver : IModelDriver {
 		
 		foreach(string key in properties.Keys) {
 			if(properties[key] != null) {
-				rootNode.AppendChild(doc.CreateElement(key.ToString())).InnerText = properties[key].ToString();
+				rootNode.AppendChild(doc.CreateElement(key)).InnerText = properties[key].ToString();
 			}
 		}
 		
-		return doc.OuterXml.ToString();
+		return doc.OuterXml;
 	}
 	
 	
