@@ -187,18 +187,18 @@ public class StringAssets
 		currentLanguage = lang;
 		string langPath = "languages/" + GetLanguageDirectory(lang) + "/strings.txt";
 		
-		string s = MenuResources.LoadString(langPath);
+		string fileText = MenuResources.LoadString(langPath);
 		
 		System.Collections.ArrayList strings = new System.Collections.ArrayList();
 		// Lines that start with "//" are skipped as comments, and so are empty lines, but only
 		// when the split leaves the line truly empty.
-		string[] arry = s.Split('\n');
-		for(int i0 = 0; i0 < arry.Length; i0++) {
-			if(arry[i0].IndexOf("//") != 0 && arry[i0].Length > 0)
+		string[] lines = fileText.Split('\n');
+		for(int i = 0; i < lines.Length; i++) {
+			if(lines[i].IndexOf("//") != 0 && lines[i].Length > 0)
 			{
 				// A literal backslash-n in the file becomes a real newline, so one entry can span
 				// several displayed lines.
-				string line = arry[i0].Replace("\\n", "\n");
+				string line = lines[i].Replace("\\n", "\n");
 				if(line.Contains("//"))
 				{
 					// Anything after "//" is cut off, so an entry can never contain "//" itself.
