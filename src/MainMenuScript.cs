@@ -70,17 +70,17 @@ public class MainMenuScript : View {
 								    Screen.height / nativeVerticalResolution, 1);
 		GUI.matrix = Matrix4x4.TRS(offSet, Quaternion.identity, scale);
 		// Screen width expressed in layout units, used to right-align the button column.
-		int height = (int)((nativeVerticalResolution/Screen.height) * Screen.width);
+		int screenWidth = (int)((nativeVerticalResolution/Screen.height) * Screen.width);
 	
 
 		
 		float scaleX = .8f;
 		float scaleY = .85f;	
-		int x = (int)(height - (btnImages[0].width * scaleX) - (btnImages[0].width * scaleX)/ 5);
+		int x = (int)(screenWidth - (btnImages[0].width * scaleX) - (btnImages[0].width * scaleX)/ 5);
 		int y = 200;
 
 		
-		int height2 = 91;
+		int buttonSpacing = 91;
 		
 		// The submenu enum value is the first button index, so each submenu shows buttons
 		// startIndex..startIndex+3 and btnImages holds three textures per button.
@@ -101,20 +101,20 @@ public class MainMenuScript : View {
 			int controlID 	= GUIUtility.hotControl;
 			// Keep the current event so it can be restored.
 			Event _event 		= new Event(Event.current);
-			Event _emptyEvent 	= new Event(Event.current);
-			_emptyEvent.type 	= EventType.MouseDown;			
+			Event _downEvent 	= new Event(Event.current);
+			_downEvent.type 	= EventType.MouseDown;			
 			Event _upEvent 		= new Event(Event.current); 
 			_upEvent.type		= EventType.MouseUp;
 			// Clearing hotControl lets the probe buttons claim the fake press.
 			GUIUtility.hotControl = 0;
 
 			// Set the Current event to a mouse down		
-			Event.current 		= _emptyEvent;
+			Event.current 		= _downEvent;
 			
 			// Now we scan to determine if a mouse is down on one of the 
 			// buttons...
 			y = 200;
-			for(int i = (int)startIndex; i < count + startIndex; i ++ ){
+			for(int i = startIndex; i < count + startIndex; i ++ ){
 			
 				Rect buttonRect = new Rect(x, y, 
 										btnImages[i * 3].width * scaleX, 
@@ -128,7 +128,7 @@ public class MainMenuScript : View {
 					GUI.DrawTexture( buttonRect, btnStyle.normal.background );	
 				}else if( GUI.Button( buttonRect, "", btnStyle )){
 				}
-				y += height2;
+				y += buttonSpacing;
 					
 				// Basically when we process the event againts the buttons 
 				// controlID will change. 
@@ -143,12 +143,12 @@ public class MainMenuScript : View {
 
 					// Redraw the button in the Down set
 					if( i == 6){
-						Rect tmpRect = new Rect(x, y - height2, 
+						Rect tmpRect = new Rect(x, y - buttonSpacing, 
 								btnImages[i * 3].width * scaleX, 
 								btnImages[i * 3].height * scaleX);	
 						GUI.DrawTexture( tmpRect, btnStyle.normal.background );
 					}else {
-						Rect tmpRect = new Rect(x, y - height2, 
+						Rect tmpRect = new Rect(x, y - buttonSpacing, 
 												btnImages[i * 3].width * scaleX, 
 												btnImages[i * 3].height * scaleX);		
 						if( GUI.Button( tmpRect, "", btnStyle )){
@@ -172,7 +172,7 @@ public class MainMenuScript : View {
 
 		
 		y = 200;
-		for(int i = (int)startIndex; i < count + startIndex; i ++ ){
+		for(int i = startIndex; i < count + startIndex; i ++ ){
 				
 			// btnStyle is shared, so its textures are reassigned per button before drawing.
 			btnStyle.normal.background = btnImages[i * 3];
@@ -199,7 +199,7 @@ public class MainMenuScript : View {
 				audioManagerScript.PlayAudio(2, false);
 			}
 			GUI.enabled = !PopUpViewController.HasPopUp;
-			y += height2;
+			y += buttonSpacing;
 		}
 		
 		// If we have a mouse Down Event (it's on one of the buttons)
