@@ -42,7 +42,7 @@ public class MainMenuManager:MonoBehaviour{
 	/// <summary>
 	/// A value of -1 means no view is waiting to appear after a background transition.
 	/// </summary>
-	private float startTranstionTime=-1f;
+	private float startTransitionTime=-1f;
 	
     //*************************************
 	public static string GLOBAL_OBJECT(){
@@ -201,17 +201,17 @@ public class MainMenuManager:MonoBehaviour{
 		}
 		
 		// Views appear only after interval (1 s) following a background transition starts.
-		if(startTranstionTime !=-1 && (Time.time-startTranstionTime>interval)){
-			startTranstionTime=-1f;
+		if(startTransitionTime !=-1 && (Time.time-startTransitionTime>interval)){
+			startTransitionTime=-1f;
 			EnableScript();
 		}
 	}
 	
 	bool CanSwayTrack(){
-		float aspectration = (float)Screen.width/(float)Screen.height;
+		float aspectRatio = (float)Screen.width/(float)Screen.height;
 		// Wider than 3:2 allows sway, e.g. 16:9 is about 1.78, while 4:3 is about 1.33 and does
 		// not.
-		return  aspectration>1.5f?true:false;
+		return  aspectRatio>1.5f;
 	}
 	
 	private void InitializeStateLookupTables(){
@@ -295,13 +295,13 @@ public class MainMenuManager:MonoBehaviour{
     //*************************************
     
     private void TransitionBackground(int backgroundIndexIndex){
-        // When the transition cannot start, startTranstionTime stays -1 and no view is shown for
+        // When the transition cannot start, startTransitionTime stays -1 and no view is shown for
         // this state.
         if (menuBGControlScript != null 
             && backgoundIndex !=null
             && backgroundIndexIndex >= 0 
             && backgroundIndexIndex < backgoundIndex.Length){
-			startTranstionTime=Time.time;
+			startTransitionTime=Time.time;
             menuBGControlScript.TransitionTo(backgoundIndex[backgroundIndexIndex]);
         }
     }
@@ -342,11 +342,11 @@ public class MainMenuManager:MonoBehaviour{
 		if(success){
 			SetState(MENU_STATE.PLAY);
 		}else{
-			PopUpViewController.ShowDialog("",StringAssets.GetString(StringAssets.STRING.NEED_ONE_SONG), new DialogView.DialogButtonPressCallBackDelegate(QuickPlayUnvailableCallBack));
+			PopUpViewController.ShowDialog("",StringAssets.GetString(StringAssets.STRING.NEED_ONE_SONG), new DialogView.DialogButtonPressCallBackDelegate(QuickPlayUnavailableCallBack));
 		}
 	}
 	
-	private void QuickPlayUnvailableCallBack(DialogView.DIALOG_BUTTON button){
+	private void QuickPlayUnavailableCallBack(DialogView.DIALOG_BUTTON button){
 		PopUpViewController.RemoveCurrentPopUp();
 		SetState(MENU_STATE.MYSONGLIST);
 	}

@@ -8,7 +8,7 @@ public class MainMenuViewController : ViewController
     }
     public override void Show () {
         mainMenuView = (MainMenuScript)AddCurrentView(typeof(MainMenuScript));
-        mainMenuView.ButtonPressed = ButtonPressedCalback;
+        mainMenuView.ButtonPressed = ButtonPressedCallBack;
         if(PlatformController.HasSingleton && mainMenuView != null) {
             mainMenuView.PlatformDataAvailable = PlatformController.Singleton.PlatformDataAvailable;
         }
@@ -18,7 +18,7 @@ public class MainMenuViewController : ViewController
     /// The button indexes must match the button order in MainMenuScript. Indexes 7, 11 and 15 are
     /// the Back buttons of the three submenus.
     /// </summary>
-    void ButtonPressedCalback () {
+    void ButtonPressedCallBack () {
         MainMenuManager mainMenuManager = (MainMenuManager)FindObjectOfType(typeof(MainMenuManager));
         switch(mainMenuView.ButtonPressedIndex) {
             // Indexes 0 to 2 only switch submenus inside this view. They do not change the menu
