@@ -244,13 +244,13 @@ public class GameResultView : View
 		
 		// Title and artist sit at fixed offsets inside the header picture, so they line up only
 		// when the picture is drawn at its native size.
-		Rect title_rec = new Rect(position.x + TEXT_BOX_OFFSET, position.y + 90, TEXT_BOX_WIDTH, 40);
-		MenuGUI.ScrollingLabel(title_rec, 
+		Rect titleRect = new Rect(position.x + TEXT_BOX_OFFSET, position.y + 90, TEXT_BOX_WIDTH, 40);
+		MenuGUI.ScrollingLabel(titleRect, 
 							   title, 
 			                   labelStyle);
 		
-		Rect artist_rec = new Rect(position.x + TEXT_BOX_OFFSET, position.y + 126, TEXT_BOX_WIDTH, 40);
-		MenuGUI.ScrollingLabel(artist_rec, 
+		Rect artistRect = new Rect(position.x + TEXT_BOX_OFFSET, position.y + 126, TEXT_BOX_WIDTH, 40);
+		MenuGUI.ScrollingLabel(artistRect, 
 							   artist, 
 			                   labelStyle);
 	}

@@ -60,7 +60,7 @@ public class GameResultViewController : ViewController
 		bool isSongAvailable = gameDataScript.songAssets != null && gameDataScript.songAssets.TargetSong != null && gameDataScript.songAssets.TargetGameDataFile != null;
         // Only normal play with a signed-in user and a known song and data file is saved. Every
         // other path fills the boards with empty arrays.
-        if(!gameDataScript.IsQuickPlay && isUserAvailable != false && isSongAvailable != false) {
+        if(!gameDataScript.IsQuickPlay && isUserAvailable && isSongAvailable) {
                 
             Game newGame = new Game();
             newGame.User = User.CurrentUser;
@@ -107,7 +107,7 @@ public class GameResultViewController : ViewController
                 && PlatformController.Singleton.PlatformDataAvailable
                 && ( gameDataScript.songAssets.TargetSong.HasLastfmTag || gameDataScript.songAssets.TargetSong.Featured );
         }
-        if(isPossibleToGetFriends != false) {
+        if(isPossibleToGetFriends) {
             string difficulty = gameDataScript.songAssets.DifficultyString;
             string songNetworkRecordId = gameDataScript.songAssets.TargetSong.NetworkRecordId;
             string[] friendLogins = PlatformController.Singleton.PlatformFriendLogins;
@@ -157,19 +157,19 @@ public class GameResultViewController : ViewController
                     rank = System.Convert.ToInt32(userEntry["rank"].ToString());
                 }
                 finalEntries = new DataGrid.RowEntry[3];
-                int ind = 0;
+                int rowIndex = 0;
                 foreach (Networkgame entry in result as ArrayList) {
                     // Rows get rank - 1, rank and rank + 1. With the player at rank 12 this gives
                     // 11, 12, 13.
-                    int architectureRank = (rank != 0)?rank -1 + ind:0;
+                    int rowRank = (rank != 0)?rank -1 + rowIndex:0;
                     if(entry.Id != null) {
-                        finalEntries[ind] = LeaderboardViewController.MapEntryFromNetworkgame(entry, architectureRank);
+                        finalEntries[rowIndex] = LeaderboardViewController.MapEntryFromNetworkgame(entry, rowRank);
                     } else {
-                        Debug.Log(string.Format("setting {0} to null", ind));
+                        Debug.Log(string.Format("setting {0} to null", rowIndex));
                         // A row with no id is kept as null, so the array still holds three slots.
-                        finalEntries[ind] = null;
+                        finalEntries[rowIndex] = null;
                     }
-                    ind++;
+                    rowIndex++;
                 }
             }
         }

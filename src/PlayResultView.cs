@@ -69,9 +69,9 @@ public class PlayResultView : GameResultView
 	{
 		Rect column = DrawResult(3, true);
 		float boxHeight = (column.height - 40 - 2 * LABEL_GAP) / 2;
-		DataGrid.RowEntry[] none = new DataGrid.RowEntry[0];
-		LeaderboardBox(new Rect(column.x, column.y, column.width, boxHeight), FriendsLeaderboardTitleLabel, LeaderboardAvailable ? _friendsEntries : none);
-		LeaderboardBox(new Rect(column.x, column.y + boxHeight + LABEL_GAP, column.width, boxHeight), GlobalLeaderboardTitleLabel, LeaderboardAvailable ? _globalEntries : none);
+		DataGrid.RowEntry[] noEntries = new DataGrid.RowEntry[0];
+		LeaderboardBox(new Rect(column.x, column.y, column.width, boxHeight), FriendsLeaderboardTitleLabel, LeaderboardAvailable ? _friendsEntries : noEntries);
+		LeaderboardBox(new Rect(column.x, column.y + boxHeight + LABEL_GAP, column.width, boxHeight), GlobalLeaderboardTitleLabel, LeaderboardAvailable ? _globalEntries : noEntries);
 		MenuGUI.CallbackButton(new Rect(column.x, column.y + column.height - 40, column.width, 40), LeaderboardButtonLabel, buttonStyle, LeaderboardButtonCallBack);
 		
 		_levelBGRect = new Rect(insideRec.x + insideRec.width - 120, insideRec.y, 120, 120);
@@ -105,14 +105,14 @@ public class PlayResultView : GameResultView
 			// Centres the three rows vertically under the header, leaving a 10px bottom margin.
 			// Example: height 200 gives 22 + (200-22-10-88-60)/2 = 32 offset.
 			float y = position.y + height + (position.height - height - 10 - (OPPONENT_ROW_HEIGHT*2) - USER_HEIGHT)/2;
-			Rect friendsRect = new Rect(position.x + 10, y, position.width - 20, OPPONENT_ROW_HEIGHT);
-			DataGrid.RankPlayerRow(friendsRect, items[0], RANK_COLUMN_WIDTH, _rowStyle, _rowLabelStyle);
-			friendsRect.y += OPPONENT_ROW_HEIGHT;
-			friendsRect.height = USER_HEIGHT;
-			DataGrid.RankPlayerRow(friendsRect, items[1], RANK_COLUMN_WIDTH, _currentRowStyle, _rowLabelStyle);
-			friendsRect.y += USER_HEIGHT;
-			friendsRect.height = OPPONENT_ROW_HEIGHT;
-			DataGrid.RankPlayerRow(friendsRect, items[2], RANK_COLUMN_WIDTH, _rowStyle, _rowLabelStyle);
+			Rect rowRect = new Rect(position.x + 10, y, position.width - 20, OPPONENT_ROW_HEIGHT);
+			DataGrid.RankPlayerRow(rowRect, items[0], RANK_COLUMN_WIDTH, _rowStyle, _rowLabelStyle);
+			rowRect.y += OPPONENT_ROW_HEIGHT;
+			rowRect.height = USER_HEIGHT;
+			DataGrid.RankPlayerRow(rowRect, items[1], RANK_COLUMN_WIDTH, _currentRowStyle, _rowLabelStyle);
+			rowRect.y += USER_HEIGHT;
+			rowRect.height = OPPONENT_ROW_HEIGHT;
+			DataGrid.RankPlayerRow(rowRect, items[2], RANK_COLUMN_WIDTH, _rowStyle, _rowLabelStyle);
 		}
 	}
 }
