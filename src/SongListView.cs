@@ -63,7 +63,7 @@ public class SongListView : View {
     private string currentGenre;
     private string currentArtist;
 
-    public string ListDownladButtonLabel
+    public string ListDownloadButtonLabel
     {
         get
         {
@@ -101,9 +101,9 @@ public class SongListView : View {
     public Song CurrentSong {
         get {
             if( titleListDefinition != null ) {
-                object s = titleListDefinition.GetCurrentItem();
-                if( s is SongLibraryController.SongProperty ) {
-                    return ( s as   SongLibraryController.SongProperty ).song;
+                object item = titleListDefinition.GetCurrentItem();
+                if( item is SongLibraryController.SongProperty ) {
+                    return ( item as   SongLibraryController.SongProperty ).song;
                 }
             }
             return null;
@@ -144,16 +144,16 @@ public class SongListView : View {
                 titleListDefinition.CenterOnCurrent = true;
                 this.currentArtist = null;
                 this.currentGenre = null;
-                SongLibraryController.SongProperty artistP = songProperty.parentProperty;
+                SongLibraryController.SongProperty artistProperty = songProperty.parentProperty;
                 if( artistListDefinition != null ) {
-                    artistListDefinition.CurrentItem = artistP;
+                    artistListDefinition.CurrentItem = artistProperty;
                     artistListDefinition.CenterOnCurrent = true;
                 }
                 // The genre entry is found through the artist entry's parent, so each title entry
                 // needs an artist parent.
-                SongLibraryController.SongProperty genreP = artistP.parentProperty;
+                SongLibraryController.SongProperty genreProperty = artistProperty.parentProperty;
                 if( genreListDefinition != null ) {
-                    genreListDefinition.CurrentItem = genreP;
+                    genreListDefinition.CurrentItem = genreProperty;
                     genreListDefinition.CenterOnCurrent = true;
                 }
             }
@@ -320,23 +320,23 @@ public class SongListView : View {
         public static string EditButtonLabel = "";
         public override void ListItem( Rect rowRect, MenuGUI.ListDefinition definition, int index ) {
             string theText = "";
-            SongLibraryController.SongProperty song = null;
-            bool showDownload = false;
-            string edittxt = "";
+            SongLibraryController.SongProperty songProperty = null;
+            bool showDetailButton = false;
+            string detailButtonLabel = "";
             if( definition.DataProvider[index] is string ) {
                 theText = ( string )definition.DataProvider[index];
             } else if( definition.DataProvider[index] is SongLibraryController.SongProperty ) {
-                song = ( SongLibraryController.SongProperty )definition.DataProvider[index];
-                theText = song.ToString();
-                if( song.song!=null) {
-                    if( song.song.Featured ) {
+                songProperty = ( SongLibraryController.SongProperty )definition.DataProvider[index];
+                theText = songProperty.ToString();
+                if( songProperty.song!=null) {
+                    if( songProperty.song.Featured ) {
                         // A featured song offers download only while it has no Ogg file; a
                         // non-featured song always offers the edit button.
-                        showDownload = !songHasOggFile;
-                        edittxt = SongPropertyListTitleItemRenderer.DownloadButtonLabel;
+                        showDetailButton = !songHasOggFile;
+                        detailButtonLabel = SongPropertyListTitleItemRenderer.DownloadButtonLabel;
                     } else {
-                        showDownload = true;
-                        edittxt = SongPropertyListTitleItemRenderer.EditButtonLabel;
+                        showDetailButton = true;
+                        detailButtonLabel = SongPropertyListTitleItemRenderer.EditButtonLabel;
                     }
                 }
             }
@@ -349,9 +349,9 @@ public class SongListView : View {
 
             // The button is drawn only for song rows whose song has a "lastfm_url" entry; a plain
             // string row never gets one.
-            if( song!=null && song.song["lastfm_url"] != null && GUI.Button( lastfmRect, string.Empty, LastfmButtonStyle ) ) {
+            if( songProperty!=null && songProperty.song["lastfm_url"] != null && GUI.Button( lastfmRect, string.Empty, LastfmButtonStyle ) ) {
                 if( LastfmButtonPressed != null ) {
-                    LastfmButtonPressed( song.song );
+                    LastfmButtonPressed( songProperty.song );
                 }
             }
 
@@ -360,19 +360,19 @@ public class SongListView : View {
             // button is not drawn, so all titles line up.
             textRect.width = rowRect.width - lastfmRect.width;
 
-            if( index == definition.currentIndex && song != null ) {
-                if( canEdit && showDownload !=false) {
+            if( index == definition.currentIndex && songProperty != null ) {
+                if( canEdit && showDetailButton) {
                     float buttonHeight = textRect.height - detailButtonStyle.margin.top - detailButtonStyle.margin.bottom;
                     // The button width scales the background texture's aspect ratio to the button
                     // height, times a quarter of the label length; for a 100x40 texture, a
                     // 20-pixel-high button and an 8-character label it is 8*0.25*100*20/40 = 100.
-                    float buttonWidth = ( edittxt.Length * 0.25f * detailButtonStyle.normal.background.width * buttonHeight ) / detailButtonStyle.normal.background.height;
+                    float buttonWidth = ( detailButtonLabel.Length * 0.25f * detailButtonStyle.normal.background.width * buttonHeight ) / detailButtonStyle.normal.background.height;
                     Rect currentTextRect = new Rect( textRect.x, textRect.y, textRect.width - buttonWidth - detailButtonStyle.margin.left - detailButtonStyle.margin.right, textRect.height );
                     Rect currentButtonRect = new Rect( textRect.x + currentTextRect.width + detailButtonStyle.margin.right, textRect.y + detailButtonStyle.margin.top, buttonWidth, buttonHeight );
                     MenuGUI.ScrollingLabel( currentTextRect, theText, currentItemStyle, TimeOfClick );
                     // isEditing holds the button result for this frame only, so it is true just
                     // during the frame of the click.
-                    isEditing = GUI.Button( currentButtonRect, edittxt, detailButtonStyle );
+                    isEditing = GUI.Button( currentButtonRect, detailButtonLabel, detailButtonStyle );
                 }else {
                     MenuGUI.ScrollingLabel( textRect, theText, currentItemStyle, TimeOfClick );
                 }

@@ -42,7 +42,7 @@ public class SongListViewController : ViewController
 		this.songListView.LastfmButtonPressed = new ViewController.SongResultCallBack(this.SongListView_LastfmCallBack);
 		this.songListView.SortListDefinitionsImp = new View.ActionCallBack(this.SongListView_SortListDefinitionsCallBack);
 		this.songListView.QuickPlay = false;
-		this.songListView.ListDownladButtonLabel = StringAssets.GetString(StringAssets.STRING.DOWNLOAD);
+		this.songListView.ListDownloadButtonLabel = StringAssets.GetString(StringAssets.STRING.DOWNLOAD);
 		this.songListView.ListEditButtonLabel = StringAssets.GetString(StringAssets.STRING.EDIT);
 		this.songListView.title = StringAssets.GetString(StringAssets.STRING.SONG_LIST_TITLE);
 		this.songListView.LastfmButtonLabel = StringAssets.GetString(StringAssets.STRING.LASTFM);
