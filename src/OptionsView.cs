@@ -121,7 +121,7 @@ public class OptionsView : View
 		
 		get
 		{
-			return (int) qualityListDefinition.currentIndex;
+			return qualityListDefinition.currentIndex;
 		}
 	}
 	
@@ -134,7 +134,7 @@ public class OptionsView : View
 		
 		get
 		{
-			return (int) resolutionListDefinition.currentIndex;
+			return resolutionListDefinition.currentIndex;
 		}
 	}
 	
@@ -245,7 +245,7 @@ public class OptionsView : View
 		//tab buttons
 		int tabWidth =(int)( tabStyle.normal.background.width*.62f);
 		int tabHeight = (int)(tabStyle.normal.background.height*.62f);
-		int padding = (int)(10);
+		int padding = 10;
 		
 		// Centres the three tabs. Example: width 800, tabWidth 200 gives (800-600)/2 - 10 = 90
 		// past x, which leaves half a gap on each side of the 10px gaps.
@@ -323,10 +323,10 @@ public class OptionsView : View
 		
 		int topPadding = windowPadding;
 		
-		GUIStyle buttonStyle = optionsSkin.FindStyle("KeyButton");
-		GUIStyle LabelStyle = optionsSkin.FindStyle("KeyLabel");
+		GUIStyle keyButtonStyle = optionsSkin.FindStyle("KeyButton");
+		GUIStyle keyLabelStyle = optionsSkin.FindStyle("KeyLabel");
 		
-		Texture bgImage = buttonStyle.normal.background;
+		Texture bgImage = keyButtonStyle.normal.background;
 		// Splits the width into five columns, one for each note image.
 		float listHorizontalSpacing = (insideRect.width/5) - 1;
 		float imageSize = 90;
@@ -355,11 +355,11 @@ public class OptionsView : View
 			// gets only binding 8.
 			if(i != 4)
 			{
-				DrawKeyButtonLabel(TopRect, TopLabelRect, buttonStyle, LabelStyle, i);
-				DrawKeyButtonLabel(BottomRect, BottomLabelRect, buttonStyle, LabelStyle, i+4);
+				DrawKeyButtonLabel(TopRect, TopLabelRect, keyButtonStyle, keyLabelStyle, i);
+				DrawKeyButtonLabel(BottomRect, BottomLabelRect, keyButtonStyle, keyLabelStyle, i+4);
 			}
 			else{
-				DrawKeyButtonLabel(TopRect, TopLabelRect, buttonStyle, LabelStyle, 8);
+				DrawKeyButtonLabel(TopRect, TopLabelRect, keyButtonStyle, keyLabelStyle, 8);
 			}
 		}
 		
@@ -393,7 +393,7 @@ public class OptionsView : View
 		}
 	}
 	
-	private void DrawKeyButtonLabel(Rect ButtonRect, Rect LabelRect, GUIStyle ButtonStyle, GUIStyle LabelStyle, int index)
+	private void DrawKeyButtonLabel(Rect keyButtonRect, Rect keyLabelRect, GUIStyle keyButtonStyle, GUIStyle keyLabelStyle, int index)
 	{
 		string text = Setting.GetStringFromCode(KeyCodes[index]);
 		if(ActiveIndex == index)
@@ -401,10 +401,10 @@ public class OptionsView : View
 			GUI.enabled = Enabled;
 			text = HitAnyKeyMessage;
 		}
-		if(GUI.Toggle(ButtonRect, ActiveIndex == index, "", ButtonStyle))
+		if(GUI.Toggle(keyButtonRect, ActiveIndex == index, "", keyButtonStyle))
 			ActiveIndex = index;
 		
-		GUI.Label(LabelRect, text, LabelStyle);
+		GUI.Label(keyLabelRect, text, keyLabelStyle);
 		// Once this button is drawn, the rest are enabled only when no capture is in progress.
 		GUI.enabled = ActiveIndex == -1;
 	}
