@@ -97,18 +97,18 @@ public class HelpView : View
 	}
 	private void DrawHelpSectionBox(Rect position, ArrayList sectionItems, string headerLabel)
 	{
-		GUIStyle textstyle = new GUIStyle(MenuGUIAssets.Singleton.menuSkin.FindStyle("DialogMessageLabel"));
-		textstyle.wordWrap = true;
-		textstyle.margin.left = 20;
-		textstyle.margin.right = 10;
-		textstyle.alignment = TextAnchor.MiddleLeft;
+		GUIStyle textStyle = new GUIStyle(MenuGUIAssets.Singleton.menuSkin.FindStyle("DialogMessageLabel"));
+		textStyle.wordWrap = true;
+		textStyle.margin.left = 20;
+		textStyle.margin.right = 10;
+		textStyle.alignment = TextAnchor.MiddleLeft;
 		GUI.Box(position, "");
 		
-		Rect BackRect = new Rect(position);
-		BackRect.x = BackRect.x + 10;
-		BackRect.y = BackRect.y + 10;
-		BackRect.width = BackRect.width - 20;
-		BackRect.height = BackRect.height - 20;
+		Rect areaRect = new Rect(position);
+		areaRect.x = areaRect.x + 10;
+		areaRect.y = areaRect.y + 10;
+		areaRect.width = areaRect.width - 20;
+		areaRect.height = areaRect.height - 20;
 		
 		
 		
@@ -118,33 +118,33 @@ public class HelpView : View
 		horScrollbar.fixedHeight = 0;
 		
 		GUIStyle verScrollbar = GUI.skin.verticalScrollbar;
-		GUILayout.BeginArea(BackRect);
+		GUILayout.BeginArea(areaRect);
 			scrollPosition = GUILayout.BeginScrollView(scrollPosition, horScrollbar, verScrollbar);
 				GUILayout.BeginVertical();
 				
 				GUILayout.Space(10);
 				
-				GUILayoutOption w = GUILayout.Width(BackRect.width - 60);
-				GUILayoutOption h = GUILayout.MaxWidth(400);
+				GUILayoutOption widthOption = GUILayout.Width(areaRect.width - 60);
+				GUILayoutOption maxWidthOption = GUILayout.MaxWidth(400);
 				
 				
-				GUILayoutOption[] wLayout = new GUILayoutOption[]{w};
+				GUILayoutOption[] widthLayout = new GUILayoutOption[]{widthOption};
 				// Second slot is filled per picture with its own MaxHeight before each use.
-				GUILayoutOption[] whLayout = new GUILayoutOption[]{h, null};
+				GUILayoutOption[] imageLayout = new GUILayoutOption[]{maxWidthOption, null};
 				
-				GUILayout.Label(headerLabel, wLayout);
+				GUILayout.Label(headerLabel, widthLayout);
 				
 				foreach(HelpXMLParser.ContentNode node in sectionItems)
 				{
 					if (node.content != null)
 					{
-						GUILayout.BeginHorizontal(wLayout);
+						GUILayout.BeginHorizontal(widthLayout);
 						// Indent is 20 px per level, plus 40 px at level 0.
 						GUILayout.Space(20 * (node.indent+2));
 						switch (node.type)
 						{
 							case HelpXMLParser.ContentNode.ContentType.TEXT:
-									GUILayout.Label(node.content.ToString(), textstyle);
+									GUILayout.Label(node.content.ToString(), textStyle);
 								break;
 							case HelpXMLParser.ContentNode.ContentType.IMG:
 									string imgPath = node.content.ToString();
@@ -165,9 +165,9 @@ public class HelpView : View
 										// Height for a 400 px wide display keeping aspect ratio,
 										// e.g. 800x600 gives 300. Integer maths, so it rounds
 										// down.
-										int additionalHeight = texture.height * 400 / texture.width;
-										whLayout[1] = GUILayout.MaxHeight(additionalHeight);
-										GUILayout.Box(texture, MenuGUIAssets.Singleton.EmptyBox, whLayout);
+										int scaledHeight = texture.height * 400 / texture.width;
+										imageLayout[1] = GUILayout.MaxHeight(scaledHeight);
+										GUILayout.Box(texture, MenuGUIAssets.Singleton.EmptyBox, imageLayout);
 									}
 								break;
 						}

@@ -30,7 +30,7 @@ public static class HelpXMLParser {
         XmlTextReader reader  = new XmlTextReader(new StringReader(xmlString));
         // With no resolver, external DTDs and entities are never fetched while parsing.
         reader.XmlResolver = null;
-        ArrayList currArrayList = null;
+        ArrayList currentSection = null;
         ContentNode contentNode = null;
         reader.MoveToContent();
         while (reader.Read()) {
@@ -39,7 +39,7 @@ public static class HelpXMLParser {
                 // Only a help element with a header starts a new list, so categories and sections
                 // line up by index.
                 if (reader.Name.Equals(HELP) && reader.GetAttribute(HEADER) != null) {
-                    currArrayList = new ArrayList();
+                    currentSection = new ArrayList();
                     while (reader.MoveToNextAttribute()) {
                         if (reader.Name.Equals(HEADER)) {	
                             categories.Add(reader.Value);
@@ -71,14 +71,14 @@ public static class HelpXMLParser {
                 if (reader.Name.Equals(HELP)) {
                     // A help section is added even when it holds no content nodes, but not for a
                     // help element without a header, which started no list.
-                    if (currArrayList != null) {
-                        sections.Add(currArrayList);
+                    if (currentSection != null) {
+                        sections.Add(currentSection);
                     }
-                    currArrayList = null;
+                    currentSection = null;
                 }
-                else if (currArrayList != null) {
+                else if (currentSection != null) {
                     if (reader.Name.Equals(IMG) || reader.Name.Equals(TEXT)) {
-                        currArrayList.Add(contentNode);
+                        currentSection.Add(contentNode);
                         contentNode = null;
                     }
                 }
