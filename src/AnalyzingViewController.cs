@@ -12,8 +12,8 @@ public class AnalyzingViewController : ViewController {
 	{
 		this.callBack = callback;
 		
-		FileBrowserViewController fbvc = MainMenuManager.GetViewController(typeof(FileBrowserViewController)) as FileBrowserViewController;
-		fbvc.GetFile(FileBrowserViewController_GetFileCallBack);
+		FileBrowserViewController fileBrowserController = MainMenuManager.GetViewController(typeof(FileBrowserViewController)) as FileBrowserViewController;
+		fileBrowserController.GetFile(FileBrowserViewController_GetFileCallBack);
 	
 	}
 	
@@ -117,8 +117,8 @@ public class AnalyzingViewController : ViewController {
 		}
 		else if(newSong != null && !newSong.HasLastfmTag) {
 			
-			string s = StringAssets.GetString(StringAssets.STRING.USE_ID3_TAGS);
-			string message = string.Format(s, newSong["title"], newSong["tag_title"], newSong["tag_artist"], newSong["tag_album"], newSong["tag_genre"]);
+			string format = StringAssets.GetString(StringAssets.STRING.USE_ID3_TAGS);
+			string message = string.Format(format, newSong["title"], newSong["tag_title"], newSong["tag_artist"], newSong["tag_album"], newSong["tag_genre"]);
 			PopUpViewController.ShowDialog(StringAssets.GetString(StringAssets.STRING.NEW_TAGS_TITLE), 
 					message, 
 					DialogView.DIALOG_BUTTON.YES_NO,
@@ -159,8 +159,8 @@ public class AnalyzingViewController : ViewController {
 	{
 		if(newSong.HasLastfmTag)
 		{
-			string s = StringAssets.GetString(StringAssets.STRING.LASTFM_SUCCESSFUL);
-			string completionMessage = string.Format(s, newSong["title"],newSong["artist"],newSong["album"],newSong["genre"]);
+			string format = StringAssets.GetString(StringAssets.STRING.LASTFM_SUCCESSFUL);
+			string completionMessage = string.Format(format, newSong["title"],newSong["artist"],newSong["album"],newSong["genre"]);
 			analyzingView.CompletionMessage = completionMessage;
 			
 			analyzingView.State = AnalyzingView.STATE.FINGERPRINTED;
@@ -176,7 +176,7 @@ public class AnalyzingViewController : ViewController {
 
 	private void UpdateStats() 
 	{
-		StatUpdateScript STAT_UPDATE = (StatUpdateScript)FindObjectOfType(typeof(StatUpdateScript));
+		StatUpdateScript statUpdateScript = (StatUpdateScript)FindObjectOfType(typeof(StatUpdateScript));
 		if (newSong.HasLastfmTag) 
 		{
 			bool artistFound = false;
@@ -198,12 +198,12 @@ public class AnalyzingViewController : ViewController {
 			
 			if (!artistFound) 
 			{
-				STAT_UPDATE.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.ARTISTS_ADDED, StatUpdateScript.ACTION.INCREMENT, 1, false);
+				statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.ARTISTS_ADDED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 			}
 		}
 		
-		STAT_UPDATE.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_ADDED, StatUpdateScript.ACTION.INCREMENT, 1, false);
+		statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.TOTAL_SONGS_ADDED, StatUpdateScript.ACTION.INCREMENT, 1, false);
 
-		STAT_UPDATE.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.EXPERIENCE_POINTS, StatUpdateScript.ACTION.INCREMENT, ThirdPartyCommunityDataInterfaceScript.EXPERIENCE_POINTS_FOR_ADDING_SONG, false);
+		statUpdateScript.UpdateStat(ThirdPartyCommunityDataInterfaceScript.STATS.EXPERIENCE_POINTS, StatUpdateScript.ACTION.INCREMENT, ThirdPartyCommunityDataInterfaceScript.EXPERIENCE_POINTS_FOR_ADDING_SONG, false);
 	}
 }

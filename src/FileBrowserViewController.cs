@@ -38,7 +38,7 @@ public class FileBrowserViewController : ViewController {
     }
 
     /* drive letters A until Z */
-    private string sampledriveletter = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+    private string driveLetters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
     private ArrayList directoryList;
     public ArrayList DirectoryList {
         get {
@@ -207,10 +207,10 @@ public class FileBrowserViewController : ViewController {
     
     private void Awake() {
         driveList = new ArrayList();
-        foreach (char c in sampledriveletter) {
-            DirectoryInfo di = new DirectoryInfo(c + ":\\");
-            if (di.Exists) {
-                driveList.Add(di.FullName);
+        foreach (char c in driveLetters) {
+            DirectoryInfo drive = new DirectoryInfo(c + ":\\");
+            if (drive.Exists) {
+                driveList.Add(drive.FullName);
             }
         }
         // A system without drive letters lists its root instead.
