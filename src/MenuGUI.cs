@@ -97,8 +97,8 @@ public static class MenuGUI
 		// Stretches the row height so a whole number of rows fills the view. Example: a 100-high
 		// view with rows 30 high gives round(3.33) = 3 rows of 33.3. A view shorter than half a
 		// row, e.g. an empty drop-down, still counts one row.
-		float repopCount = Mathf.Max(1f, Mathf.Round(viewRect.height/ rowHeight));
-		rowHeight = viewRect.height/repopCount;
+		float rowCount = Mathf.Max(1f, Mathf.Round(viewRect.height/ rowHeight));
+		rowHeight = viewRect.height/rowCount;
 		
 		Rect rowRect = new Rect(renderer.ItemStyle.margin.left, 0f, 0f, rowHeight - renderer.ItemStyle.margin.top - renderer.ItemStyle.margin.bottom);
 		//Scroll position Rect to allow the listbox to scroll vertically
@@ -108,15 +108,15 @@ public static class MenuGUI
 				);
 		
 		//Set List and Row widths, checking if the virualListbox
-		float scrollbarModifier;
+		float contentWidth;
 		// Narrows the content when a vertical scrollbar will show, so rows do not sit under it.
 		if (scrollContentRect.height <= viewRect.height) {
-			scrollbarModifier = viewRect.width - 1.0f;
+			contentWidth = viewRect.width - 1.0f;
 		} else {
-			scrollbarModifier = viewRect.width - GUI.skin.verticalScrollbar.fixedWidth - 5.0f;
+			contentWidth = viewRect.width - GUI.skin.verticalScrollbar.fixedWidth - 5.0f;
 		}
-		scrollContentRect.width = scrollbarModifier;
-		rowRect.width = scrollbarModifier - renderer.ItemStyle.margin.left - renderer.ItemStyle.margin.right;
+		scrollContentRect.width = contentWidth;
+		rowRect.width = contentWidth - renderer.ItemStyle.margin.left - renderer.ItemStyle.margin.right;
 
 		// A one-shot request, cleared here. It scrolls the least distance needed to bring the
 		// current row fully into view.
@@ -162,16 +162,16 @@ public static class MenuGUI
 	}
 	
 	public static void CallbackButton(Rect position, string label, GUIStyle style, bool enabled, MulticastDelegate callback) {
-		bool _enabled = GUI.enabled;
+		bool wasEnabled = GUI.enabled;
 		// Can only disable the button further. An outer disabled GUI state is never re-enabled
 		// here, and it is restored afterwards.
-		GUI.enabled = (_enabled) ? enabled : false;
+		GUI.enabled = (wasEnabled) ? enabled : false;
 		if (GUI.Button(position, label, style)) {
 			if (callback != null) {
 				callback.DynamicInvoke(new object[] { } );
 			}
 		}
-		GUI.enabled = _enabled;
+		GUI.enabled = wasEnabled;
 	}
 
 	public static void ScrollingLabel(Rect position, string label, GUIStyle style) {
