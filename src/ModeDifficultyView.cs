@@ -88,7 +88,7 @@ public class ModeDifficultyView : View {
 		
 		// Equal spacing: the width left after all buttons is split into Length+1 gaps. For 850
 		// width and 4 buttons of 150, each gap is 50.
-		float dWidth = (selectWindowRect.width - (buttonWidth * CurrentButtons.Length))/(CurrentButtons.Length + 1);
+		float gapWidth = (selectWindowRect.width - (buttonWidth * CurrentButtons.Length))/(CurrentButtons.Length + 1);
 
 		
 		GUI.Box( selectWindowRect, "" );
@@ -112,7 +112,7 @@ public class ModeDifficultyView : View {
 		Rect buttonRect = new Rect(0, selectWindowRect.y + exampleStyle.normal.background.height + 30f, buttonWidth, exampleStyle.normal.background.height );
 		for( int i = 0; i < CurrentButtons.Length; i ++ ){
 			
-			buttonRect.x = selectWindowRect.x + dWidth + (buttonWidth + dWidth) * i;
+			buttonRect.x = selectWindowRect.x + gapWidth + (buttonWidth + gapWidth) * i;
 			
 			exampleStyle = CurrentButtons[i];
 						
@@ -145,10 +145,10 @@ public class ModeDifficultyView : View {
 		// bottom.
 		float centerY = selectWindowRect.y + selectWindowRect.height + 
 			(WindowRect.y + WindowRect.height - selectWindowRect.y - selectWindowRect.height - backBtnImage.height)/2;
-		Rect exitWindowRect = new Rect( selectWindowRect.x + (selectWindowRect.width - backBtnImage.width)/2, centerY , 
+		Rect backButtonRect = new Rect( selectWindowRect.x + (selectWindowRect.width - backBtnImage.width)/2, centerY , 
 			backBtnImage.width, backBtnImage.height );
 		
-		if( GUI.Button( exitWindowRect, BackButtonLabel ) ){
+		if( GUI.Button( backButtonRect, BackButtonLabel ) ){
 			if( CancelButtonPressed != null ){
 				CancelButtonPressed();
 			}
