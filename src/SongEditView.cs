@@ -61,28 +61,28 @@ public class SongEditView : PopUpView
         float btnSpacing = 15;
         // Delete is centred on the second row from the bottom. Ok and cancel go on the bottom row,
         // reusing the same rect.
-        Rect deleteBtnRect = new Rect(WindowRect.x + (WindowRect.width - btnImage.width) / 2, WindowRect.y + (WindowRect.height) - 2 * (btnImage.height + btnSpacing), btnImage.width, btnImage.height);
+        Rect buttonRect = new Rect(WindowRect.x + (WindowRect.width - btnImage.width) / 2, WindowRect.y + (WindowRect.height) - 2 * (btnImage.height + btnSpacing), btnImage.width, btnImage.height);
 
-        if (GUI.Button(deleteBtnRect, DeleteSongButtonLabel, redButton))
+        if (GUI.Button(buttonRect, DeleteSongButtonLabel, redButton))
         {
 			if (DeleteSongButtonPressed != null)
 				DeleteSongButtonPressed();
         }
 
-        deleteBtnRect.y = WindowRect.y + WindowRect.height - btnImage.height - btnSpacing;
+        buttonRect.y = WindowRect.y + WindowRect.height - btnImage.height - btnSpacing;
         // Ok sits left of centre and cancel right of centre, with btnSpacing between them.
-        deleteBtnRect.x = WindowRect.x + (WindowRect.width - (btnSpacing)) / 2 - deleteBtnRect.width;
+        buttonRect.x = WindowRect.x + (WindowRect.width - (btnSpacing)) / 2 - buttonRect.width;
 		
 		// Ok is disabled until all four tags are non-empty.
 		GUI.enabled = Enabled && Title.Length > 0 && Artist.Length > 0 && Genre.Length > 0 && Album.Length > 0;
-        if (GUI.Button(deleteBtnRect, OkButtonLabel, blackButton))
+        if (GUI.Button(buttonRect, OkButtonLabel, blackButton))
         {
 			if (OkButtonPressed != null)
 				OkButtonPressed();
         }
 		GUI.enabled = Enabled;
-        deleteBtnRect.x = WindowRect.x + (WindowRect.width + (btnSpacing)) / 2 ;
-        if (GUI.Button(deleteBtnRect, CancelButtonLabel, blackButton))
+        buttonRect.x = WindowRect.x + (WindowRect.width + (btnSpacing)) / 2 ;
+        if (GUI.Button(buttonRect, CancelButtonLabel, blackButton))
         {
 			if (CancelButtonPressed != null)
 				CancelButtonPressed();
