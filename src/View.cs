@@ -85,8 +85,7 @@ public partial class View : MonoBehaviour {
         // above it; 800-650 = 150, halved to 75, plus a 40 header gives y = 115.
         int displayY = ((int)nativeVerticalResolution - windowHeight) / 2 + titleOffset;
 
-        Rect theRect = new Rect(displayX, displayY, windowWidth, windowHeight);
-        return theRect;
+        return new Rect(displayX, displayY, windowWidth, windowHeight);
     }
 
     /// <summary>
