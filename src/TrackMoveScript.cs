@@ -26,7 +26,7 @@ public class TrackMoveScript: MonoBehaviour
 	private Vector3 downPos;
 	private Vector3 upPos;
 	
-	private HUDDrawScript	hUDDrawScript;
+	private HUDDrawScript	hudDrawScript;
 	private GameDataScript gameDataScript;
 	
 	public bool 	isShootComet;
@@ -43,7 +43,7 @@ public class TrackMoveScript: MonoBehaviour
 		downPos = orgPos - Vector3.up * amoutShake;
 		stayTimeInterval = shakeSpeed;
 		isPause = false;
-		hUDDrawScript = (HUDDrawScript)FindObjectOfType(typeof(HUDDrawScript));
+		hudDrawScript = (HUDDrawScript)FindObjectOfType(typeof(HUDDrawScript));
 		gameDataScript = (GameDataScript)FindObjectOfType(typeof(GameDataScript));
 	}
 
@@ -77,7 +77,7 @@ public class TrackMoveScript: MonoBehaviour
 		{
 			if(isShootComet)
 			{
-				hUDDrawScript.alpha = 0.2f;
+				hudDrawScript.alpha = 0.2f;
 				// Local progress through the current tilt phase, in units of 1/speed seconds.
 				float curveElapseTime = (Time.time - startCometTime) * speed;
 				float angle = 0.0f;
@@ -154,13 +154,13 @@ public class TrackMoveScript: MonoBehaviour
 				transform.rotation = Quaternion.AngleAxis(angleValue, Vector3.right );
 				return;
 			}
-			hUDDrawScript.alpha = 0.2f;
+			hudDrawScript.alpha = 0.2f;
 
 			transform.rotation =Quaternion.AngleAxis(angleValue, Vector3.forward );
 		}
 		else
 		{
-			hUDDrawScript.alpha = 1.0f;
+			hudDrawScript.alpha = 1.0f;
 			
 			transform.rotation = orgRotate;
 			transform.position = orgPos;
